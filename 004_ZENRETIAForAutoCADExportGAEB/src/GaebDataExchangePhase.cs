@@ -1,0 +1,8 @@
+namespace ZENRETIA.ForAutoCAD.Export.GAEB
+{
+    public enum GaebDataExchangePhase
+    {
+        X81,
+        X82,
+    }
+}

@@ -1,0 +1,33 @@
+namespace ZENRETIA.ForAutoCAD.WebApi.BIMServiceReference
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.2.0-preview1.23462.5")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://weltetro.de/BIMService/V1")]
+    public class BIMUpdateBIMKeyResult
+    {
+        private BIMAPIMessage[] messagesField;
+        private string bIMKeyField;
+        private bool bIMKeyUpdatedField;
+
+        [System.Xml.Serialization.XmlArrayAttribute(Order=0)]
+        public BIMAPIMessage[] Messages
+        {
+            get { return messagesField; }
+            set { messagesField = value; }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
+        public string BIMKey
+        {
+            get { return bIMKeyField; }
+            set { bIMKeyField = value; }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
+        public bool BIMKeyUpdated
+        {
+            get { return bIMKeyUpdatedField; }
+            set { bIMKeyUpdatedField = value; }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace RuleCheck.Model
+{
+    /// <summary>
+    /// Lists the horizontal alignment element kinds.
+    /// </summary>
+    public enum ElementType
+    {
+        AlignmentLine,
+        AlignmentArc,
+        AlignmentSpiral,
+    }
+}
