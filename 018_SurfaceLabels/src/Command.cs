@@ -13,7 +13,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.Settings;
 using SurfaceOffset.Helpers;
 using System;
 using System.ComponentModel;

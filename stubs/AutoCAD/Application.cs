@@ -111,7 +111,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Document MdiActiveDocument
         {
             get => active;
-            set { active = value; HostApplicationServices.WorkingDatabase = value?.Database; DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); }
+            set { if (active != null && active != value) DocumentToBeDeactivated?.Invoke(this, new DocumentCollectionEventArgs(active)); active = value; HostApplicationServices.WorkingDatabase = value?.Database; DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(value)); }
         }
         public Document CurrentDocument => active;
         public int Count => documents.Count;
@@ -120,6 +120,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentCreated;
         public event DocumentCollectionEventHandler DocumentActivated;
+        public event DocumentCollectionEventHandler DocumentToBeDeactivated;
         public event DocumentCollectionEventHandler DocumentToBeDestroyed;
         public event DocumentCollectionEventHandler DocumentBecameCurrent;
 

@@ -204,6 +204,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             copy.TransformBy(transform);
             return copy;
         }
+        /// <summary>Breaks the entity into simpler entities (not added to the database).</summary>
+        public virtual void Explode(DBObjectCollection entitySet) => throw new Runtime.Exception(ErrorStatus.NotApplicable, GetType().Name + " cannot be exploded.");
         public void Highlight() { }
         public void Unhighlight() { }
         public void SetDatabaseDefaults() { }

@@ -175,7 +175,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
             transactions.Push(t);
             return t;
         }
-        public virtual Transaction StartOpenCloseTransaction() => StartTransaction();
+        public virtual OpenCloseTransaction StartOpenCloseTransaction()
+        {
+            var t = new OpenCloseTransaction(this);
+            transactions.Push(t);
+            return t;
+        }
         internal void End(Transaction t)
         {
             if (transactions.Count > 0 && transactions.Peek() == t) transactions.Pop();

@@ -141,6 +141,8 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d Normal { get; }
         public Plane() : this(Point3d.Origin, Vector3d.ZAxis) { }
         public Plane(Point3d origin, Vector3d normal) { PointOnPlane = origin; Normal = normal.GetNormal(); }
+        /// <summary>The plane through three points; its normal is (b - a) x (c - a).</summary>
+        public Plane(Point3d a, Point3d b, Point3d c) : this(a, (b - a).CrossProduct(c - a)) { }
         public double DistanceTo(Point3d p) => (p - PointOnPlane).DotProduct(Normal);
     }
 

@@ -78,7 +78,8 @@ namespace Autodesk.AutoCAD.Runtime
             string prefix = type.Namespace != null && type.Namespace.StartsWith("Autodesk.Civil") ? "AeccDb"
                 : type.Namespace != null && type.Namespace.StartsWith("Autodesk.Aec") ? "AecDb" : "AcDb";
             Name = prefix + type.Name;
-            DxfName = type.Name.ToUpperInvariant();
+            // Civil's DXF names read AECC_TIN_SURFACE for TinSurface.
+            DxfName = prefix == "AeccDb" ? "AECC_" + System.Text.RegularExpressions.Regex.Replace(type.Name, "(?<=[a-z0-9])(?=[A-Z])", "_").ToUpperInvariant() : type.Name.ToUpperInvariant();
         }
         public static RXClass GetClass(Type type)
         {
