@@ -28,7 +28,7 @@ namespace SurfaceOffset.Helpers
                 var TempSolid = CreateSurfaceSolidAtElevation(id, 0.001);
                 if(TempSolid.IsNull)
                 {
-                    MessageBox.Show("Unable to create Offset Surface");
+                    ShowMessageBox("Unable to create Offset Surface");
                     return;
                 }
                 // Order matters. The body is offset first, then sliced at the base plane, so only
@@ -42,6 +42,10 @@ namespace SurfaceOffset.Helpers
             catch(Exception ex)
             { CivilHelper.ShowMessage(nameof(ExecuteAlgorithm), ex.Message); }
         }
+
+        // The message box has a method of its own, so that the algorithm also runs where WPF is
+        // absent (a method naming a WPF type fails as a whole when it is compiled there).
+        static void ShowMessageBox(string Message) => MessageBox.Show(Message);
 
         /// <summary>
         /// Returns a null ObjectId when the surface cannot be opened or yields no solid. The caller
