@@ -1,5 +1,5 @@
-// Stand-in for AutoCAD's Region: a plane area bounded by one closed loop of straight edges, with its area,
-// centroid and explode into lines.
+// Stand-in for AutoCAD's Region: a plane area bounded by one closed loop of straight edges, with its
+// centroid (area properties) and explode into lines.
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
@@ -8,7 +8,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public struct RegionAreaProperties
     {
-        public double Area { get; internal set; }
         public Point2d Centroid { get; internal set; }
     }
 
@@ -32,10 +31,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return regions;
         }
 
-        public double Area => Math.Abs(Enumerable.Range(0, loop.Count)
-            .Aggregate(new Vector3d(0, 0, 0), (s, i) => s + loop[i].GetAsVector().CrossProduct(loop[(i + 1) % loop.Count].GetAsVector())).Length / 2);
-
-        /// <summary>Area and centroid in the plane coordinates given by the origin and the two axes.</summary>
+        /// <summary>The centroid in the plane coordinates given by the origin and the two axes.</summary>
         public RegionAreaProperties AreaProperties(ref Point3d origin, ref Vector3d xAxis, ref Vector3d yAxis)
         {
             var o = origin; var x = xAxis; var y = yAxis;
@@ -48,7 +44,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 a += cross; cx += (p.X + q.X) * cross; cy += (p.Y + q.Y) * cross;
             }
             a /= 2;
-            return new RegionAreaProperties { Area = Math.Abs(a), Centroid = new Point2d(cx / (6 * a), cy / (6 * a)) };
+            return new RegionAreaProperties { Centroid = new Point2d(cx / (6 * a), cy / (6 * a)) };
         }
 
         /// <summary>The edges of the loop as lines.</summary>

@@ -8,7 +8,7 @@ using Autodesk.Civil.DatabaseServices.Styles;
 
 namespace Autodesk.Civil
 {
-    public enum TextJustificationType { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
+    public enum TextJustificationType { TopCenter = 2 }
 }
 
 namespace Autodesk.Civil.DatabaseServices.Styles
@@ -97,7 +97,7 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class SurfaceElevationLabel : SurfaceLabel
     {
-        public Point2d Location { get; private set; }
+        private Point2d Location { get; set; }
 
         public static ObjectId Create(ObjectId surfaceId, Point2d location, ObjectId labelStyleId) =>
             Add(new SurfaceElevationLabel { Location = location }, surfaceId, labelStyleId);
@@ -109,8 +109,8 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class SurfaceSlopeLabel : SurfaceLabel
     {
-        public Point2d Point1 { get; private set; }
-        public Point2d Point2 { get; private set; }
+        private Point2d Point1 { get; set; }
+        private Point2d Point2 { get; set; }
 
         public static ObjectId Create(ObjectId surfaceId, Point2d point1, Point2d point2, ObjectId labelStyleId) =>
             Add(new SurfaceSlopeLabel { Point1 = point1, Point2 = point2 }, surfaceId, labelStyleId);

@@ -8,9 +8,7 @@ namespace AutoCAD.Extensions.DatabaseServices
     {
         private readonly ObjectId id;
         public ObjectId(ObjectId id) { this.id = id; }
-        public bool IsNull => id.IsNull;
         public static implicit operator ObjectId(ObjectId<T> id) => id.id;
         public static implicit operator ObjectId<T>(ObjectId id) => new ObjectId<T>(id);
-        public override string ToString() => id.ToString();
     }
 }
