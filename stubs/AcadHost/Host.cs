@@ -86,7 +86,7 @@ namespace AcadHost
                         }
                         catch (System.Exception e)
                         {
-                            HostCommandLine.Write($"\n{type.FullName} failed to initialise: {Reason(e)}\n");
+                            HostCommandLine.Write($"\n{type.FullName} failed to initialise: {HostCommandLine.Describe(e)}\n");
                         }
                     }
                 }
@@ -124,7 +124,7 @@ namespace AcadHost
             if (HostCommands.TryGetValue(name, out var hostCommand))
             {
                 try { hostCommand(doc, arg); }
-                catch (System.Exception e) { HostCommandLine.Write($"\n{name} failed: {Reason(e)}\n"); }
+                catch (System.Exception e) { HostCommandLine.Write($"\n{name} failed: {HostCommandLine.Describe(e)}\n"); }
                 return;
             }
             if (!commands.TryGetValue(name, out var method))
@@ -149,23 +149,9 @@ namespace AcadHost
             catch (System.Exception e)
             {
                 failed = true;
-                HostCommandLine.Write($"\n{name.ToUpperInvariant()} failed: {Reason(e)}\n");
+                HostCommandLine.Write($"\n{name.ToUpperInvariant()} failed: {HostCommandLine.Describe(e)}\n");
             }
             doc.RaiseCommandEvent(name, false, failed);
-        }
-
-        /// <summary>Why a command failed; a path that needs WPF or Windows Forms is named as such.</summary>
-        public static string Reason(System.Exception e)
-        {
-            while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            for (var x = e; x != null; x = x.InnerException)
-            {
-                var text = x.Message + " " + (x as FileNotFoundException)?.FileName + " " + (x as TypeLoadException)?.TypeName;
-                if (text.Contains("PresentationFramework") || text.Contains("PresentationCore") || text.Contains("WindowsBase")
-                    || text.Contains("System.Windows.Forms") || text.Contains("System.Xaml") || text.Contains("needs WPF"))
-                    return "it needs WPF (or Windows Forms), which cannot run here. " + x.Message;
-            }
-            return e.Message;
         }
 
         private static void Save(Document doc, string fileName)

@@ -37,6 +37,20 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static void Write(string text) => Output.Write(text);
 
         public static void Clear() => pending.Clear();
+
+        /// <summary>Why a command failed; a path that needs WPF or Windows Forms is named as such.</summary>
+        public static string Describe(System.Exception e)
+        {
+            while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
+            for (var x = e; x != null; x = x.InnerException)
+            {
+                var text = x.Message + " " + (x as FileNotFoundException)?.FileName + " " + (x as TypeLoadException)?.TypeName;
+                if (text.Contains("PresentationFramework") || text.Contains("PresentationCore") || text.Contains("WindowsBase")
+                    || text.Contains("System.Windows.Forms") || text.Contains("System.Xaml") || text.Contains("needs WPF"))
+                    return "it needs WPF (or Windows Forms), which cannot run here. " + x.Message;
+            }
+            return e.Message;
+        }
     }
 
     public class DocumentLock : IDisposable

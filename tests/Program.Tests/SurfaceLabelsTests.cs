@@ -20,7 +20,7 @@ namespace Program.Tests
         {
             var (output, doc) = HostRunner.Run(HostRunner.SamplePath("surfaces.dwg"), "SURFACELABELS", "111", "QUIT");
 
-            Assert.Contains("PresentationCore", output);
+            Assert.Contains("it needs WPF", output);
             Assert.Equal(new[] { "120", "121", "122", "123", "124" }, LabelHandles(doc.Database));
         }
 

@@ -35,7 +35,7 @@ namespace AutoCAD.Extensions.DatabaseServices
             {
                 ta.Abort();
                 if (printException)
-                    doc?.Editor.WriteMessage("\n" + e.Message + "\n");
+                    doc?.Editor.WriteMessage("\n" + Autodesk.AutoCAD.ApplicationServices.HostCommandLine.Describe(e) + "\n");
                 if (debugThis && Debugger.IsAttached)
                     Debugger.Break();
                 return default;
