@@ -281,7 +281,7 @@ namespace RuleCheck.Reports
 
 
             // Everything is wrapped in one div so the body gets a single root element.
-            return Html.Div(htmlBuilder);
+            return Html.Div(htmlBuilder, "");
         }
 
     }

@@ -44,6 +44,7 @@ namespace AcadHost
             HostCommandLine.Clear();
             HostCommandLine.RunCommand = Execute;
             quit = false;
+            LoadAssemblies();
             var doc = drawing != null ? AcApp.DocumentManager.Open(drawing) : AcApp.DocumentManager.Add("acad.dwt");
             Load();
             while (!quit)
@@ -65,11 +66,6 @@ namespace AcadHost
         {
             if (loaded) return;
             loaded = true;
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-            {
-                try { Assembly.LoadFrom(file); }
-                catch (System.Exception) { }
-            }
             // Plug-ins are the assemblies built against the AutoCAD API.
             var api = typeof(CommandMethodAttribute).Assembly.GetName().Name;
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.GetReferencedAssemblies().Any(r => r.Name == api)).ToList())
@@ -93,6 +89,16 @@ namespace AcadHost
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>Loads the assemblies of the host's folder, so that the drawing file finds the object types they hold.</summary>
+        private static void LoadAssemblies()
+        {
+            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                try { Assembly.LoadFrom(file); }
+                catch (System.Exception) { }
             }
         }
 

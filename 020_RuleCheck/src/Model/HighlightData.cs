@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.GraphicsInterface;
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DatabaseServices.Styles;
 using System;
 
 namespace RuleCheck.Model

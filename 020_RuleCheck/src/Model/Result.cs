@@ -2,7 +2,6 @@ using System;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.AutoCAD.Colors;
 
 namespace RuleCheck.Model;

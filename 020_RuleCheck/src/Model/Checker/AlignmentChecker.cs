@@ -1418,7 +1418,7 @@ namespace RuleCheck.Model.Checker
 
             // Only curve–tangent–curve groups are examined. The foreach casts each of them to
             // AlignmentCTC.
-            foreach (AlignmentCTC curve in Entities.Where(e => e.EntityType == AlignmentEntityType.CurveCurveReverseCurve).ToList())
+            foreach (AlignmentCTC curve in Entities.Where(e => e.EntityType == AlignmentEntityType.CurveTangentCurve).ToList())
             {
                 AlignmentSubEntityLine line = curve.Tangent;
                 AlignmentSubEntityArc line1 = curve.Arc1;
@@ -1758,9 +1758,9 @@ namespace RuleCheck.Model.Checker
 
             List<Result> results = new List<Result>();
 
-            // MultipleSegments entities are cast to AlignmentSTS by the foreach itself, outside
-            // the try. A different concrete type would throw out of the method.
-            foreach (AlignmentSTS Scheitelklothoid in Entities.Where(e => e.EntityType == AlignmentEntityType.MultipleSegments).ToList())
+            // Spiral-tangent-spiral entities are cast to AlignmentSTS by the foreach itself,
+            // outside the try.
+            foreach (AlignmentSTS Scheitelklothoid in Entities.Where(e => e.EntityType == AlignmentEntityType.SpiralTangentSpiral).ToList())
             {
                 try
                 {
@@ -1834,7 +1834,7 @@ namespace RuleCheck.Model.Checker
             List<Result> results = new List<Result>();
 
             // Enumerates Entities lazily. The list must not be modified during the loop.
-            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.MultipleSegments))
+            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.SpiralTangentSpiral))
             {
                 try
                 {
@@ -1899,7 +1899,7 @@ namespace RuleCheck.Model.Checker
 
             List<Result> results = new List<Result>();
 
-            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.MultipleSegments))
+            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.SpiralTangentSpiral))
             {
                 try
                 {
@@ -1967,7 +1967,7 @@ namespace RuleCheck.Model.Checker
 
             List<Result> results = new List<Result>();
 
-            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.MultipleSegments).ToList())
+            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.SpiralTangentSpiral).ToList())
             {
                 try
                 {
@@ -2037,7 +2037,7 @@ namespace RuleCheck.Model.Checker
             double compareValue = Convert.ToDouble(rule.Value, System.Globalization.CultureInfo.InvariantCulture);
             List<Result> results = new List<Result>();
 
-            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.MultipleSegments).ToList())
+            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.SpiralTangentSpiral).ToList())
             {
                 try
                 {
@@ -2112,7 +2112,7 @@ namespace RuleCheck.Model.Checker
 
             List<Result> results = new List<Result>();
 
-            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.MultipleSegments).ToList())
+            foreach (AlignmentSTS SS in Entities.Where(e => e.EntityType == AlignmentEntityType.SpiralTangentSpiral).ToList())
             {
                 try
                 {

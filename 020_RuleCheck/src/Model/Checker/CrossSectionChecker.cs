@@ -445,10 +445,10 @@ namespace RuleCheck.Model.Checker
                                 // to two decimals before it is combined. A grade of 0.0412 becomes
                                 // 4.12.
                                 var longitudinalSlope = Math.Round(profile.GradeAt(station) * 100, 2);
-                                // This equals |s| * |q|. With s = 4 and q = 2.5, the result is 10,
+                                // p = sqrt(s² + q²). With s = 4 and q = 3, the result is 5,
                                 // which is then compared with p-max.
-                                var perpendicularSlopeLeft = Math.Sqrt(Math.Pow(longitudinalSlope, 2) * Math.Pow(slope.SlopeLeft, 2));
-                                var perpendicularSlopeRight = Math.Sqrt(Math.Pow(longitudinalSlope, 2) * Math.Pow(slope.SlopeRight, 2));
+                                var perpendicularSlopeLeft = Math.Sqrt(Math.Pow(longitudinalSlope, 2) + Math.Pow(slope.SlopeLeft, 2));
+                                var perpendicularSlopeRight = Math.Sqrt(Math.Pow(longitudinalSlope, 2) + Math.Pow(slope.SlopeRight, 2));
 
                                 AutoCAD.Extensions.Civil.DatabaseServices.Station erg = (AutoCAD.Extensions.Civil.DatabaseServices.Station)station;
                                 // Only a value strictly above p-max is reported. The left and

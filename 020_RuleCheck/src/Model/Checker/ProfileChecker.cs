@@ -1,13 +1,9 @@
-using Autodesk.Aec.Runtime;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Runtime.Extensions;
 using Autodesk.Civil;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DatabaseServices.Styles;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.Geometry;
 using Microsoft.Win32;
 using RuleCheck.Model.Properties;
 using System;
