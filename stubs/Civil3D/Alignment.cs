@@ -262,11 +262,19 @@ namespace Autodesk.Civil.DatabaseServices
             var along = new Vector2d(Math.Cos(h), Math.Sin(h));
             double F(double s) => (other.Locate(s).Point - p).DotProduct(along);
             int n = Math.Max(50, (int)(other.Length / 2));
-            double a = other.StartingStation, fa = F(a), found = double.NaN, best = double.MaxValue;
+            double found = double.NaN, best = double.MaxValue;
+            void Candidate(double s)
+            {
+                double d = other.Locate(s).Point.GetDistanceTo(p);
+                if (d < best) { best = d; found = s; }
+            }
+            double a = other.StartingStation, fa = F(a);
+            if (Math.Abs(fa) < 1e-9) Candidate(a);
             for (int i = 1; i <= n; i++)
             {
                 double b = other.StartingStation + other.Length * i / n, fb = F(b);
-                if (Math.Sign(fa) != Math.Sign(fb) || fb == 0)
+                if (Math.Abs(fb) < 1e-9) Candidate(b);
+                else if (Math.Abs(fa) >= 1e-9 && Math.Sign(fa) != Math.Sign(fb))
                 {
                     double lo = a, hi = b;
                     for (int k = 0; k < 60; k++)
@@ -274,8 +282,7 @@ namespace Autodesk.Civil.DatabaseServices
                         double mid = (lo + hi) / 2;
                         if (Math.Sign(F(mid)) == Math.Sign(fa)) lo = mid; else hi = mid;
                     }
-                    double d = other.Locate((lo + hi) / 2).Point.GetDistanceTo(p);
-                    if (d < best) { best = d; found = (lo + hi) / 2; }
+                    Candidate((lo + hi) / 2);
                 }
                 a = b; fa = fb;
             }
