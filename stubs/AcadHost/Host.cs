@@ -44,7 +44,6 @@ namespace AcadHost
             HostCommandLine.Clear();
             HostCommandLine.RunCommand = Execute;
             quit = false;
-            // The plug-in assemblies are loaded first, so that the drawing may hold their host's object types (Civil's).
             LoadAssemblies();
             var doc = drawing != null ? AcApp.DocumentManager.Open(drawing) : AcApp.DocumentManager.Add("acad.dwt");
             Load();
@@ -93,6 +92,7 @@ namespace AcadHost
             }
         }
 
+        /// <summary>Loads the assemblies of the host's folder, so that the drawing file finds the object types they hold.</summary>
         private static void LoadAssemblies()
         {
             foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
