@@ -111,7 +111,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>Raised when the object was changed and its transaction commits.</summary>
         public event EventHandler Modified;
         public event ObjectErasedEventHandler Erased;
-        public event ObjectEventHandler Copied;
 
         public void UpgradeOpen() => IsWriteEnabled = true;
         public void DowngradeOpen() => IsWriteEnabled = false;
@@ -145,7 +144,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         internal void RaiseModified() => Modified?.Invoke(this, EventArgs.Empty);
-        internal void RaiseCopied(DBObject copy) => Copied?.Invoke(this, new ObjectEventArgs(copy));
 
         /// <summary>Reads the object's own data from its drawing-file form.</summary>
         protected internal virtual void ReadData(JsonObject data) { }
@@ -198,12 +196,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         protected virtual IEnumerable<Point3d> ExtentPoints() => Enumerable.Empty<Point3d>();
 
         public virtual void TransformBy(Matrix3d transform) => throw new Runtime.Exception(ErrorStatus.NotApplicable, GetType().Name + " cannot be transformed.");
-        public Entity GetTransformedCopy(Matrix3d transform)
-        {
-            var copy = (Entity)Clone();
-            copy.TransformBy(transform);
-            return copy;
-        }
         /// <summary>Breaks the entity into simpler entities (not added to the database).</summary>
         public virtual void Explode(DBObjectCollection entitySet) => throw new Runtime.Exception(ErrorStatus.NotApplicable, GetType().Name + " cannot be exploded.");
         public void Highlight() { }

@@ -50,7 +50,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Database(bool buildDefaultDrawing, bool noDocument)
         {
-            TransactionManager = CreateTransactionManager();
+            TransactionManager = new TransactionManager(this);
             BlockTableId = AddObject(new BlockTable(), ObjectId.Null, 1);
             LayerTableId = AddObject(new LayerTable(), ObjectId.Null, 2);
             TextStyleTableId = AddObject(new TextStyleTable(), ObjectId.Null, 3);
@@ -70,12 +70,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             AddRecord(RegAppTableId, new RegAppTableRecord { Name = "ACAD" }, 0x15);
             foreach (var o in objects.Values) o.IsNewObject = false;
         }
-
-        /// <summary>The document's transaction manager is the application's kind; a bare database gets the plain one.</summary>
-        protected virtual TransactionManager CreateTransactionManager() => TransactionManagerFactory?.Invoke(this) ?? new TransactionManager(this);
-
-        /// <summary>Set by the application layer, so that databases hand out its transaction manager.</summary>
-        internal static Func<Database, TransactionManager> TransactionManagerFactory { get; set; }
 
         private ObjectId AddRecord(ObjectId tableId, SymbolTableRecord record, long handle)
         {

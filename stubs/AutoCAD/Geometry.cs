@@ -155,7 +155,6 @@ namespace Autodesk.AutoCAD.Geometry
         public static Matrix3d Identity => new Matrix3d(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
         public double this[int row, int col] => M[row * 4 + col];
         public static Matrix3d Displacement(Vector3d v) => new Matrix3d(new double[] { 1, 0, 0, v.X, 0, 1, 0, v.Y, 0, 0, 1, v.Z, 0, 0, 0, 1 });
-        public static Matrix3d Scaling(double s, Point3d c) => Displacement(c.GetAsVector()) * new Matrix3d(new double[] { s, 0, 0, 0, 0, s, 0, 0, 0, 0, s, 0, 0, 0, 0, 1 }) * Displacement(-c.GetAsVector());
         public static Matrix3d Rotation(double angle, Vector3d axis, Point3d center)
         {
             var a = axis.GetNormal();
@@ -169,19 +168,6 @@ namespace Autodesk.AutoCAD.Geometry
             });
             return Displacement(center.GetAsVector()) * r * Displacement(-center.GetAsVector());
         }
-        public static Matrix3d Mirroring(Plane plane)
-        {
-            var n = plane.Normal;
-            var r = new Matrix3d(new double[]
-            {
-                1 - 2 * n.X * n.X, -2 * n.X * n.Y, -2 * n.X * n.Z, 0,
-                -2 * n.X * n.Y, 1 - 2 * n.Y * n.Y, -2 * n.Y * n.Z, 0,
-                -2 * n.X * n.Z, -2 * n.Y * n.Z, 1 - 2 * n.Z * n.Z, 0,
-                0, 0, 0, 1
-            });
-            var o = plane.PointOnPlane.GetAsVector();
-            return Displacement(o) * r * Displacement(-o);
-        }
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {
             var r = new double[16];
@@ -191,7 +177,6 @@ namespace Autodesk.AutoCAD.Geometry
                         r[i * 4 + j] += a.M[i * 4 + k] * b.M[k * 4 + j];
             return new Matrix3d(r);
         }
-        public Matrix3d PreMultiplyBy(Matrix3d left) => left * this;
         public Matrix3d PostMultiplyBy(Matrix3d right) => this * right;
         public Matrix3d Inverse()
         {
