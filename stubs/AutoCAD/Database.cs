@@ -162,6 +162,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Database Database { get; }
         public TransactionManager(Database db) { Database = db; }
         public Transaction TopTransaction => transactions.Count > 0 ? transactions.Peek() : null;
+        /// <summary>Raised when a transaction has committed and its objects' events were raised.</summary>
+        public event EventHandler TransactionEnded;
+        internal void RaiseEnded(Transaction t) => TransactionEnded?.Invoke(t, EventArgs.Empty);
         public int NumberOfActiveTransactions => transactions.Count;
         public virtual Transaction StartTransaction()
         {
@@ -249,6 +252,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     kv.Key.Database?.RaiseModified(kv.Key);
             }
             foreach (var obj in created.Concat(snapshots.Keys)) obj.IsWriteEnabled = false;
+            manager.RaiseEnded(this);
         }
 
         public void Abort()
