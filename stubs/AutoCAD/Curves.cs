@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
-    public abstract class Curve : Entity
+    public abstract partial class Curve : Entity
     {
         public abstract Point3d StartPoint { get; set; }
         public abstract Point3d EndPoint { get; set; }

@@ -92,7 +92,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectErasedEventArgs(DBObject obj, bool erased) : base(obj) { Erased = erased; }
     }
 
-    public abstract class DBObject : GraphicsInterface.Drawable
+    public abstract partial class DBObject : GraphicsInterface.Drawable
     {
         public ObjectId ObjectId { get; internal set; }
         public override ObjectId Id => ObjectId;
@@ -155,7 +155,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         protected internal virtual ObjectId DefaultOwner(Database db) => db.NamedObjectsDictionaryId;
     }
 
-    public abstract class Entity : DBObject
+    public abstract partial class Entity : DBObject
     {
         private string layer = "0";
         public string Layer

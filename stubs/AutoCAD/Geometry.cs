@@ -147,7 +147,7 @@ namespace Autodesk.AutoCAD.Geometry
     }
 
     /// <summary>A 4x4 affine matrix, row-major.</summary>
-    public struct Matrix3d
+    public partial struct Matrix3d
     {
         private readonly double[] m;
         public Matrix3d(double[] values) { m = (double[])values.Clone(); }

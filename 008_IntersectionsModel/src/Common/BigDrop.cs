@@ -7,12 +7,10 @@ using Autodesk.Civil.DatabaseServices;
 using Intersections.Model.ExtendedData;
 using Intersections.Model.Properties;
 using Intersections.Model.Settings;
-using Intersections.Model.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using static Intersections.Model.Common.Bezier;
 
 
 namespace Intersections.Model.Common

@@ -4,28 +4,20 @@ using System.Numerics;
 using System.Security.AccessControl;
 using System.Windows;
 
-using AutoCAD.Extensions.ApplicationServices;
-using AutoCAD.Extensions.ApplicationServices.ProgressDialog;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.EditorServices;
-using AutoCAD.Extensions.Geometry;
 using AutoCAD.Extensions.Runtime;
-using AutoCAD.Extensions.TransactionManager;
 using AutoCAD.Extensions.UI;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
-using Autodesk.AutoCAD.ApplicationServices.CustomObjects;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.UI;
 using Autodesk.Civil;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.Roaming;
 
 using Intersections.Model.ExtendedData;
 using Intersections.Model.Settings;

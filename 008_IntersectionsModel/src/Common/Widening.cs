@@ -4,10 +4,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using Intersections.Model.Exceptions;
 using Intersections.Model.Settings;
-using Intersections.Model.Tests;
-using Intersections.Model.Views;
 using System;
 using AutoCAD.Extensions.DatabaseServices;
 

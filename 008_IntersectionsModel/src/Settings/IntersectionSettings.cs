@@ -1,4 +1,3 @@
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
@@ -15,7 +14,6 @@ using System.Windows;
 using Alignment = Autodesk.Civil.DatabaseServices.Alignment;
 using ObjectId = Autodesk.AutoCAD.DatabaseServices.ObjectId;
 using Surface = Autodesk.Civil.DatabaseServices.Surface;
-using UserCoordinateSystem = Autodesk.Civil.DatabaseServices.UserCoordinateSystem;
 
 namespace Intersections.Model.Settings
 {

@@ -1,0 +1,51 @@
+// Stand-in for Matrix3d.PlaneToWorld, Matrix3d.CoordinateSystem3d and CircularArc3d.IntersectWith
+// (Autodesk.AutoCAD.Geometry), with real math.
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.AutoCAD.Geometry
+{
+    public struct CoordinateSystem3d
+    {
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
+        {
+            Origin = origin; Xaxis = xAxis; Yaxis = yAxis; Zaxis = xAxis.CrossProduct(yAxis).GetNormal();
+        }
+        public Point3d Origin { get; }
+        public Vector3d Xaxis { get; }
+        public Vector3d Yaxis { get; }
+        public Vector3d Zaxis { get; }
+    }
+
+    public partial struct Matrix3d
+    {
+        /// <summary>The frame the matrix maps the world axes to.</summary>
+        public CoordinateSystem3d CoordinateSystem3d =>
+            new CoordinateSystem3d(Apply(Point3d.Origin), Apply(Vector3d.XAxis), Apply(Vector3d.YAxis));
+
+        /// <summary>From the plane's own coordinates (x, y in the plane, z along its normal) to the world.</summary>
+        public static Matrix3d PlaneToWorld(Plane plane)
+        {
+            var z = plane.Normal;
+            var x = z.GetPerpendicularVector();
+            var y = z.CrossProduct(x);
+            var o = plane.PointOnPlane;
+            return new Matrix3d(new[] { x.X, y.X, z.X, o.X, x.Y, y.Y, z.Y, o.Y, x.Z, y.Z, z.Z, o.Z, 0, 0, 0, 1.0 });
+        }
+    }
+
+    public class CircularArc3d
+    {
+        public CircularArc3d(Point3d center, Vector3d normal, double radius) { Center = center; Normal = normal; Radius = radius; }
+        public Point3d Center { get; }
+        public Vector3d Normal { get; }
+        public double Radius { get; }
+
+        /// <summary>The points where the two circles meet, in plan; null where they do not.</summary>
+        public Point3d[] IntersectWith(CircularArc3d other)
+        {
+            var points = CurvePiece.Cut(new[] { CurvePiece.Arc(Center.Convert2d(), Radius, 0, 2 * Math.PI) },
+                new[] { CurvePiece.Arc(other.Center.Convert2d(), other.Radius, 0, 2 * Math.PI) });
+            return points.Count == 0 ? null : points.Select(p => new Point3d(p.X, p.Y, Center.Z)).ToArray();
+        }
+    }
+}
