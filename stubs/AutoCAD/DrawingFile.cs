@@ -75,6 +75,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 obj.IsNewObject = false;
                 obj.IsWriteEnabled = false;
             }
+            if (root["namedObjects"] is JsonObject named)
+                db.NamedObjectsDictionaryId.Target.ReadData(named);
         }
 
         public static void Write(Database db, string fileName)
@@ -92,6 +94,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var obj in db.AllObjects.Where(o => !o.IsErased && !builtIn.Contains(o.Handle.Value) && o is not LayerTableRecord).OrderBy(o => o.Handle.Value))
                 objects.Add(Describe(obj));
             root["objects"] = objects;
+            var namedObjects = new JsonObject();
+            db.NamedObjectsDictionaryId.Target.WriteData(namedObjects);
+            root["namedObjects"] = namedObjects;
             File.WriteAllText(fileName, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
         }
 
