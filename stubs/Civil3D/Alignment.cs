@@ -149,7 +149,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal AlignmentEntityCollection(IList<AlignmentEntity> list) : base(list) { }
     }
 
-    public partial class Alignment : Entity
+    public partial class Alignment : Curve
     {
         private JsonArray entityData = new JsonArray();
         private Point2d start;
@@ -237,7 +237,7 @@ namespace Autodesk.Civil.DatabaseServices
             if (Parent != null)
             {
                 var (p, h) = Parent.Locate(station);
-                return (p + new Vector2d(Math.Sin(h), -Math.Cos(h)) * parentOffset, h);
+                return (p + new Vector2d(Math.Sin(h), -Math.Cos(h)) * OffsetAt(station), h);
             }
             var s = Chain.FirstOrDefault(c => station <= c.End + 1e-9) ?? Chain[^1];
             double t = Math.Clamp(station - s.Start, 0, s.Length);
@@ -336,6 +336,7 @@ namespace Autodesk.Civil.DatabaseServices
                 parentOffset = (double)data["offset"]; parentFrom = (double)data["from"]; parentTo = (double)data["to"];
             }
             ReadSuperelevation(data);
+            ReadOffsets(data);
             segments = null;
         }
 
@@ -357,6 +358,7 @@ namespace Autodesk.Civil.DatabaseServices
                 data["entities"] = entityData.DeepClone();
             }
             WriteSuperelevation(data);
+            WriteOffsets(data);
         }
     }
 }

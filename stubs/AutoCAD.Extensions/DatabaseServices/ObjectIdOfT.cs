@@ -16,6 +16,11 @@ namespace AutoCAD.Extensions.DatabaseServices
         public override int GetHashCode() => OId.GetHashCode();
         public static bool operator ==(ObjectId<T> a, ObjectId<T> b) => a.Equals(b);
         public static bool operator !=(ObjectId<T> a, ObjectId<T> b) => !a.Equals(b);
+        // Against a plain id (as intersections compare them), without an ambiguity between the two conversions.
+        public static bool operator ==(ObjectId a, ObjectId<T> b) => a == b.OId;
+        public static bool operator !=(ObjectId a, ObjectId<T> b) => a != b.OId;
+        public static bool operator ==(ObjectId<T> a, ObjectId b) => a.OId == b;
+        public static bool operator !=(ObjectId<T> a, ObjectId b) => a.OId != b;
         public override string ToString() => OId.ToString();
     }
 

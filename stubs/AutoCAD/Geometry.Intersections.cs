@@ -1,5 +1,5 @@
-// Stand-in for Matrix3d.PlaneToWorld, Matrix3d.CoordinateSystem3d and CircularArc3d.IntersectWith
-// (Autodesk.AutoCAD.Geometry), with real math.
+// Stand-in for the geometry members intersections call (Autodesk.AutoCAD.Geometry): Point3d.DistanceTo,
+// Vector3d.MultiplyBy, Matrix3d.PlaneToWorld and CoordinateSystem3d, CircularArc3d.IntersectWith.
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.Geometry
@@ -14,6 +14,16 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector3d Xaxis { get; }
         public Vector3d Yaxis { get; }
         public Vector3d Zaxis { get; }
+    }
+
+    public partial struct Point3d
+    {
+        public double DistanceTo(Point3d point) => GetDistanceTo(point);
+    }
+
+    public partial struct Vector3d
+    {
+        public Vector3d MultiplyBy(double value) => this * value;
     }
 
     public partial struct Matrix3d
