@@ -25,6 +25,7 @@ namespace AcadHost
             ["SAVEAS"] = (doc, arg) => Save(doc, arg ?? HostCommandLine.ReadLine()),
             ["LIST"] = (doc, arg) => List(doc),
             ["QUIT"] = (doc, arg) => quit = true,
+            ["RIBBON"] = (doc, arg) => RibbonCommand.Run(doc, arg),
             ["EXTRAPOLATESURFACE"] = (doc, arg) => doc.Editor.WriteMessage("\nEXTRAPOLATESURFACE: the surface was extrapolated.\n"),
         };
 
