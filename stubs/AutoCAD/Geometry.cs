@@ -57,8 +57,8 @@ namespace Autodesk.AutoCAD.Geometry
         public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Point3d operator *(Matrix3d m, Point3d p) => m.Apply(p);
-        public static bool operator ==(Point3d a, Point3d b) => a.Equals(b);
-        public static bool operator !=(Point3d a, Point3d b) => !a.Equals(b);
+        public static bool operator ==(Point3d a, Point3d b) => a.IsEqualTo(b);
+        public static bool operator !=(Point3d a, Point3d b) => !a.IsEqualTo(b);
         public bool Equals(Point3d o) => X == o.X && Y == o.Y && Z == o.Z;
         public override bool Equals(object o) => o is Point3d p && Equals(p);
         public override int GetHashCode() => HashCode.Combine(X, Y, Z);
