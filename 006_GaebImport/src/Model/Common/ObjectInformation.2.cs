@@ -1,4 +1,3 @@
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.ApplicationServices;
@@ -16,15 +15,8 @@ namespace GaebImport.Model.Common
     /// Base for the per-type report wrappers; the active Civil document is captured at
     /// construction.
     /// </summary>
-    public abstract class ObjectInformation
+    public abstract partial class ObjectInformation
     {
-        protected CivilDocument Doc { get; }
-        protected DBObject Object { get; }
-        public ObjectInformation(DBObject _Object)
-        {
-            Object = _Object;
-            Doc = CivilApplication.ActiveDocument;
-        }
 
         /// <summary>
         /// The dispatch uses the exact runtime type name, so a subclass or any other type falls
@@ -70,15 +62,5 @@ namespace GaebImport.Model.Common
             return new UndefinedObject(Object);
 
         }
-
-        public abstract Point3d GetLocation();
-        public abstract string GetGaebType();
-        public abstract string GetName();
-        public abstract string GetMeasurements();
-        public abstract double GetValue();
-        
-        public abstract string GetReportType();
-
-        public abstract List<GeometryInformation> GetGeometryContent(Transaction ta, string type = "", string unit = "" , double elevation = double.NaN);
     }
 }

@@ -27,11 +27,6 @@ public abstract partial class ObjectInformation
     /// </summary>
     public CivilDocument Doc { get; }
 
-    /// <summary>
-    /// Gets the value of InDocView
-    /// </summary>
-    public DocumentView InDocView { get; }
-
     #endregion Properties
 
     #region Constructor
@@ -45,8 +40,6 @@ public abstract partial class ObjectInformation
         // Always binds to the active document, not necessarily the database that owns _Object.
         Doc = CivilDocument.GetCivilDocument(Application.DocumentManager.MdiActiveDocument.Database);
         Object = _Object;
-        // The view is used for unit conversion, for example in CogoPointObject.
-        InDocView = new DocumentView(Doc);
     }
 
     #endregion Constructor
@@ -74,7 +67,7 @@ public abstract partial class ObjectInformation
     /// <summary>
     /// Gets the geometry content of the object of every entity where you can find name, type and Device of Reference.
     /// </summary>
-    public abstract List<GeometryInformation> GetGeometryContent(Transaction ta, string Type, string Unit, double elevation);
+    public abstract List<GeometryInformation> GetGeometryContent(Transaction ta, string Type = "", string Unit = "", double elevation = double.NaN);
 
     /// <summary>
     /// Gets the value of the object.

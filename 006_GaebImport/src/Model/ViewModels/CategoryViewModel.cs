@@ -14,7 +14,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Civil.DatabaseServices;
 using GaebImport.Model.Common;
-using GaebImport.Extensions;
 
 namespace GaebImport.Model.ViewModels
 {

@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using System.Collections.Generic;
 using GaebImport.Model.Common;
-using GaebImport.Extensions;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DynamicDimensions;
 using Autodesk.AutoCAD.Geometry;

@@ -2,9 +2,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using System.Collections.Generic;
 using GaebImport.Model.Common;
-using GaebImport.Extensions;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Internal;
 using System;
 using Autodesk.Civil.ApplicationServices;
 
