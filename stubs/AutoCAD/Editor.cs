@@ -220,7 +220,7 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public void WriteMessage(string message) => HostCommandLine.Write(message);
         public void WriteMessage(string message, params object[] parameter) => HostCommandLine.Write(string.Format(message, parameter));
-        public void Regen() { }
+        public void Regen() => GraphicsInterface.WorldDraw.Regen(document);
         public void UpdateScreen() { }
         public void SetImpliedSelection(ObjectId[] ids) { }
         public PromptSelectionResult SelectImplied() => new PromptSelectionResult(PromptStatus.Error, null);

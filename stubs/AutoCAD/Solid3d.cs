@@ -82,7 +82,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public struct SubentityId { }
 
-    public class Solid3d : Entity
+    public partial class Solid3d : Entity
     {
         internal TriangleMesh Mesh { get; } = new TriangleMesh();
 

@@ -295,7 +295,7 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectIdCollection GetProfileIds() => Owned<Profile>(p => p.AlignmentId);
         public ObjectIdCollection GetProfileViewIds() => Owned<ProfileView>(v => v.AlignmentId);
 
-        internal ObjectIdCollection Owned<T>(Func<T, ObjectId> alignmentOf) where T : DBObject =>
+        internal ObjectIdCollection Owned<T>(Func<T, ObjectId> alignmentOf) where T : Autodesk.AutoCAD.DatabaseServices.DBObject =>
             new ObjectIdCollection(Database.AllObjects.OfType<T>().Where(o => !o.IsErased && alignmentOf(o) == ObjectId).OrderBy(o => o.Handle.Value).Select(o => o.ObjectId));
 
         /// <summary>A new alignment that follows the parent between two stations at an offset.</summary>

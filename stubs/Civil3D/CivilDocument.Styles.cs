@@ -20,7 +20,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public LabelStylesRoot LabelStyles => new LabelStylesRoot(database);
     }
 
-    public class LabelStylesRoot
+    public partial class LabelStylesRoot
     {
         private readonly Database database;
         internal LabelStylesRoot(Database database) { this.database = database; }

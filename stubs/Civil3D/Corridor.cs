@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public class CalculatedPoint
+    public partial class CalculatedPoint
     {
         /// <summary>X is the station, Y the offset (positive to the right), Z the elevation.</summary>
         public Point3d StationOffsetElevationToBaseline { get; internal set; }
@@ -16,14 +16,14 @@ namespace Autodesk.Civil.DatabaseServices
 
     public class CalculatedPointCollection : List<CalculatedPoint> { }
 
-    public class CalculatedLink
+    public partial class CalculatedLink
     {
         public CalculatedPointCollection CalculatedPoints { get; } = new CalculatedPointCollection();
     }
 
     public class CalculatedLinkCollection : List<CalculatedLink> { }
 
-    public class AppliedAssembly
+    public partial class AppliedAssembly
     {
         internal List<(string Code, CalculatedLink Link)> Links { get; } = new List<(string, CalculatedLink)>();
         public CalculatedLinkCollection GetLinksByCode(string code)
@@ -34,7 +34,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public class Baseline
+    public partial class Baseline
     {
         internal Corridor Corridor;
         internal JsonObject Data;

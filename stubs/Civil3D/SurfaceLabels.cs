@@ -21,7 +21,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     }
 
     /// <summary>A label style; the drawing file names the collection it belongs to (e.g. SpotElevationLabelStyles).</summary>
-    public class LabelStyle : StyleBase
+    public partial class LabelStyle : StyleBase
     {
         internal string Collection { get; set; } = string.Empty;
         protected internal override void ReadData(JsonObject data) { base.ReadData(data); Collection = (string)data["collection"] ?? string.Empty; }
@@ -29,7 +29,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     }
 
     /// <summary>The ids of the drawing's label styles of one collection, in handle order.</summary>
-    public class LabelStyleCollection : IEnumerable<ObjectId>
+    public partial class LabelStyleCollection : IEnumerable<ObjectId>
     {
         private readonly Database database;
         private readonly string name;

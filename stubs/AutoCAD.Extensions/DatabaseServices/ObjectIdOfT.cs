@@ -4,7 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace AutoCAD.Extensions.DatabaseServices
 {
-    public struct ObjectId<T> : IEquatable<ObjectId<T>> where T : DBObject
+    public partial struct ObjectId<T> : IEquatable<ObjectId<T>> where T : DBObject
     {
         public ObjectId(ObjectId id) { OId = id; }
         public ObjectId OId { get; }
@@ -19,7 +19,7 @@ namespace AutoCAD.Extensions.DatabaseServices
         public override string ToString() => OId.ToString();
     }
 
-    public static class DatabaseExtensions
+    public static partial class DatabaseExtensions
     {
         /// <summary>The ids of the live objects of type T (or derived) in the database, in handle order.</summary>
         public static List<ObjectId<T>> GetAllObjectIdsOfType<T>(this Database db) where T : DBObject =>

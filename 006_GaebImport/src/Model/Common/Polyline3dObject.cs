@@ -1,4 +1,5 @@
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using Autodesk.AutoCAD.Geometry;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;

@@ -77,21 +77,21 @@ public class _3dFace : ObjectInformation
         List<SegmentInformation> Segments = new List<SegmentInformation>();
         // Unlike the other classes, none of these five lookups is null-checked, so a vertex
         // without a survey point at its location throws below.
-        CogoPoint StartPoint = Doc.ContainsCogoPtWithLoc(ent.Vertices(0));
-        CogoPoint point2 = Doc.ContainsCogoPtWithLoc(ent.Vertices(1));
-        CogoPoint point3 = Doc.ContainsCogoPtWithLoc(ent.Vertices(2));
-        CogoPoint point4 = Doc.ContainsCogoPtWithLoc(ent.Vertices(3));
+        CogoPoint StartPoint = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(0));
+        CogoPoint point2 = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(1));
+        CogoPoint point3 = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(2));
+        CogoPoint point4 = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(3));
         CogoPoint EndPoint = Doc.ContainsCogoPtWithLoc(ent.EndPoint);
 
         // The first vertex takes the caller's elevation, while the others take the matching survey
         // point's Z; all of them are negated.
-        Segments.Add(new(ent.Vertices(0), StartPoint.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, elevation * -1));
-        Segments.Add(new(ent.Vertices(1), point2.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point2.Location.Z * -1));
-        Segments.Add(new(ent.Vertices(2), point3.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point3.Location.Z * -1));
-        Segments.Add(new(ent.Vertices(3), point4.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point4.Location.Z * -1));
+        Segments.Add(new(ent.GetPoint3dAt(0), StartPoint.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, elevation * -1));
+        Segments.Add(new(ent.GetPoint3dAt(1), point2.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point2.Location.Z * -1));
+        Segments.Add(new(ent.GetPoint3dAt(2), point3.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point3.Location.Z * -1));
+        Segments.Add(new(ent.GetPoint3dAt(3), point4.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point4.Location.Z * -1));
         Segments.Add(new(ent.EndPoint, EndPoint.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, EndPoint.Location.Z * -1));
         // The area is appended as a trailing segment after the five point segments.
-        Segments.Add(new(ent.Area));
+        Segments.Add(new(string.Empty, string.Empty, ent.Area));
         GeometryInformation GeoInfo = new GeometryInformation(Segments);
         GeometryInformationList.Add(GeoInfo);
         return GeometryInformationList;

@@ -1,6 +1,7 @@
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using Autodesk.Aec.PropertyData.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using GaebImport.Model.ViewModels;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using GaebImport.Model.Common;
-using Autodesk.Civil.DataShortcuts;
 using Autodesk.AutoCAD.EditorInput;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.DatabaseServices;

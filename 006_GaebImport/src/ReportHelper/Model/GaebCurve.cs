@@ -1,8 +1,8 @@
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using System.Collections.Generic;
 using GaebImport.Model.Common;
 using Autodesk.Civil.DatabaseServices;
-using Autodesk.Civil.DynamicDimensions;
 using Autodesk.AutoCAD.Geometry;
 
 namespace GaebImport.ReportHelper.Model

@@ -1,4 +1,5 @@
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using Autodesk.Civil.DatabaseServices;
 using System.Collections.Generic;
 using GaebImport.Model.Common;
