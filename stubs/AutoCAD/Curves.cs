@@ -176,17 +176,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    /// <summary>A counter-clockwise arc from StartAngle to EndAngle.</summary>
+    /// <summary>An arc from StartAngle to EndAngle, counter-clockwise about its normal (+Z, or -Z with the angles measured from -X).</summary>
     public class Arc : Curve
     {
         public Arc() { }
         public Arc(Point3d center, double radius, double startAngle, double endAngle) { Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle; }
-        public Arc(Point3d center, Vector3d normal, double radius, double startAngle, double endAngle) : this(center, radius, startAngle, endAngle) { }
+        public Arc(Point3d center, Vector3d normal, double radius, double startAngle, double endAngle) : this(center, radius, startAngle, endAngle) { Normal = normal.Z < 0 ? -Vector3d.ZAxis : Vector3d.ZAxis; }
         public Point3d Center { get; set; }
         public double Radius { get; set; }
         public double StartAngle { get; set; }
         public double EndAngle { get; set; }
-        public Vector3d Normal => Vector3d.ZAxis;
+        public Vector3d Normal { get; private set; } = Vector3d.ZAxis;
         public double TotalAngle { get { double a = EndAngle - StartAngle; while (a <= 0) a += 2 * Math.PI; while (a > 2 * Math.PI) a -= 2 * Math.PI; return a; } }
         public double Length => TotalAngle * Radius;
         public override double Area => 0.5 * Radius * Radius * (TotalAngle - Math.Sin(TotalAngle));
@@ -194,12 +194,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override Point3d EndPoint { get => GetPointAtParameter(EndParam); set { } }
         public override double StartParam => StartAngle;
         public override double EndParam => StartAngle + TotalAngle;
-        public override Point3d GetPointAtParameter(double a) => new Point3d(Center.X + Radius * Math.Cos(a), Center.Y + Radius * Math.Sin(a), Center.Z);
+        public override Point3d GetPointAtParameter(double a) => new Point3d(Center.X + Radius * Math.Cos(a) * Normal.Z, Center.Y + Radius * Math.Sin(a), Center.Z);
         public override double GetDistanceAtParameter(double param) => (param - StartParam) * Radius;
         public override double GetParameterAtDistance(double dist) => StartParam + dist / Radius;
         protected override double GetClosestParameter(Point3d p)
         {
-            double a = Math.Atan2(p.Y - Center.Y, p.X - Center.X);
+            double a = Math.Atan2(p.Y - Center.Y, (p.X - Center.X) * Normal.Z);
             while (a < StartParam) a += 2 * Math.PI;
             while (a > StartParam + 2 * Math.PI) a -= 2 * Math.PI;
             if (a <= EndParam) return a;
@@ -211,8 +211,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var e = EndPoint.TransformBy(m);
             Center = Center.TransformBy(m);
             Radius = Center.GetDistanceTo(s);
-            StartAngle = Math.Atan2(s.Y - Center.Y, s.X - Center.X);
-            EndAngle = Math.Atan2(e.Y - Center.Y, e.X - Center.X);
+            StartAngle = Math.Atan2(s.Y - Center.Y, (s.X - Center.X) * Normal.Z);
+            EndAngle = Math.Atan2(e.Y - Center.Y, (e.X - Center.X) * Normal.Z);
         }
         protected internal override void ReadData(JsonObject data)
         {
@@ -221,6 +221,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Radius = (double)data["radius"];
             StartAngle = (double)data["startAngle"];
             EndAngle = (double)data["endAngle"];
+            Normal = (double?)data["normalZ"] < 0 ? -Vector3d.ZAxis : Vector3d.ZAxis;
         }
         protected internal override void WriteData(JsonObject data)
         {
@@ -229,6 +230,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             data["radius"] = Radius;
             data["startAngle"] = StartAngle;
             data["endAngle"] = EndAngle;
+            if (Normal.Z < 0) data["normalZ"] = -1.0;
         }
     }
 

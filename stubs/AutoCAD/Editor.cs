@@ -222,8 +222,11 @@ namespace Autodesk.AutoCAD.EditorInput
         public void WriteMessage(string message, params object[] parameter) => HostCommandLine.Write(string.Format(message, parameter));
         public void Regen() { }
         public void UpdateScreen() { }
-        public void SetImpliedSelection(ObjectId[] ids) { }
-        public PromptSelectionResult SelectImplied() => new PromptSelectionResult(PromptStatus.Error, null);
+        // The implied (pickfirst) selection: the objects last set as selected, still in the drawing.
+        private ObjectId[] implied = new ObjectId[0];
+        public void SetImpliedSelection(ObjectId[] ids) => implied = ids ?? new ObjectId[0];
+        public PromptSelectionResult SelectImplied() => implied.Any(id => !id.IsErased)
+            ? new PromptSelectionResult(PromptStatus.OK, new SelectionSet(implied.Where(id => !id.IsErased))) : new PromptSelectionResult(PromptStatus.Error, null);
 
         /// <summary>Runs each argument as an entry on the command line, the first one being a command.</summary>
         public void Command(params object[] parameter)

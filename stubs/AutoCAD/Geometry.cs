@@ -34,7 +34,7 @@ namespace Autodesk.AutoCAD.Geometry
         public override string ToString() => FormattableString.Invariant($"({X},{Y})");
     }
 
-    public struct Point3d : IEquatable<Point3d>
+    public partial struct Point3d : IEquatable<Point3d>
     {
         public double X { get; }
         public double Y { get; }
@@ -95,7 +95,7 @@ namespace Autodesk.AutoCAD.Geometry
         public override string ToString() => FormattableString.Invariant($"({X},{Y})");
     }
 
-    public struct Vector3d : IEquatable<Vector3d>
+    public partial struct Vector3d : IEquatable<Vector3d>
     {
         public double X { get; }
         public double Y { get; }

@@ -45,8 +45,8 @@ public class LaPart: Parcel
         ZEITPUNKTDERENTSTEHUNG = Layers.ReadProperty(featureReader, Layers.GetPropertyName(AllProperties, nameof(ZEITPUNKTDERENTSTEHUNG)));
         Erwerbsart = Layers.ReadProperty(featureReader, Layers.GetPropertyName(AllProperties, nameof(Erwerbsart)));
         FeatId = Layers.ReadProperty(featureReader, Layers.GetPropertyName(AllProperties, nameof(FeatId)));
-        // If the column value is empty, First() throws; only a null falls back to "?".
-        Erwerbszweck = Layers.ReadProperty(featureReader, Layers.GetPropertyName(AllProperties, nameof(Erwerbszweck)))?.First().ToString().Substring(0,1)??"?";
+        // An empty or missing value falls back to "?".
+        Erwerbszweck = Layers.ReadProperty(featureReader, Layers.GetPropertyName(AllProperties, nameof(Erwerbszweck))) is { Length: > 0 } zweck ? zweck.Substring(0,1) : "?";
         GE_Teilflaeche = Layers.ReadProperty(featureReader, Layers.GetPropertyName(AllProperties, nameof(GE_Teilflaeche)));
     }
     /// <summary>

@@ -98,11 +98,12 @@ namespace Grunderwerb.Geospatial.Data
 
                 // GetLaParts returns a lazy query, so the Any() call below runs the filter. A part
                 // with a null Erwerbsart throws there, and the empty catch then leaves the flag
-                // false.
+                // false. The ID of a kind is the part number (GE_Teilflaeche) of its first part.
                 TemporarilyCharged = GetLaParts(LandAcquisitionType.TemporarilyCharged, parts);
                 try
                 {
                     HasTemporarilyCharged = TemporarilyCharged.Any();
+                    TemporarilyChargedID = TemporarilyCharged.Select(p => p.GE_Teilflaeche).FirstOrDefault() ?? "";
                 }
                 catch
                 {
@@ -111,6 +112,7 @@ namespace Grunderwerb.Geospatial.Data
                 try
                 {
                     HasPermanentlyCharged = PermanentlyCharged.Any();
+                    PermanentlyChargedID = PermanentlyCharged.Select(p => p.GE_Teilflaeche).FirstOrDefault() ?? "";
                 }
                 catch
                 {
@@ -121,6 +123,7 @@ namespace Grunderwerb.Geospatial.Data
                 try
                 {
                     HasToBeAcquired = ToBeAcquired.Any();
+                    ToBeAcuriqedID = ToBeAcquired.Select(p => p.GE_Teilflaeche).FirstOrDefault() ?? "";
                 }
                 catch
                 {

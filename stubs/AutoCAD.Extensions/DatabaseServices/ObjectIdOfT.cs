@@ -4,7 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace AutoCAD.Extensions.DatabaseServices
 {
-    public struct ObjectId<T> : IEquatable<ObjectId<T>> where T : DBObject
+    public partial struct ObjectId<T> : IEquatable<ObjectId<T>> where T : DBObject
     {
         public ObjectId(ObjectId id) { OId = id; }
         public ObjectId OId { get; }
