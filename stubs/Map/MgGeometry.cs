@@ -157,6 +157,12 @@ namespace OSGeo.MapGuide
         public MgCoordinate GetStartCoordinate() => StartCoordinate;
         public MgCoordinate GetEndCoordinate() => EndCoordinate;
         internal abstract IEnumerable<MgCoordinate> Densified();
+        /// <summary>The segment's share of the ring's signed area: the shoelace terms of its points, and for an arc the circular segment beside its chord.</summary>
+        internal virtual double SignedArea()
+        {
+            var points = Densified().Append(EndCoordinate).ToList();
+            return Enumerable.Range(0, points.Count - 1).Sum(i => points[i].X * points[i + 1].Y - points[i + 1].X * points[i].Y) / 2;
+        }
     }
 
     public partial class MgLinearSegment : MgCurveSegment
@@ -172,6 +178,14 @@ namespace OSGeo.MapGuide
     {
         internal MgArcSegment(MgCoordinate start, MgCoordinate control, MgCoordinate end) { StartCoordinate = start; ControlCoordinate = control; EndCoordinate = end; }
         public MgCoordinate ControlCoordinate { get; }
+        private double radius, sweep;
+
+        internal override double SignedArea()
+        {
+            Densified();
+            return (StartCoordinate.X * EndCoordinate.Y - EndCoordinate.X * StartCoordinate.Y) / 2
+                + Math.Sign(sweep) * radius * radius / 2 * (Math.Abs(sweep) - Math.Sin(Math.Abs(sweep)));
+        }
 
         /// <summary>The arc's points every degree or less, from the start, without the end.</summary>
         internal override IEnumerable<MgCoordinate> Densified()
@@ -185,7 +199,8 @@ namespace OSGeo.MapGuide
             double a0 = Math.Atan2(ay - uy, ax - ux), a1 = Math.Atan2(by - uy, bx - ux), a2 = Math.Atan2(cy - uy, cx - ux);
             double Ccw(double from, double to) { double s = to - from; while (s < 0) s += 2 * Math.PI; return s; }
             // Counter-clockwise when the control point lies on the counter-clockwise way from start to end.
-            double sweep = Ccw(a0, a1) <= Ccw(a0, a2) ? Ccw(a0, a2) : Ccw(a0, a2) - 2 * Math.PI;
+            radius = r;
+            sweep = Ccw(a0, a1) <= Ccw(a0, a2) ? Ccw(a0, a2) : Ccw(a0, a2) - 2 * Math.PI;
             int n = Math.Max(2, (int)Math.Ceiling(Math.Abs(sweep) / (Math.PI / 180)));
             return Enumerable.Range(0, n).Select(i => new MgCoordinate(ux + r * Math.Cos(a0 + sweep * i / n), uy + r * Math.Sin(a0 + sweep * i / n)));
         }
@@ -198,6 +213,7 @@ namespace OSGeo.MapGuide
         public int Count => segments.Count;
         public MgCurveSegment GetSegment(int index) => segments[index];
         internal IList<MgCoordinate> Densified() => segments.SelectMany(s => s.Densified()).ToList();
+        internal double SignedArea() => segments.Sum(s => s.SignedArea());
     }
 
     public partial class MgCurvePolygon : MgGeometry
@@ -206,6 +222,8 @@ namespace OSGeo.MapGuide
         internal MgCurvePolygon(IList<MgCurveRing> rings) { this.rings = rings; }
         public override int GeometryType => MgGeometryType.CurvePolygon;
         public MgCurveRing ExteriorRing => rings[0];
+        /// <summary>Exact, the arcs included.</summary>
+        public override double Area => Math.Abs(rings[0].SignedArea()) - rings.Skip(1).Sum(r => Math.Abs(r.SignedArea()));
         internal override IEnumerable<IList<MgCoordinate>> Rings() => rings.Select(r => r.Densified());
 
         /// <summary>Linear runs of points become linear segments; an arc item joins its neighbours by an arc.</summary>
