@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's CircularArc3d (Autodesk.AutoCAD.Geometry): the arc in the XY plane through three
-// points. Its normal points so that the arc runs counter-clockwise about it from the first point (+Z or
+// points (centre, normal and radius are declared beside IntersectWith). Its normal points so that the arc runs counter-clockwise about it from the first point (+Z or
 // -Z); the reference vector points from the centre to the first point, StartAngle is 0 and EndAngle the
 // swept angle.
 namespace Autodesk.AutoCAD.Geometry
@@ -22,9 +22,6 @@ namespace Autodesk.AutoCAD.Geometry
             EndAngle = Angle(endPoint);
         }
 
-        public Point3d Center { get; }
-        public Vector3d Normal { get; }
-        public double Radius { get; }
         public Vector3d ReferenceVector { get; }
         public double StartAngle { get; }
         public double EndAngle { get; }
