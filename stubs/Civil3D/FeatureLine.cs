@@ -1,67 +1,61 @@
-// Stand-in for Civil 3D's feature lines (Autodesk.Civil.DatabaseServices.FeatureLine): a 3D chain of
-// elevation points; lengths and points along it are taken in 3D.
+// Stand-in for Civil 3D feature lines (Autodesk.Civil.DatabaseServices.FeatureLine): a named 3D line of
+// points joined by straight or arc segments (bulges), made from a polyline, with elevations that can be
+// taken from a surface.
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-
-namespace Autodesk.Civil
-{
-    public enum FeatureLinePointType { PIPoint = 1, ElevationPoint = 2, AllPoints = 3 }
-}
+using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.Civil.DatabaseServices
 {
     public partial class FeatureLine : Entity
     {
-        private readonly List<Point3d> points = new List<Point3d>();
-        public bool Closed => points.Count > 2 && points[0].IsEqualTo(points[^1]);
+        private readonly List<(Point3d Point, double Bulge)> points = new List<(Point3d, double)>();
 
-        private IEnumerable<(Point3d A, Point3d B)> Segments => points.Zip(points.Skip(1));
+        public string Name { get; set; } = string.Empty;
 
-        public double Length3D => Segments.Sum(s => s.A.GetDistanceTo(s.B));
-
-        public Point3d GetPointAtDist(double distance)
+        /// <summary>A feature line of the polyline's points, arcs and elevation, on its layer, in the polyline's space.</summary>
+        public static ObjectId Create(string featureLineName, ObjectId entityId)
         {
-            double d = 0;
-            foreach (var (a, b) in Segments)
-            {
-                double l = a.GetDistanceTo(b);
-                if (distance <= d + l) return l == 0 ? a : a + (b - a) * ((distance - d) / l);
-                d += l;
-            }
-            return points.LastOrDefault();
+            var polyline = entityId.Target as Polyline
+                ?? throw new Autodesk.AutoCAD.Runtime.Exception(ErrorStatus.InvalidInput, "A feature line is made from a polyline.");
+            var line = new FeatureLine { Name = featureLineName, Layer = polyline.Layer };
+            for (int i = 0; i < polyline.NumberOfVertices; i++)
+                line.points.Add((polyline.GetPoint3dAt(i), polyline.GetBulgeAt(i)));
+            var db = polyline.Database;
+            var id = db.AddObject(line, polyline.OwnerId);
+            db.TransactionManager.TopTransaction?.AddNewlyCreatedDBObject(line, true);
+            return id;
         }
 
-        /// <summary>All points of the line are its PI and elevation points here.</summary>
-        public Point3dCollection GetPoints(FeatureLinePointType type) => new Point3dCollection(points);
-
-        /// <summary>The line's plan form: a polyline through its points at the first point's elevation (not in the database).</summary>
-        public Curve BaseCurve
+        /// <summary>Each point takes the surface's elevation there.</summary>
+        public void AssignElevationsFromSurface(ObjectId surfaceId, bool addIntermediateGradeBreaks)
         {
-            get
+            var surface = (TinSurface)surfaceId.Target;
+            Database?.TransactionManager.TopTransaction?.Snapshot(this);
+            for (int i = 0; i < points.Count; i++)
             {
-                var polyline = new Polyline { Elevation = points.FirstOrDefault().Z, Layer = Layer };
-                var open = Closed ? points.Take(points.Count - 1).ToList() : points;
-                for (int i = 0; i < open.Count; i++) polyline.AddVertexAt(i, new Point2d(open[i].X, open[i].Y), 0, 0, 0);
-                polyline.Closed = Closed;
-                return polyline;
+                var p = points[i].Point;
+                points[i] = (new Point3d(p.X, p.Y, surface.FindElevationAtXY(p.X, p.Y)), points[i].Bulge);
             }
         }
 
-        protected override IEnumerable<Point3d> ExtentPoints() => points;
+        protected override IEnumerable<Point3d> ExtentPoints() => points.Select(p => p.Point);
 
         protected internal override void ReadData(JsonObject data)
         {
             base.ReadData(data);
+            Name = (string)data["name"] ?? string.Empty;
             points.Clear();
             foreach (JsonArray p in data["points"] as JsonArray ?? new JsonArray())
-                points.Add(p.ToPoint3d());
+                points.Add((new Point3d((double)p[0], (double)p[1], (double)p[2]), p.Count > 3 ? (double)p[3] : 0));
         }
 
         protected internal override void WriteData(JsonObject data)
         {
             base.WriteData(data);
-            data["points"] = new JsonArray(points.Select(p => (JsonNode)p.ToJson()).ToArray());
+            data["name"] = Name;
+            data["points"] = new JsonArray(points.Select(p => (JsonNode)new JsonArray(p.Point.X, p.Point.Y, p.Point.Z, p.Bulge)).ToArray());
         }
     }
 }

@@ -1,15 +1,9 @@
-// Stand-in for the helper library's typed object access: the object of an ObjectId<T>, the ids of the
-// objects of a runtime class, and the layer of an object by its id.
+// Stand-in for the helper library's ids of the objects of a runtime class and the layer of an object by its id.
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 
 namespace AutoCAD.Extensions.DatabaseServices
 {
-    public partial struct ObjectId<T>
-    {
-        public T GetObject(OpenMode mode) => (T)OId.GetObject(mode);
-    }
-
     public static partial class DatabaseExtensions
     {
         /// <summary>The ids of the live objects whose class is the given one or derives from it, in handle order.</summary>
