@@ -1,5 +1,5 @@
 // Stand-in for Solid3d.MassProperties: volume and centroid of the closed triangle mesh (sums of the
-// signed tetrahedra from the origin to each face).
+// signed tetrahedra from a corner to each face).
 using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.AutoCAD.DatabaseServices
@@ -17,8 +17,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
             get
             {
                 double volume = 0, x = 0, y = 0, z = 0;
-                foreach (var t in Mesh.Triangles)
+                // Taken from the first corner, so that far coordinates keep their precision.
+                var o = Mesh.Triangles.Count > 0 ? Mesh.Triangles[0][0] : Point3d.Origin;
+                foreach (var corners in Mesh.Triangles)
                 {
+                    var t = corners.Select(p => Point3d.Origin + (p - o)).ToArray();
                     double v = t[0].GetAsVector().DotProduct(t[1].GetAsVector().CrossProduct(t[2].GetAsVector())) / 6;
                     volume += v;
                     x += v * (t[0].X + t[1].X + t[2].X) / 4;
@@ -28,7 +31,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 return new Solid3dMassProperties
                 {
                     Volume = Math.Abs(volume),
-                    Centroid = volume == 0 ? Point3d.Origin : new Point3d(x / volume, y / volume, z / volume),
+                    Centroid = volume == 0 ? o : o + new Vector3d(x / volume, y / volume, z / volume),
                 };
             }
         }

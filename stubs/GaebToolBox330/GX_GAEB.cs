@@ -38,7 +38,7 @@ namespace GaebToolBox330
         public string gText => string.Join("\n", Paragraphs(Element).Where(p => p.Length > 0));
 
         private static IEnumerable<string> Paragraphs(XElement e) =>
-            e.Elements().Any(c => c.Name.LocalName == "p")
+            e.Descendants().Any(c => c.Name.LocalName == "p")
                 ? e.Elements().SelectMany(c => c.Name.LocalName == "p" ? new[] { Plain(c) } : Paragraphs(c))
                 : new[] { Plain(e) };
 

@@ -977,11 +977,13 @@ namespace GaebImport.Model.Helpers
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "GetAllGaebProjects: Fehler beim Lesen der Geab-Eigenschaften", MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowMessageBox(ex.Message);
             }
 
             return Projects;
         }
+
+        private static void ShowMessageBox(string message) => MessageBox.Show(message, "GetAllGaebProjects: Fehler beim Lesen der Geab-Eigenschaften", MessageBoxButton.OK, MessageBoxImage.Error);
 
     }
 }
