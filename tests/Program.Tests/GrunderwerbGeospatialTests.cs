@@ -56,7 +56,7 @@ namespace Program.Tests
 
             // Four features, one of them a multi-polygon of two pieces.
             Assert.Equal(new[] { "10.1 1", "10.1 2", "10.1 2", "10.1 3", "10.1 4" }, parts.Select(p => p.GE_Teilflaeche));
-            Assert.Equal(new[] { "1", "?", "?", "1", "3" }, parts.Select(p => p.Erwerbszweck));
+            Assert.Equal(new[] { "S", "?", "?", "S", "V" }, parts.Select(p => p.Erwerbszweck));
             Assert.Equal(new[] { 2000.0, 500, 500, 2000, 800 }, parts.Select(p => Math.Round(p.Area, 6)));
             Assert.Equal(new[] { 60.0, 60, 60, 160, 170 }, parts.Select(p => p.Baumeter));
         }
