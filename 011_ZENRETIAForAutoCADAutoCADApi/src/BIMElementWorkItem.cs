@@ -1,7 +1,6 @@
 using ZENRETIA.ForAutoCAD.WebApi.BIMServiceReference;
 using ZENRETIA.ForAutoCAD.WebApi;
 using ZENRETIA.ForAutoCAD.AutoCADApi.BIMElements;
-using static ZENRETIA.ForAutoCAD.WebApi.Extensions;
 
 namespace ZENRETIA.ForAutoCAD.AutoCADApi
 {

@@ -6,7 +6,7 @@ using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace AutoCAD.Extensions.DatabaseServices
 {
-    public static class TransactionHelper
+    public static partial class TransactionHelper
     {
         public static void Wrap(Action<Transaction> action) => Wrap(action, true, false, false);
 
