@@ -5,7 +5,11 @@ namespace ZENRETIA.ForAutoCAD.Mappings.Quantity
       Count = 0,
       Length,
       Area,
-      Volume
+      Volume,
+      // The names 011 uses: an area priced per square metre is the Area quantity; a unit the parts
+      // do not know has no quantity property.
+      SquareArea = Area,
+      Unknown = -1
    }
 
    public class TypeMapping

@@ -37,7 +37,7 @@ namespace ZENRETIA.ForAutoCAD.AutoCADApi
 
                     return new DINSPECFeatureSet
                     {
-                        ElementId = (Guid)typeAndElementId.Value.ElementId,
+                        ElementId = (Guid)typeAndElementId.Value.Item2,
                         FeatureValues = features
                     };
                 }

@@ -1,7 +1,7 @@
 using System.Linq;
 using AutoCAD.Extensions.DatabaseServices;
-using AutoCAD.Extensions.UIExtensions;
 using Autodesk.AutoCAD.ApplicationServices;
+using Core = Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using ZENRETIA.ForAutoCAD.WebApi;

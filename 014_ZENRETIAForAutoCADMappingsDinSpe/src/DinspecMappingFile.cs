@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using System.Runtime.InteropServices;
 using ZENRETIA.ForAutoCAD.Mappings.DinSpec.Properties;
 
 namespace ZENRETIA.ForAutoCAD.Mappings.DinSpec

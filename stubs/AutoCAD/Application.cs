@@ -74,7 +74,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
     }
     public delegate void CommandEventHandler(object sender, CommandEventArgs e);
 
-    public class Document
+    public partial class Document
     {
         internal Document(Database db, string name)
         {

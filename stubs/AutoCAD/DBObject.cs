@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.GraphicsInterface
 {
-    public abstract class Drawable : RXObject
+    public abstract partial class Drawable : RXObject
     {
         public virtual bool IsPersistent => true;
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId Id => Autodesk.AutoCAD.DatabaseServices.ObjectId.Null;
@@ -92,7 +92,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectErasedEventArgs(DBObject obj, bool erased) : base(obj) { Erased = erased; }
     }
 
-    public abstract class DBObject : GraphicsInterface.Drawable
+    public abstract partial class DBObject : GraphicsInterface.Drawable
     {
         public ObjectId ObjectId { get; internal set; }
         public override ObjectId Id => ObjectId;

@@ -39,7 +39,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Filename { get; private set; } = string.Empty;
         public string OriginalFileName => Filename;
         public TransactionManager TransactionManager { get; }
-        public int Insunits { get; set; } = 6;
+        public UnitsValue Insunits { get; set; } = UnitsValue.Meters;
         public double Cannoscale => 1;
 
         public event ObjectEventHandler ObjectAppended;
@@ -158,29 +158,32 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class TransactionManager : RXObject
     {
-        private readonly Stack<Transaction> transactions = new Stack<Transaction>();
+        // Each flow of execution (a thread, a task) has its own stack of transactions: the parts open
+        // objects from Task.Run as well.
+        private readonly AsyncLocal<System.Collections.Immutable.ImmutableStack<Transaction>> transactions = new AsyncLocal<System.Collections.Immutable.ImmutableStack<Transaction>>();
+        private System.Collections.Immutable.ImmutableStack<Transaction> Stack => transactions.Value ?? System.Collections.Immutable.ImmutableStack<Transaction>.Empty;
         public Database Database { get; }
         public TransactionManager(Database db) { Database = db; }
-        public Transaction TopTransaction => transactions.Count > 0 ? transactions.Peek() : null;
+        public Transaction TopTransaction => Stack.IsEmpty ? null : Stack.Peek();
         /// <summary>Raised when a transaction has committed and its objects' events were raised.</summary>
         public event EventHandler TransactionEnded;
         internal void RaiseEnded(Transaction t) => TransactionEnded?.Invoke(t, EventArgs.Empty);
-        public int NumberOfActiveTransactions => transactions.Count;
+        public int NumberOfActiveTransactions => Stack.Count();
         public virtual Transaction StartTransaction()
         {
             var t = new Transaction(this);
-            transactions.Push(t);
+            transactions.Value = Stack.Push(t);
             return t;
         }
         public virtual OpenCloseTransaction StartOpenCloseTransaction()
         {
             var t = new OpenCloseTransaction(this);
-            transactions.Push(t);
+            transactions.Value = Stack.Push(t);
             return t;
         }
         internal void End(Transaction t)
         {
-            if (transactions.Count > 0 && transactions.Peek() == t) transactions.Pop();
+            if (!Stack.IsEmpty && Stack.Peek() == t) transactions.Value = Stack.Pop();
         }
         public void AddNewlyCreatedDBObject(DBObject obj, bool add) => TopTransaction?.AddNewlyCreatedDBObject(obj, add);
         public DBObject GetObject(ObjectId id, OpenMode mode) => TopTransaction.GetObject(id, mode);

@@ -72,6 +72,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var (obj, data) in loaded)
             {
                 obj.ReadData(data);
+                obj.XData = ResultBuffer.FromJson(data["xdata"] as JsonArray);
                 obj.IsNewObject = false;
                 obj.IsWriteEnabled = false;
             }
@@ -110,6 +111,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (!obj.ExtensionDictionary.IsNull)
                 o["extensionDictionary"] = obj.ExtensionDictionary.Handle.ToString();
             obj.WriteData(o);
+            if (obj.XData != null)
+                o["xdata"] = obj.XData.ToJson();
             return o;
         }
     }

@@ -222,8 +222,10 @@ namespace Autodesk.AutoCAD.EditorInput
         public void WriteMessage(string message, params object[] parameter) => HostCommandLine.Write(string.Format(message, parameter));
         public void Regen() { }
         public void UpdateScreen() { }
-        public void SetImpliedSelection(ObjectId[] ids) { }
-        public PromptSelectionResult SelectImplied() => new PromptSelectionResult(PromptStatus.Error, null);
+        private ObjectId[] impliedSelection = new ObjectId[0];
+        /// <summary>The pick-first selection: kept until changed, the document told of each change.</summary>
+        public void SetImpliedSelection(ObjectId[] ids) { impliedSelection = ids ?? new ObjectId[0]; document.RaiseImpliedSelectionChanged(); }
+        public PromptSelectionResult SelectImplied() => impliedSelection.Length == 0 ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, new SelectionSet(impliedSelection));
 
         /// <summary>Runs each argument as an entry on the command line, the first one being a command.</summary>
         public void Command(params object[] parameter)

@@ -20,7 +20,7 @@ namespace ZENRETIA.ForAutoCAD.Mappings.DinSpec.TypeMappings
 		{
 			// Any failure in a single feature, such as a missing member, a parse error or a
 			// missing key, drops that feature instead of failing the whole export.
-			return MappedProperties.Select(pm =>
+			return MappedProperties.Select<FeatureMapping, DINSPECFeatureValueIdentification>(pm =>
 			{
 				try
 				{

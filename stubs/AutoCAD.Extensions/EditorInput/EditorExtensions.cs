@@ -2,6 +2,7 @@
 // view, so the zoom writes the window it would show (the objects' extents) to the command line.
 using System.Globalization;
 using Autodesk.AutoCAD.DatabaseServices;
+using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 
 namespace AutoCAD.Extensions.EditorInput
