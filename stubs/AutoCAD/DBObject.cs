@@ -155,7 +155,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         protected internal virtual ObjectId DefaultOwner(Database db) => db.NamedObjectsDictionaryId;
     }
 
-    public abstract class Entity : DBObject
+    public abstract partial class Entity : DBObject
     {
         private string layer = "0";
         public string Layer
