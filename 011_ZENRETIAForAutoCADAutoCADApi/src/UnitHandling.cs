@@ -8,12 +8,13 @@ namespace ZENRETIA.ForAutoCAD.AutoCADApi;
 internal static class UnitHandling
 {
 	/// <summary>
-	/// Keys are (from, to) pairs; only the listed direction is known, so "mm" to "m" falls through
-	/// to the warning path.
+	/// Keys are (from, to) pairs; a pair not listed falls through to the warning path.
 	/// </summary>
 	private static Dictionary<(string from, string to), double> ConversionFactors { get; } = new Dictionary<(string, string), double>
 			{
 					{ ("m", "mm"), 1_000 },
+					{ ("mm", "m"), 0.001 },
+					{ ("mm2", "m2"), 0.000_001 },
 			};
 
 	public static QuantityUnitType GetUnitType(this string unit)
