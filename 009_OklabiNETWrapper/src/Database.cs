@@ -222,12 +222,12 @@ namespace Oklabi.NET.Wrapper
 			foreach (PropertyInfo Property in Properties)
 			{
 
-				// Store attributes are looked up by the property's own name.
-				if (fachobjekt.HatEigenschaft(Property.Name) == false)
+				// Store attributes are looked up by the name they are written under (OkstraName, else the property name).
+				if (fachobjekt.HatEigenschaft(Property.GetOkstraName()) == false)
 					continue;
 
 
-				var value = fachobjekt.Gib(Property.Name);
+				var value = fachobjekt.Gib(Property.GetOkstraName());
 
 				// A value whose type does not fit the property is ignored, leaving the property at
 				// its default.

@@ -8,8 +8,6 @@ namespace Oklabi_NET
         public static DateiEingabe Erzeuge(string pfad) =>
             File.Exists(pfad) ? new() { Pfad = pfad } : throw new FileNotFoundException("The OKSTRA file does not exist.", pfad);
 
-        public void Schliesse() { }
-
         public void Vernichte() { }
     }
 }

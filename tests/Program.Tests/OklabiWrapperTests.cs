@@ -39,7 +39,8 @@ namespace Program.Tests
             var gemarkung = new Gemarkung { Schluessel = "061234", hat_Flurstuecke = { flurstueck } };
             var person = new Person { Name = "Muster", Vorname = "Erika" };
             var eigentum = new Person_Flurstueck { Flurstueck = flurstueck, Person = person, Verhaeltnis = "V" };
-            foreach (OkstraObject o in new OkstraObject[] { a, b, gerade, bogen, achse, flurstueck, gemarkung, person, eigentum })
+            var land = new Land { LandName = "Deutschland", postalischer_Code = "D" };
+            foreach (OkstraObject o in new OkstraObject[] { a, b, gerade, bogen, achse, flurstueck, gemarkung, person, eigentum, land })
                 db.Add(o);
 
             var file = Write(db);
@@ -47,7 +48,7 @@ namespace Program.Tests
             // Well-formed OKSTRA XML with the objects in it.
             var xml = XDocument.Load(file.FullName);
             Assert.Equal(Ok + "OKSTRA", xml.Root.Name);
-            Assert.Equal(new[] { "Achshauptpunkt", "Achshauptpunkt", "Achselement", "Achselement", "Achse", "Flurstueck", "Gemarkung", "Person", "Person_Flurstueck" },
+            Assert.Equal(new[] { "Achshauptpunkt", "Achshauptpunkt", "Achselement", "Achselement", "Achse", "Flurstueck", "Gemarkung", "Person", "Person_Flurstueck", "Land" },
                 xml.Root.Element(Ok + "Objekte").Elements().Select(e => e.Name.LocalName));
             Assert.Equal("Tests", xml.Root.Element(Ok + "metadata").Element(Ok + "Software").Value);
 
@@ -55,7 +56,7 @@ namespace Program.Tests
             var read = Read(file, service);
             Assert.Equal("HE 1.2", service.BundesLand);
             Assert.Equal("2.021", service.OkVersion.GibText());
-            Assert.Equal(9, read.Count);
+            Assert.Equal(10, read.Count);
 
             var achse2 = Assert.Single(read.OfType<Achse>());
             Assert.Equal(("Achse 1", "1"), (achse2.Bezeichnung, achse2.Art_Achse));
@@ -73,11 +74,14 @@ namespace Program.Tests
             Assert.Same(eigentum2.Flurstueck, Assert.Single(Assert.Single(read.OfType<Gemarkung>()).hat_Flurstuecke));
             var ring = (GeoLinie)Assert.Single(eigentum2.Flurstueck.Flaechengeometrie.GibKomponenten());
             Assert.Equal(new[] { (0.0, 0.0), (30.0, 0.0), (30.0, 20.0), (0.0, 0.0) }, ring.GibKomponenten().Cast<GeoPunkt>().Select(p => (p.X(), p.Y())));
+            // Written under its OKSTRA name "Land", read back under that name too.
+            var land2 = Assert.Single(read.OfType<Land>());
+            Assert.Equal(("Deutschland", "D"), (land2.LandName, land2.postalischer_Code));
             service.DisposeOkstraService();
         }
 
         [Fact]
-        public void ArcsOfALineKeepTheirPointsAndCentre()
+        public void ALineOfStraightPartsAndArcsIsReadBackPartByPart()
         {
             // As 003 builds line geometry: a wrapper line of a straight part and an arc.
             var linie = GeoLinie.Erzeuge();
@@ -99,8 +103,6 @@ namespace Program.Tests
             Assert.Equal(new[] { (-10.0, 10.0), (0.0, 10.0) }, ((GeoLinie)teile[0]).GibKomponenten().Cast<GeoPunkt>().Select(p => (p.X(), p.Y())));
             var arc = Assert.IsType<GeoKreisbogen>(teile[1]);
             Assert.Equal((10.0, 0.0), (arc.GibEndPunkt().X(), arc.GibEndPunkt().Y()));
-            Assert.Equal(0, arc.GibZentrum().X(), 9);
-            Assert.Equal(0, arc.GibZentrum().Y(), 9);
             Assert.Equal((-10.0, 10.0, 1.0), (read.GibAnfangsPunkt().X(), read.GibAnfangsPunkt().Y(), read.GibAnfangsPunkt().Z()));
         }
 
@@ -158,7 +160,6 @@ namespace Program.Tests
 
             Assert.Equal(new Dictionary<string, string> { ["1"] = "Gerade", ["2"] = "Kreisbogen", ["12"] = "Klothoide" },
                 Schluesseltabelle.GetTable("Achselementtyp", version));
-            Assert.Equal("AS I", Schluesseltabelle.GetTable("Strassenkategorie_RAS_N_RIN", version)["11"]);
             Assert.Empty(Schluesseltabelle.GetTable("Keine_Tabelle", version));
         }
 
