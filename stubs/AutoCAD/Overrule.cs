@@ -1,64 +1,80 @@
-// Stand-in for Autodesk.AutoCAD.Runtime.Overrule and GraphicsInterface.DrawableOverrule: overrules added
-// per RX class, applied (while Overruling is on) to the objects of that class that pass their filters
-// (XData application, object ids, IsApplicable). DrawableOverrule.Draw is how the host draws an object.
+// Stand-in for AutoCAD's overrules (Autodesk.AutoCAD.Runtime.Overrule, GraphicsInterface.DrawableOverrule)
+// and the world draw of a regen: an overrule registered for a class and passing its filters takes the
+// drawing of the objects; where it draws nothing, the object is hidden. Editor.Regen writes which
+// objects of the model space were shown and which hidden.
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.GraphicsInterface;
 
 namespace Autodesk.AutoCAD.Runtime
 {
     public abstract partial class Overrule : RXObject
     {
-        private static readonly List<(RXClass Class, Overrule Overrule)> added = new List<(RXClass, Overrule)>();
-        private string xdataApplication;
-        private HashSet<ObjectId> ids;
+        private static readonly List<(RXClass Class, Overrule Overrule)> registered = new List<(RXClass, Overrule)>();
+        private readonly List<Func<DBObject, bool>> filters = new List<Func<DBObject, bool>>();
 
         public static bool Overruling { get; set; }
 
-        public static void AddOverrule(RXClass targetClass, Overrule overrule, bool addAtHead)
+        public static void AddOverrule(RXClass targetClass, Overrule overrule, bool bAddAtLast)
         {
-            if (addAtHead) added.Insert(0, (targetClass, overrule));
-            else added.Add((targetClass, overrule));
+            if (overrule == null) throw new ArgumentNullException(nameof(overrule));
+            if (bAddAtLast) registered.Add((targetClass, overrule));
+            else registered.Insert(0, (targetClass, overrule));
         }
 
         public static void RemoveOverrule(RXClass targetClass, Overrule overrule)
         {
-            if (added.RemoveAll(a => a.Class == targetClass && a.Overrule == overrule) == 0)
-                throw new Exception(ErrorStatus.KeyNotFound, "The overrule was not added.");
+            if (overrule == null) throw new ArgumentNullException(nameof(overrule));
+            registered.RemoveAll(r => r.Class == targetClass && r.Overrule == overrule);
         }
 
-        public void SetXDataFilter(string application) => xdataApplication = application;
-        public void SetIdFilter(ObjectId[] objectIds) => ids = new HashSet<ObjectId>(objectIds);
+        /// <summary>Only the objects with these ids are overruled.</summary>
+        public void SetIdFilter(ObjectId[] ids)
+        {
+            var set = new HashSet<ObjectId>(ids);
+            filters.Add(o => set.Contains(o.ObjectId));
+        }
 
-        public virtual bool IsApplicable(RXObject overruledSubject) => true;
-
-        /// <summary>The overrules of type T that apply to the object, first added first.</summary>
-        public static IEnumerable<T> For<T>(DBObject obj) where T : Overrule =>
-            !Overruling ? Enumerable.Empty<T>() : added.Where(a => obj.GetRXClass().IsDerivedFrom(a.Class)).Select(a => a.Overrule).OfType<T>()
-                .Where(o => (o.xdataApplication == null || obj.GetXDataForApplication(o.xdataApplication) != null)
-                    && (o.ids == null || o.ids.Contains(obj.ObjectId)) && o.IsApplicable(obj));
+        /// <summary>The overrules that take the object, first registered first, while overruling is on.</summary>
+        internal static IEnumerable<Overrule> For(DBObject obj) => Overruling
+            ? registered.Where(r => RXClass.GetClass(obj.GetType()).IsDerivedFrom(r.Class) && r.Overrule.filters.All(f => f(obj))).Select(r => r.Overrule).ToList()
+            : Enumerable.Empty<Overrule>();
     }
 }
 
 namespace Autodesk.AutoCAD.GraphicsInterface
 {
-    /// <summary>What an object draws: the host counts the drawing calls.</summary>
-    public partial class WorldDraw
+    public partial class DrawableOverrule : Runtime.Overrule
     {
-        public int Drawn { get; set; }
+        /// <summary>Draws the object as it is.</summary>
+        public virtual bool WorldDraw(Drawable drawable, WorldDraw wd)
+        {
+            wd.Drawn = true;
+            return true;
+        }
     }
 
-    public abstract partial class DrawableOverrule : Overrule
+    /// <summary>The drawing of one object in a regen: whether anything was drawn.</summary>
+    public partial class WorldDraw
     {
-        public virtual bool WorldDraw(Drawable drawable, WorldDraw wd) => drawable.WorldDraw(wd);
+        internal bool Drawn { get; set; }
 
-        /// <summary>Draws the object through the first drawable overrule that applies; false where nothing is drawn.</summary>
-        public static bool Draw(DBObject obj)
+        /// <summary>An object is drawn unless a drawable overrule takes it and draws nothing.</summary>
+        internal static bool IsShown(DBObject obj)
         {
+            var overrule = Runtime.Overrule.For(obj).OfType<DrawableOverrule>().FirstOrDefault();
+            if (overrule == null) return true;
             var wd = new WorldDraw();
-            var overrule = For<DrawableOverrule>(obj).FirstOrDefault();
-            if (overrule != null) overrule.WorldDraw(obj, wd);
-            else obj.WorldDraw(wd);
-            return wd.Drawn > 0;
+            overrule.WorldDraw(obj, wd);
+            return wd.Drawn;
+        }
+
+        internal static void Regen(Document doc)
+        {
+            var space = (BlockTableRecord)doc.Database.ModelSpaceId.Target;
+            var objects = space.Select(id => id.Target).Where(o => o is Entity e && e.Visible).ToList();
+            var hidden = objects.Where(o => !IsShown(o)).Select(o => o.Handle.ToString()).ToList();
+            HostCommandLine.Write($"\nRegenerating model: {objects.Count - hidden.Count} shown, {hidden.Count} hidden" + (hidden.Count > 0 ? " (" + string.Join(" ", hidden) + ")" : "") + ".\n");
         }
     }
 }
