@@ -1,10 +1,9 @@
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using Autodesk.Civil.DatabaseServices;
 using System.Collections.Generic;
 using GaebImport.Model.Common;
-using GaebImport.Extensions;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Internal;
 using System;
 using Autodesk.Civil.ApplicationServices;
 
