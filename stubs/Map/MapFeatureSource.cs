@@ -14,8 +14,8 @@ namespace Autodesk.Gis.Map.Platform
 {
     public partial class MapFeatureSource : DBObject
     {
-        public string ResourceId { get; set; }
-        public string Schema { get; set; }
+        internal string ResourceId { get; private set; }
+        internal string Schema { get; private set; }
         internal JsonArray Classes { get; private set; } = new JsonArray();
         internal JsonArray Layers { get; private set; } = new JsonArray();
 

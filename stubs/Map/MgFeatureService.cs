@@ -18,7 +18,6 @@ namespace OSGeo.MapGuide
     public static partial class MgOrderingOption
     {
         public const int Ascending = 1;
-        public const int Descending = 2;
     }
 
     public partial class MgService { }
@@ -27,13 +26,13 @@ namespace OSGeo.MapGuide
     {
         internal string Filter { get; private set; }
         internal List<string> Ordering { get; } = new List<string>();
-        internal int OrderingOption { get; private set; } = MgOrderingOption.Ascending;
+        internal bool Descending { get; private set; }
         public void SetFilter(string filter) => Filter = filter;
         public void SetOrderingFilter(MgStringCollection orderByProperties, int orderOption)
         {
             Ordering.Clear();
             for (int i = 0; i < orderByProperties.GetCount(); i++) Ordering.Add(orderByProperties.GetItem(i));
-            OrderingOption = orderOption;
+            Descending = orderOption != MgOrderingOption.Ascending;
         }
     }
 
@@ -61,7 +60,7 @@ namespace OSGeo.MapGuide
             return new MgClassDefinition(source.Class(className));
         }
 
-        /// <summary>The rows of the class (name with or without its schema) that pass the filter, in the asked order.</summary>
+        /// <summary>The rows of the class (name with or without its schema) that pass the filter, in the order of the ordering properties.</summary>
         public MgFeatureReader SelectFeatures(MgResourceIdentifier resource, string className, MgFeatureQueryOptions options)
         {
             var source = Source(resource);
@@ -74,7 +73,7 @@ namespace OSGeo.MapGuide
                 foreach (var property in options.Ordering)
                 {
                     Func<(JsonObject Values, JsonNode Geometry), IComparable> key = r => SortKey(r.Values[property]);
-                    ordered = options.OrderingOption == MgOrderingOption.Descending
+                    ordered = options.Descending
                         ? ordered == null ? rows.OrderByDescending(key) : ordered.ThenByDescending(key)
                         : ordered == null ? rows.OrderBy(key) : ordered.ThenBy(key);
                 }

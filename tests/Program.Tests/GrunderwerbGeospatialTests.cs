@@ -89,15 +89,15 @@ namespace Program.Tests
         }
 
         [Theory]
-        [InlineData(50, 50, true, 60, "0+060.00", 0.06)]
-        [InlineData(245.678, 80, true, 255.68, "0+255.68", 0.26)]
-        // Behind the start of the alignment the station cannot be found and stays 0.
-        [InlineData(-30, 50, true, 0, "0+000.00", 0)]
-        public void BauKmIsTheStationOfTheCentroid(double x, double y, bool isPart, double meter, string text, double km)
+        [InlineData(50, 50, 60, "0+060.00", 0.06)]
+        [InlineData(245.678, 80, 255.68, "0+255.68", 0.26)]
+        // Behind the start of the alignment the nearest point is its start.
+        [InlineData(-30, 50, 0, "0+000.00", 0)]
+        public void BauKmIsTheStationOfTheCentroid(double x, double y, double meter, string text, double km)
         {
             var (db, alignment) = OpenSample();
             var part = new LaPart { Centroid = new Point3d(x, y, 0) };
-            part.SetBauKm(alignment, isPart);
+            part.SetBauKm(alignment, true);
             Assert.Equal((meter, text, km), (part.Baumeter, part.Baumeterstring, part.Baukilometer));
         }
 
