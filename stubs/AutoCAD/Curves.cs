@@ -235,7 +235,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum SegmentType { Line = 0, Arc = 1, Coincident = 2, Point = 3, Empty = 4 }
 
     /// <summary>A light-weight polyline: vertices with bulges, parameter i at vertex i.</summary>
-    public class Polyline : Curve
+    public partial class Polyline : Curve
     {
         private readonly List<(Point2d Point, double Bulge)> vertices = new List<(Point2d, double)>();
         private bool closed;

@@ -210,7 +210,7 @@ namespace Autodesk.AutoCAD.EditorInput
             patterns.Split(',').Any(p => System.Text.RegularExpressions.Regex.IsMatch(value ?? "", "^" + System.Text.RegularExpressions.Regex.Escape(p.Trim()).Replace("\\*", ".*").Replace("\\?", ".") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
     }
 
-    public class Editor
+    public partial class Editor
     {
         private readonly Document document;
         internal Editor(Document doc) { document = doc; }
@@ -339,7 +339,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 var kw = options.Keywords.Count > 0 ? options.Keywords.Match(line) : null;
                 if (kw != null) return new PromptPointResult(PromptStatus.Keyword, kw.GlobalName, Point3d.Origin);
-                if (TryParsePoint(line, out var p)) return new PromptPointResult(PromptStatus.OK, null, p);
+                if (TryParsePoint(line, out var p)) { MoveCursorTo(p); return new PromptPointResult(PromptStatus.OK, null, p); }
                 WriteMessage("\nInvalid point.");
             }
         }

@@ -12,7 +12,7 @@ namespace Autodesk.AutoCAD.GraphicsInterface
 {
     public enum TransientDrawingMode { DirectShortTerm = 0, Highlight = 1, DirectTopmost = 2, Main = 3, Contrast = 4 }
 
-    public class TransientManager
+    public partial class TransientManager
     {
         private readonly List<Drawable> shown = new List<Drawable>();
         public static TransientManager CurrentTransientManager { get; } = new TransientManager();

@@ -144,7 +144,7 @@ namespace Autodesk.Civil.DatabaseServices
         public SpiralDirectionType Direction => Segments[0].K0 + Segments[0].K1 > 0 ? SpiralDirectionType.DirectionLeft : SpiralDirectionType.DirectionRight;
     }
 
-    public class AlignmentEntityCollection : System.Collections.ObjectModel.ReadOnlyCollection<AlignmentEntity>
+    public partial class AlignmentEntityCollection : System.Collections.ObjectModel.ReadOnlyCollection<AlignmentEntity>
     {
         internal AlignmentEntityCollection(IList<AlignmentEntity> list) : base(list) { }
     }
@@ -177,6 +177,8 @@ namespace Autodesk.Civil.DatabaseServices
                 foreach (JsonObject e in entityData)
                 {
                     var type = (string)e["type"];
+                    // A fixed entity (added by its points) lies where it was put, whatever comes before it.
+                    if (e["start"] != null) { var p0 = e["start"].ToPoint3d(); x = p0.X; y = p0.Y; theta = (double)e["direction"]; }
                     var parts = e["parts"] as JsonArray ?? new JsonArray(JsonNode.Parse(e.ToJsonString()));
                     var pieces = new List<Segment>();
                     foreach (JsonObject p in parts)
@@ -212,7 +214,7 @@ namespace Autodesk.Civil.DatabaseServices
                     list[i].EntityBefore = i > 0 ? list[i - 1].EntityId : 0;
                     list[i].EntityAfter = i < list.Count - 1 ? list[i + 1].EntityId : 0;
                 }
-                entities = new AlignmentEntityCollection(list);
+                entities = new AlignmentEntityCollection(list) { Owner = this };
                 return segments;
             }
         }

@@ -13,7 +13,7 @@ namespace Autodesk.Civil.ApplicationServices
 
 namespace Autodesk.Civil.DatabaseServices.Styles
 {
-    public class StylesRoot
+    public partial class StylesRoot
     {
         private readonly Database database;
         internal StylesRoot(Database database) { this.database = database; }

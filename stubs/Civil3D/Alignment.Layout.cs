@@ -1,0 +1,139 @@
+// Stand-in for the Civil 3D alignment members that lay an alignment out and find places on it
+// (Autodesk.Civil.DatabaseServices.Alignment.Create from a polyline, GetNextUniqueName, StationOffset,
+// the curve queries, the style by name) and for the fixed entities of its entity collection.
+using System.Text.Json.Nodes;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.Civil.ApplicationServices;
+using Autodesk.Civil.DatabaseServices.Styles;
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    /// <summary>The polyline an alignment is made from, and whether the polyline goes once it is made.</summary>
+    public class PolylineOptions
+    {
+        public ObjectId PlineId { get; set; }
+        public bool EraseExistingEntities { get; set; }
+    }
+
+    public partial class AlignmentEntityCollection
+    {
+        internal Alignment Owner { get; init; }
+
+        public void Clear() => Owner.ClearEntities();
+
+        public AlignmentLine AddFixedLine(Point3d startPoint, Point3d endPoint) =>
+            (AlignmentLine)Owner.AddFixed(Alignment.FixedLine(new Point2d(startPoint.X, startPoint.Y), new Point2d(endPoint.X, endPoint.Y)));
+
+        /// <summary>The shorter arc of that radius from the start to the end point, turning as told.</summary>
+        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d endPoint, double radius, bool isClockwise)
+        {
+            var a = new Point2d(startPoint.X, startPoint.Y);
+            var b = new Point2d(endPoint.X, endPoint.Y);
+            double angle = 2 * Math.Asin(Math.Min(1, a.GetDistanceTo(b) / (2 * radius)));
+            return (AlignmentArc)Owner.AddFixed(Alignment.FixedArc(a, b, radius, angle, isClockwise));
+        }
+    }
+
+    public partial class Alignment
+    {
+        public string StyleName
+        {
+            get => (StyleId.IsNull ? null : StyleId.Target as StyleBase)?.Name ?? string.Empty;
+            set => StyleId = new StylesRoot(Database).AlignmentStyles.FirstOrDefault(id => ((StyleBase)id.Target).Name == value);
+        }
+
+        internal void ClearEntities() { entityData = new JsonArray(); segments = null; }
+
+        internal AlignmentEntity AddFixed(JsonObject entity)
+        {
+            entityData.Add(entity);
+            segments = null;
+            return Entities[^1];
+        }
+
+        internal static JsonObject FixedLine(Point2d a, Point2d b) => new JsonObject
+        {
+            ["type"] = "Line", ["length"] = a.GetDistanceTo(b), ["start"] = new JsonArray(a.X, a.Y), ["direction"] = (b - a).Angle,
+        };
+
+        /// <summary>An arc through its end points with the given central angle; its radius is negative when it turns clockwise.</summary>
+        internal static JsonObject FixedArc(Point2d a, Point2d b, double radius, double angle, bool clockwise) => new JsonObject
+        {
+            ["type"] = "Arc", ["length"] = radius * angle, ["radius"] = clockwise ? -radius : radius,
+            ["start"] = new JsonArray(a.X, a.Y), ["direction"] = (b - a).Angle + (clockwise ? angle / 2 : -angle / 2),
+        };
+
+        /// <summary>A new alignment in model space with a line or an arc for each segment of the polyline.</summary>
+        public static ObjectId Create(CivilDocument document, PolylineOptions polylineOptions, string alignmentName, ObjectId siteId, ObjectId layerId, ObjectId styleId, ObjectId labelSetId)
+        {
+            var db = document.Database;
+            var ta = db.TransactionManager.TopTransaction;
+            var polyline = (Polyline)ta.GetObject(polylineOptions.PlineId, OpenMode.ForRead);
+            var alignment = new Alignment { Name = alignmentName, StyleId = styleId };
+            int count = polyline.Closed ? polyline.NumberOfVertices : polyline.NumberOfVertices - 1;
+            for (int i = 0; i < count; i++)
+            {
+                var a = polyline.GetPoint2dAt(i);
+                var b = polyline.GetPoint2dAt((i + 1) % polyline.NumberOfVertices);
+                double bulge = polyline.GetBulgeAt(i), angle = 4 * Math.Atan(Math.Abs(bulge));
+                alignment.entityData.Add(bulge == 0 ? FixedLine(a, b) : FixedArc(a, b, a.GetDistanceTo(b) / (2 * Math.Sin(angle / 2)), angle, bulge < 0));
+            }
+            var id = db.AddObject(alignment, db.ModelSpaceId);
+            alignment.LayerId = layerId;
+            ta.AddNewlyCreatedDBObject(alignment, true);
+            if (polylineOptions.EraseExistingEntities)
+                ta.GetObject(polyline.ObjectId, OpenMode.ForWrite).Erase();
+            return id;
+        }
+
+        /// <summary>The name itself where no alignment has it yet, else the name with the first free number.</summary>
+        public static string GetNextUniqueName(string baseName)
+        {
+            var names = HostApplicationServices.WorkingDatabase.AllObjects.OfType<Alignment>().Where(a => !a.IsErased).Select(a => a.Name).ToHashSet();
+            if (!names.Contains(baseName)) return baseName;
+            int n = 1;
+            while (names.Contains($"{baseName} ({n})")) n++;
+            return $"{baseName} ({n})";
+        }
+
+        /// <summary>The station of the nearest point of the alignment, and the offset from it (positive to the right).</summary>
+        public void StationOffset(double easting, double northing, ref double station, ref double offset)
+        {
+            var point = new Point2d(easting, northing);
+            station = ClosestStation(point);
+            var (p, h) = Locate(station);
+            offset = (point - p).DotProduct(new Vector2d(Math.Sin(h), -Math.Cos(h)));
+        }
+
+        public Point3d GetClosestPointTo(Point3d givenPoint, bool extend)
+        {
+            var p = Locate(ClosestStation(new Point2d(givenPoint.X, givenPoint.Y))).Point;
+            return new Point3d(p.X, p.Y, 0);
+        }
+
+        /// <summary>The point at a distance along the alignment from its start.</summary>
+        public Point3d GetPointAtDist(double distance)
+        {
+            var p = Locate(StartingStation + distance).Point;
+            return new Point3d(p.X, p.Y, 0);
+        }
+
+        /// <summary>Searched coarsely along the alignment, then refined.</summary>
+        private double ClosestStation(Point2d point)
+        {
+            double Distance(double s) => Locate(s).Point.GetDistanceTo(point);
+            int n = Math.Max(200, (int)Length);
+            double best = StartingStation, bestD = double.MaxValue;
+            for (int i = 0; i <= n; i++)
+            {
+                double s = StartingStation + Length * i / n, d = Distance(s);
+                if (d < bestD) { bestD = d; best = s; }
+            }
+            for (double step = Length / n; step > 1e-9; step /= 2)
+                foreach (var s in new[] { best - step, best + step })
+                    if (s >= StartingStation && s <= EndingStation && Distance(s) < bestD) { bestD = Distance(s); best = s; }
+            return best;
+        }
+    }
+}
