@@ -5,6 +5,7 @@ using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Gis.Map.Platform;
 using Grunderwerb.Geospatial.Data;
+using Parcel = Grunderwerb.Geospatial.Data.Parcel;
 using OSGeo.MapGuide;
 
 namespace Grunderwerb.Geospatial;

@@ -74,7 +74,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
     }
     public delegate void CommandEventHandler(object sender, CommandEventArgs e);
 
-    public class Document
+    public partial class Document
     {
         internal Document(Database db, string name)
         {
@@ -186,7 +186,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
 namespace Autodesk.AutoCAD.ApplicationServices.Core
 {
-    public static class Application
+    public static partial class Application
     {
         private static readonly Dictionary<string, object> systemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {

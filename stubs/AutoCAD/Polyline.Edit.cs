@@ -14,7 +14,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>The vertices in the other order; each arc keeps its shape, so its bulge changes sign.</summary>
-        public void ReverseCurve()
+        public override void ReverseCurve()
         {
             int n = vertices.Count;
             var old = vertices.ToList();

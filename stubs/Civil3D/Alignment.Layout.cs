@@ -1,6 +1,5 @@
-// Stand-in for the Civil 3D alignment members that lay an alignment out and find places on it
-// (Autodesk.Civil.DatabaseServices.Alignment.Create from a polyline, GetNextUniqueName, StationOffset,
-// the curve queries, the style by name) and for the fixed entities of its entity collection.
+// Stand-in for the Civil 3D alignment members that lay an alignment out (Autodesk.Civil.DatabaseServices:
+// Alignment.Create from a polyline, the style by name) and for the fixed entities of its entity collection.
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -85,55 +84,6 @@ namespace Autodesk.Civil.DatabaseServices
             if (polylineOptions.EraseExistingEntities)
                 ta.GetObject(polyline.ObjectId, OpenMode.ForWrite).Erase();
             return id;
-        }
-
-        /// <summary>The name itself where no alignment has it yet, else the name with the first free number.</summary>
-        public static string GetNextUniqueName(string baseName)
-        {
-            var names = HostApplicationServices.WorkingDatabase.AllObjects.OfType<Alignment>().Where(a => !a.IsErased).Select(a => a.Name).ToHashSet();
-            if (!names.Contains(baseName)) return baseName;
-            int n = 1;
-            while (names.Contains($"{baseName} ({n})")) n++;
-            return $"{baseName} ({n})";
-        }
-
-        /// <summary>The station of the nearest point of the alignment, and the offset from it (positive to the right).</summary>
-        public void StationOffset(double easting, double northing, ref double station, ref double offset)
-        {
-            var point = new Point2d(easting, northing);
-            station = ClosestStation(point);
-            var (p, h) = Locate(station);
-            offset = (point - p).DotProduct(new Vector2d(Math.Sin(h), -Math.Cos(h)));
-        }
-
-        public Point3d GetClosestPointTo(Point3d givenPoint, bool extend)
-        {
-            var p = Locate(ClosestStation(new Point2d(givenPoint.X, givenPoint.Y))).Point;
-            return new Point3d(p.X, p.Y, 0);
-        }
-
-        /// <summary>The point at a distance along the alignment from its start.</summary>
-        public Point3d GetPointAtDist(double distance)
-        {
-            var p = Locate(StartingStation + distance).Point;
-            return new Point3d(p.X, p.Y, 0);
-        }
-
-        /// <summary>Searched coarsely along the alignment, then refined.</summary>
-        private double ClosestStation(Point2d point)
-        {
-            double Distance(double s) => Locate(s).Point.GetDistanceTo(point);
-            int n = Math.Max(200, (int)Length);
-            double best = StartingStation, bestD = double.MaxValue;
-            for (int i = 0; i <= n; i++)
-            {
-                double s = StartingStation + Length * i / n, d = Distance(s);
-                if (d < bestD) { bestD = d; best = s; }
-            }
-            for (double step = Length / n; step > 1e-9; step /= 2)
-                foreach (var s in new[] { best - step, best + step })
-                    if (s >= StartingStation && s <= EndingStation && Distance(s) < bestD) { bestD = Distance(s); best = s; }
-            return best;
         }
     }
 }

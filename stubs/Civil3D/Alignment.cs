@@ -149,7 +149,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal AlignmentEntityCollection(IList<AlignmentEntity> list) : base(list) { }
     }
 
-    public partial class Alignment : Entity
+    public partial class Alignment : Curve
     {
         private JsonArray entityData = new JsonArray();
         private Point2d start;
@@ -239,7 +239,7 @@ namespace Autodesk.Civil.DatabaseServices
             if (Parent != null)
             {
                 var (p, h) = Parent.Locate(station);
-                return (p + new Vector2d(Math.Sin(h), -Math.Cos(h)) * parentOffset, h);
+                return (p + new Vector2d(Math.Sin(h), -Math.Cos(h)) * OffsetAt(station), h);
             }
             var s = Chain.FirstOrDefault(c => station <= c.End + 1e-9) ?? Chain[^1];
             double t = Math.Clamp(station - s.Start, 0, s.Length);
@@ -297,7 +297,7 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectIdCollection GetProfileIds() => Owned<Profile>(p => p.AlignmentId);
         public ObjectIdCollection GetProfileViewIds() => Owned<ProfileView>(v => v.AlignmentId);
 
-        internal ObjectIdCollection Owned<T>(Func<T, ObjectId> alignmentOf) where T : DBObject =>
+        internal ObjectIdCollection Owned<T>(Func<T, ObjectId> alignmentOf) where T : Autodesk.AutoCAD.DatabaseServices.DBObject =>
             new ObjectIdCollection(Database.AllObjects.OfType<T>().Where(o => !o.IsErased && alignmentOf(o) == ObjectId).OrderBy(o => o.Handle.Value).Select(o => o.ObjectId));
 
         /// <summary>A new alignment that follows the parent between two stations at an offset.</summary>
@@ -338,6 +338,7 @@ namespace Autodesk.Civil.DatabaseServices
                 parentOffset = (double)data["offset"]; parentFrom = (double)data["from"]; parentTo = (double)data["to"];
             }
             ReadSuperelevation(data);
+            ReadOffsets(data);
             segments = null;
         }
 
@@ -359,6 +360,7 @@ namespace Autodesk.Civil.DatabaseServices
                 data["entities"] = entityData.DeepClone();
             }
             WriteSuperelevation(data);
+            WriteOffsets(data);
         }
     }
 }

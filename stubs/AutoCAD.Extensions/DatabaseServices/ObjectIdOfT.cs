@@ -4,7 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace AutoCAD.Extensions.DatabaseServices
 {
-    public struct ObjectId<T> : IEquatable<ObjectId<T>> where T : DBObject
+    public partial struct ObjectId<T> : IEquatable<ObjectId<T>> where T : DBObject
     {
         public ObjectId(ObjectId id) { OId = id; }
         public ObjectId OId { get; }
@@ -16,10 +16,15 @@ namespace AutoCAD.Extensions.DatabaseServices
         public override int GetHashCode() => OId.GetHashCode();
         public static bool operator ==(ObjectId<T> a, ObjectId<T> b) => a.Equals(b);
         public static bool operator !=(ObjectId<T> a, ObjectId<T> b) => !a.Equals(b);
+        // Against a plain id (as intersections compare them), without an ambiguity between the two conversions.
+        public static bool operator ==(ObjectId a, ObjectId<T> b) => a == b.OId;
+        public static bool operator !=(ObjectId a, ObjectId<T> b) => a != b.OId;
+        public static bool operator ==(ObjectId<T> a, ObjectId b) => a.OId == b;
+        public static bool operator !=(ObjectId<T> a, ObjectId b) => a.OId != b;
         public override string ToString() => OId.ToString();
     }
 
-    public static class DatabaseExtensions
+    public static partial class DatabaseExtensions
     {
         /// <summary>The ids of the live objects of type T (or derived) in the database, in handle order.</summary>
         public static List<ObjectId<T>> GetAllObjectIdsOfType<T>(this Database db) where T : DBObject =>

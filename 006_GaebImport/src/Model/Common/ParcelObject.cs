@@ -1,5 +1,5 @@
-using Autodesk.Aec.DatabaseServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.DatabaseServices;
 using AutoCAD.Extensions.Civil.DatabaseServices;
