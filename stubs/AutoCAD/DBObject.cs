@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.AutoCAD.GraphicsInterface
 {
-    public abstract class Drawable : RXObject
+    public abstract partial class Drawable : RXObject
     {
         public virtual bool IsPersistent => true;
         public virtual Autodesk.AutoCAD.DatabaseServices.ObjectId Id => Autodesk.AutoCAD.DatabaseServices.ObjectId.Null;
