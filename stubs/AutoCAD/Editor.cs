@@ -210,7 +210,7 @@ namespace Autodesk.AutoCAD.EditorInput
             patterns.Split(',').Any(p => System.Text.RegularExpressions.Regex.IsMatch(value ?? "", "^" + System.Text.RegularExpressions.Regex.Escape(p.Trim()).Replace("\\*", ".*").Replace("\\?", ".") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
     }
 
-    public class Editor
+    public partial class Editor
     {
         private readonly Document document;
         internal Editor(Document doc) { document = doc; }
@@ -220,10 +220,13 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public void WriteMessage(string message) => HostCommandLine.Write(message);
         public void WriteMessage(string message, params object[] parameter) => HostCommandLine.Write(string.Format(message, parameter));
-        public void Regen() { }
+        public void Regen() => GraphicsInterface.WorldDraw.Regen(document);
         public void UpdateScreen() { }
-        public void SetImpliedSelection(ObjectId[] ids) { }
-        public PromptSelectionResult SelectImplied() => new PromptSelectionResult(PromptStatus.Error, null);
+        // The implied (pickfirst) selection: the objects last set as selected, still in the drawing.
+        private ObjectId[] implied = new ObjectId[0];
+        public void SetImpliedSelection(ObjectId[] ids) { implied = ids ?? new ObjectId[0]; document.RaiseImpliedSelectionChanged(); }
+        public PromptSelectionResult SelectImplied() => implied.Any(id => !id.IsErased)
+            ? new PromptSelectionResult(PromptStatus.OK, new SelectionSet(implied.Where(id => !id.IsErased))) : new PromptSelectionResult(PromptStatus.Error, null);
 
         /// <summary>Runs each argument as an entry on the command line, the first one being a command.</summary>
         public void Command(params object[] parameter)
@@ -339,7 +342,7 @@ namespace Autodesk.AutoCAD.EditorInput
                 }
                 var kw = options.Keywords.Count > 0 ? options.Keywords.Match(line) : null;
                 if (kw != null) return new PromptPointResult(PromptStatus.Keyword, kw.GlobalName, Point3d.Origin);
-                if (TryParsePoint(line, out var p)) return new PromptPointResult(PromptStatus.OK, null, p);
+                if (TryParsePoint(line, out var p)) { MoveCursorTo(p); return new PromptPointResult(PromptStatus.OK, null, p); }
                 WriteMessage("\nInvalid point.");
             }
         }

@@ -1,6 +1,7 @@
 using AutoCAD.Extensions.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 using Autodesk.Aec.PropertyData.DatabaseServices;
 using Autodesk.Civil.DatabaseServices;
 using GaebImport.Model.ViewModels;
@@ -976,11 +977,13 @@ namespace GaebImport.Model.Helpers
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "GetAllGaebProjects: Fehler beim Lesen der Geab-Eigenschaften", MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowMessageBox(ex.Message);
             }
 
             return Projects;
         }
+
+        private static void ShowMessageBox(string message) => MessageBox.Show(message, "GetAllGaebProjects: Fehler beim Lesen der Geab-Eigenschaften", MessageBoxButton.OK, MessageBoxImage.Error);
 
     }
 }
