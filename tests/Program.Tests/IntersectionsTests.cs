@@ -6,6 +6,7 @@ using Autodesk.Civil.DatabaseServices;
 using Intersections.Model.Common;
 using Intersections.Model.ExtendedData;
 using Xunit;
+using DBObject = Autodesk.AutoCAD.DatabaseServices.DBObject;
 
 namespace Program.Tests
 {
