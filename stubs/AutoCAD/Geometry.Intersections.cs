@@ -6,13 +6,7 @@ namespace Autodesk.AutoCAD.Geometry
 {
     public struct CoordinateSystem3d
     {
-        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
-        {
-            Origin = origin; Xaxis = xAxis; Yaxis = yAxis; Zaxis = xAxis.CrossProduct(yAxis).GetNormal();
-        }
-        public Point3d Origin { get; }
-        public Vector3d Xaxis { get; }
-        public Vector3d Yaxis { get; }
+        public CoordinateSystem3d(Vector3d zAxis) { Zaxis = zAxis; }
         public Vector3d Zaxis { get; }
     }
 
@@ -28,9 +22,8 @@ namespace Autodesk.AutoCAD.Geometry
 
     public partial struct Matrix3d
     {
-        /// <summary>The frame the matrix maps the world axes to.</summary>
-        public CoordinateSystem3d CoordinateSystem3d =>
-            new CoordinateSystem3d(Apply(Point3d.Origin), Apply(Vector3d.XAxis), Apply(Vector3d.YAxis));
+        /// <summary>The frame the matrix maps the world axes to (its Z axis).</summary>
+        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(Apply(Vector3d.ZAxis).GetNormal());
 
         /// <summary>From the plane's own coordinates (x, y in the plane, z along its normal) to the world.</summary>
         public static Matrix3d PlaneToWorld(Plane plane)

@@ -13,9 +13,6 @@ namespace Autodesk.Civil.DatabaseServices
 
         internal OffsetAlignmentInfo(Alignment alignment) { this.alignment = alignment; }
 
-        /// <summary>The offset outside the widenings (positive to the right of the parent).</summary>
-        public double NominalOffset => alignment.NominalOffset;
-
         public List<WideningRegion> Regions { get; } = new List<WideningRegion>();
 
         /// <summary>Widens the alignment to the offset distance (a width, on the alignment's side) between the stations.</summary>
@@ -29,7 +26,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         internal double OffsetAt(double station)
         {
-            double nominal = NominalOffset, side = nominal < 0 ? -1 : 1;
+            double nominal = alignment.NominalOffset, side = nominal < 0 ? -1 : 1;
             foreach (var r in Regions)
             {
                 double widened = side * r.OffsetDistance;

@@ -146,6 +146,26 @@ namespace Program.Tests
             }
         }
 
+        /// <summary>The drop's axis: the secondary road turned about the point by 0.0942478 rad, away from the region.</summary>
+        [Fact]
+        public void DropAlignmentIsTheSecondaryRoadTurnedAwayFromTheRegion()
+        {
+            var (db, ta) = Open();
+            using (ta)
+            {
+                var ms = (BlockTableRecord)ta.GetObject(db.ModelSpaceId, OpenMode.ForWrite);
+                int before = db.GetAllObjectIdsOfType<Alignment>().Count;
+                var pivot = new Point3d(150, 13.5, 0);
+                var drop = DropHelper.CreateDropAlignment(ta, ms, Get<Alignment>(db, ta, 0x101), pivot, new Point3d(150, 0, 0), new Point3d(156.5, 7, 0));
+
+                Assert.Equal("Drop_Alignment", drop.Name);
+                Assert.Equal(0, drop.GetClosestPointTo(pivot, false).DistanceTo(pivot), 6);
+                var direction = drop.GetFirstDerivative(0);
+                Assert.Equal(Math.PI / 2 - 0.0942478, Math.Atan2(direction.Y, direction.X), 6);
+                Assert.Equal(before + 1, db.GetAllObjectIdsOfType<Alignment>().Count);
+            }
+        }
+
         [Fact]
         public void FilletOfTwoLinesTrimsThemToItsTangentPoints()
         {
