@@ -235,7 +235,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum SegmentType { Line = 0, Arc = 1, Coincident = 2, Point = 3, Empty = 4 }
 
     /// <summary>A light-weight polyline: vertices with bulges, parameter i at vertex i.</summary>
-    public class Polyline : Curve
+    public partial class Polyline : Curve
     {
         private readonly List<(Point2d Point, double Bulge)> vertices = new List<(Point2d, double)>();
         private bool closed;
@@ -370,7 +370,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public enum TextVerticalMode { TextBase = 0, TextBottom = 1, TextVerticalMid = 2, TextTop = 3 }
     public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9, BaseLeft = 10, BaseCenter = 11, BaseRight = 12 }
 
-    public class DBText : Entity
+    public partial class DBText : Entity
     {
         public string TextString { get; set; } = string.Empty;
         public Point3d Position { get; set; }
@@ -378,7 +378,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Height { get; set; } = 2.5;
         public double Rotation { get; set; }
         public double WidthFactor { get; set; } = 1;
-        public ObjectId TextStyleId { get; set; }
+        private ObjectId textStyleId;
+        public ObjectId TextStyleId { get => textStyleId.IsNull && Database != null ? Database.Textstyle : textStyleId; set => textStyleId = value; }
         public TextHorizontalMode HorizontalMode { get; set; }
         public TextVerticalMode VerticalMode { get; set; }
         public AttachmentPoint Justify { get; set; } = AttachmentPoint.BaseLeft;

@@ -17,7 +17,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             File.Exists(fileName) ? Path.GetFullPath(fileName) : throw new Runtime.Exception(ErrorStatus.NotApplicable, fileName + " not found.");
     }
 
-    public class Database : RXObject
+    public partial class Database : RXObject
     {
         private readonly Dictionary<long, DBObject> objects = new Dictionary<long, DBObject>();
         private long nextHandle = 0x100;

@@ -98,7 +98,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public class TextStyleTableRecord : SymbolTableRecord
+    public partial class TextStyleTableRecord : SymbolTableRecord
     {
         public double TextSize { get; set; }
         public string FileName { get; set; } = "arial.ttf";

@@ -10,7 +10,11 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.Civil
 {
-    public enum SuperelevationCrossSegmentType { Left, Right }
+    public enum SuperelevationCrossSegmentType
+    {
+        LeftOutShoulderCrossSlope, LeftOutLaneCrossSlope, LeftInLaneCrossSlope, LeftInShoulderCrossSlope,
+        RightInShoulderCrossSlope, RightInLaneCrossSlope, RightOutLaneCrossSlope, RightOutShoulderCrossSlope,
+    }
 }
 
 namespace Autodesk.Civil.DatabaseServices
@@ -68,14 +72,14 @@ namespace Autodesk.Civil.DatabaseServices
         public Point2d EndPoint => Segments[^1].PointAt(Segments[^1].Length);
     }
 
-    public class AlignmentLine : AlignmentCurve { public override AlignmentEntityType EntityType => AlignmentEntityType.Line; }
-    public class AlignmentArc : AlignmentCurve
+    public partial class AlignmentLine : AlignmentCurve { public override AlignmentEntityType EntityType => AlignmentEntityType.Line; }
+    public partial class AlignmentArc : AlignmentCurve
     {
         public override AlignmentEntityType EntityType => AlignmentEntityType.Arc;
         public double Radius => 1 / Math.Abs(Segments[0].K0);
         public bool Clockwise => Segments[0].K0 < 0;
     }
-    public class AlignmentSpiral : AlignmentCurve
+    public partial class AlignmentSpiral : AlignmentCurve
     {
         public override AlignmentEntityType EntityType => AlignmentEntityType.Spiral;
         public double A => AlignmentSubEntitySpiral.Parameter(Segments[0]);
@@ -122,14 +126,14 @@ namespace Autodesk.Civil.DatabaseServices
         public Point2d EndPoint => Segments[^1].PointAt(Segments[^1].Length);
         public abstract AlignmentSubEntityType SubEntityType { get; }
     }
-    public class AlignmentSubEntityLine : AlignmentSubEntity { public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Line; }
-    public class AlignmentSubEntityArc : AlignmentSubEntity
+    public partial class AlignmentSubEntityLine : AlignmentSubEntity { public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Line; }
+    public partial class AlignmentSubEntityArc : AlignmentSubEntity
     {
         public override AlignmentSubEntityType SubEntityType => AlignmentSubEntityType.Arc;
         public double Radius => 1 / Math.Abs(Segments[0].K0);
         public bool Clockwise => Segments[0].K0 < 0;
     }
-    public class AlignmentSubEntitySpiral : AlignmentSubEntity
+    public partial class AlignmentSubEntitySpiral : AlignmentSubEntity
     {
         internal static double RadiusOf(double k) => k == 0 ? double.PositiveInfinity : 1 / Math.Abs(k);
         /// <summary>A² = L / |change of curvature|.</summary>
@@ -144,7 +148,7 @@ namespace Autodesk.Civil.DatabaseServices
         public SpiralDirectionType Direction => Segments[0].K0 + Segments[0].K1 > 0 ? SpiralDirectionType.DirectionLeft : SpiralDirectionType.DirectionRight;
     }
 
-    public class AlignmentEntityCollection : System.Collections.ObjectModel.ReadOnlyCollection<AlignmentEntity>
+    public partial class AlignmentEntityCollection : System.Collections.ObjectModel.ReadOnlyCollection<AlignmentEntity>
     {
         internal AlignmentEntityCollection(IList<AlignmentEntity> list) : base(list) { }
     }
@@ -212,7 +216,7 @@ namespace Autodesk.Civil.DatabaseServices
                     list[i].EntityBefore = i > 0 ? list[i - 1].EntityId : 0;
                     list[i].EntityAfter = i < list.Count - 1 ? list[i + 1].EntityId : 0;
                 }
-                entities = new AlignmentEntityCollection(list);
+                entities = new AlignmentEntityCollection(list) { Alignment = this };
                 return segments;
             }
         }
@@ -336,6 +340,7 @@ namespace Autodesk.Civil.DatabaseServices
                 parentOffset = (double)data["offset"]; parentFrom = (double)data["from"]; parentTo = (double)data["to"];
             }
             ReadSuperelevation(data);
+            ReadOkstra(data);
             segments = null;
         }
 
@@ -357,6 +362,7 @@ namespace Autodesk.Civil.DatabaseServices
                 data["entities"] = entityData.DeepClone();
             }
             WriteSuperelevation(data);
+            WriteOkstra(data);
         }
     }
 }

@@ -13,14 +13,14 @@ namespace Autodesk.Civil.ApplicationServices
 
 namespace Autodesk.Civil.DatabaseServices.Styles
 {
-    public class StylesRoot
+    public partial class StylesRoot
     {
         private readonly Database database;
         internal StylesRoot(Database database) { this.database = database; }
         public LabelStylesRoot LabelStyles => new LabelStylesRoot(database);
     }
 
-    public class LabelStylesRoot
+    public partial class LabelStylesRoot
     {
         private readonly Database database;
         internal LabelStylesRoot(Database database) { this.database = database; }

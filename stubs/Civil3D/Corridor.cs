@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public class CalculatedPoint
+    public partial class CalculatedPoint
     {
         /// <summary>X is the station, Y the offset (positive to the right), Z the elevation.</summary>
         public Point3d StationOffsetElevationToBaseline { get; internal set; }
@@ -65,28 +65,29 @@ namespace Autodesk.Civil.DatabaseServices
             foreach (JsonObject l in (JsonArray)Data["links"])
             {
                 double offset = (double)l["offset"];
-                var side = offset < 0 ? SuperelevationCrossSegmentType.Left : SuperelevationCrossSegmentType.Right;
+                var side = offset < 0 ? SuperelevationCrossSegmentType.LeftOutLaneCrossSlope : SuperelevationCrossSegmentType.RightOutLaneCrossSlope;
                 double slope = Alignment.SuperelevationAt(station, side);
                 if (double.IsNaN(slope)) slope = (double)l["slope"];
                 var link = new CalculatedLink();
-                link.CalculatedPoints.Add(new CalculatedPoint { StationOffsetElevationToBaseline = new Point3d(station, 0, z) });
-                link.CalculatedPoints.Add(new CalculatedPoint { StationOffsetElevationToBaseline = new Point3d(station, offset, z + slope * Math.Abs(offset)) });
+                link.CalculatedPoints.Add(new CalculatedPoint { StationOffsetElevationToBaseline = new Point3d(station, 0, z), Alignment = Alignment });
+                link.CalculatedPoints.Add(new CalculatedPoint { StationOffsetElevationToBaseline = new Point3d(station, offset, z + slope * Math.Abs(offset)), Alignment = Alignment });
                 assembly.Links.Add(((string)l["code"], link));
             }
             return assembly;
         }
     }
 
-    public class Corridor : Entity
+    public partial class Corridor : Entity
     {
         private JsonArray baselines = new JsonArray();
         public string Name { get; set; }
-        public IEnumerable<Baseline> Baselines => baselines.Select(b => new Baseline { Corridor = this, Data = (JsonObject)b }).ToList();
+        public List<Baseline> Baselines => baselines.Select(b => new Baseline { Corridor = this, Data = (JsonObject)b }).ToList();
 
         protected internal override void ReadData(JsonObject data)
         {
             base.ReadData(data);
             Name = (string)data["name"];
+            Description = (string)data["description"] ?? string.Empty;
             baselines = (JsonArray)(data["baselines"]?.DeepClone() ?? new JsonArray());
         }
 

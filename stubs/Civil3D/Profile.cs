@@ -57,9 +57,9 @@ namespace Autodesk.Civil.DatabaseServices
         internal ProfileEntityCollection(IList<ProfileEntity> list) : base(list) { }
     }
 
-    public class Profile : Entity
+    public partial class Profile : Entity
     {
-        private readonly List<(double Station, double Elevation, double Radius)> pvis = new List<(double, double, double)>();
+        internal readonly List<(double Station, double Elevation, double Radius)> pvis = new List<(double, double, double)>();
         private ProfileEntityCollection entities;
 
         public string Name { get; set; }
@@ -127,6 +127,8 @@ namespace Autodesk.Civil.DatabaseServices
         {
             base.ReadData(data);
             Name = (string)data["name"];
+            if (data["profileType"] != null) ProfileType = Enum.Parse<ProfileType>((string)data["profileType"]);
+            Description = (string)data["description"] ?? string.Empty;
             AlignmentId = data["alignment"] != null ? new ObjectId(Database, Convert.ToInt64((string)data["alignment"], 16)) : ObjectId.Null;
             pvis.Clear();
             foreach (JsonObject p in data["pvis"] as JsonArray ?? new JsonArray())
@@ -138,6 +140,8 @@ namespace Autodesk.Civil.DatabaseServices
         {
             base.WriteData(data);
             data["name"] = Name;
+            data["profileType"] = ProfileType.ToString();
+            if (Description.Length > 0) data["description"] = Description;
             if (!AlignmentId.IsNull) data["alignment"] = AlignmentId.Handle.ToString();
             data["pvis"] = new JsonArray(pvis.Select(p =>
             {

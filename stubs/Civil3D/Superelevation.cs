@@ -1,7 +1,6 @@
 // Stand-in for the superelevation data of Civil 3D alignments: superelevation curves (regions) with their
 // critical stations, each holding the cross slopes of its segments; and the import of superelevation
-// data from a CSV file (region, station, description, smoothing length, the eight slopes in percent;
-// the outside lanes are the left and right slopes here), read plainly into the alignment.
+// data from a CSV file (region, station, description, smoothing length, the eight slopes in percent), read plainly into the alignment.
 using System.Globalization;
 using System.IO;
 using System.Text.Json.Nodes;
@@ -54,8 +53,8 @@ namespace Autodesk.Civil.DatabaseServices
                 var cells = line.Split(',');
                 string Cell(string name) => cells[header.IndexOf(name)].Trim();
                 var station = new SuperelevationCriticalStation { Station = ParseStation(Cell("Station")) };
-                station.Slopes[SuperelevationCrossSegmentType.Left] = ParsePercent(Cell("Left Outside Lane"));
-                station.Slopes[SuperelevationCrossSegmentType.Right] = ParsePercent(Cell("Right Outside Lane"));
+                foreach (var (column, segment) in Columns)
+                    if (header.Contains(column)) station.Slopes[segment] = ParsePercent(Cell(column));
                 var region = Cell("Superelevation Region");
                 if (region.Length == 0)
                     alignment.looseStations.Add(station);
@@ -67,6 +66,14 @@ namespace Autodesk.Civil.DatabaseServices
                 }
             }
         }
+
+        private static readonly (string, SuperelevationCrossSegmentType)[] Columns =
+        {
+            ("Left Outside Shoulder", SuperelevationCrossSegmentType.LeftOutShoulderCrossSlope), ("Left Outside Lane", SuperelevationCrossSegmentType.LeftOutLaneCrossSlope),
+            ("Left Inside Lane", SuperelevationCrossSegmentType.LeftInLaneCrossSlope), ("Left Inside Shoulder", SuperelevationCrossSegmentType.LeftInShoulderCrossSlope),
+            ("Right Inside Shoulder", SuperelevationCrossSegmentType.RightInShoulderCrossSlope), ("Right Inside Lane", SuperelevationCrossSegmentType.RightInLaneCrossSlope),
+            ("Right Outside Lane", SuperelevationCrossSegmentType.RightOutLaneCrossSlope), ("Right Outside Shoulder", SuperelevationCrossSegmentType.RightOutShoulderCrossSlope),
+        };
 
         /// <summary>A station as "1+234.56" or "1234.56m".</summary>
         private static double ParseStation(string text)

@@ -48,7 +48,7 @@ namespace Autodesk.Civil.DatabaseServices
         public double MaximumGradeOrSlope { get; internal set; }
     }
 
-    public class TinSurfaceVertex
+    public partial class TinSurfaceVertex
     {
         internal TinSurfaceVertex(Point3d location) { Location = location; }
         public Point3d Location { get; }
@@ -62,7 +62,7 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>A triangle with its corners counter-clockwise in plan; edge n runs from corner n to the next.</summary>
-    public class TinSurfaceTriangle
+    public partial class TinSurfaceTriangle
     {
         internal TinSurfaceTriangle(TinSurfaceVertex v1, TinSurfaceVertex v2, TinSurfaceVertex v3)
         {
@@ -89,7 +89,7 @@ namespace Autodesk.Civil.DatabaseServices
     }
 
     /// <summary>The surface's definition by drawing objects.</summary>
-    public class SurfaceDefinitionDrawingObjects
+    public partial class SurfaceDefinitionDrawingObjects
     {
         private readonly TinSurface surface;
         internal SurfaceDefinitionDrawingObjects(TinSurface surface) { this.surface = surface; }
@@ -106,7 +106,7 @@ namespace Autodesk.Civil.DatabaseServices
         }
     }
 
-    public class TinSurface : Surface
+    public partial class TinSurface : Surface
     {
         private readonly List<Point3d> points = new List<Point3d>();
         private readonly List<(Point3d A, Point3d B)> breaklines = new List<(Point3d, Point3d)>();

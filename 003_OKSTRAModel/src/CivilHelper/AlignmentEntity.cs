@@ -1,6 +1,5 @@
 using System;
 using Oklabi.NET.Wrapper;
-using OKSTRA.Model.Classes.OKSTRA;
 
 namespace OKSTRA.Model.CivilHelper
 {

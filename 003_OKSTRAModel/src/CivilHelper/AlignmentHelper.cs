@@ -1,9 +1,7 @@
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
-using Autodesk.Civil.Settings.ObjectSettings;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.Settings;
@@ -18,14 +16,9 @@ using Autodesk.AutoCAD.GraphicsInterface;
 using Intersect = Autodesk.AutoCAD.DatabaseServices.Intersect;
 using AutoCAD.Extensions.DatabaseServices;
 using AutoCAD.Extensions.Civil.DatabaseServices;
-using AutoCAD.Extensions.UI;
 using System.Text.Json;
-using Autodesk.Civil.Runtime;
 using Oklabi.NET;
-using SectionType = Autodesk.Civil.SectionType;
 using System.Collections;
-using AutoCAD.Extensions.Core;
-using OKSTRA.Model.CivilHelper.OkstraSurface;
 
 namespace OKSTRA.Model.CivilHelper
 {

@@ -1,6 +1,5 @@
 using AutoCAD.Extensions.DatabaseServices;
 
-using Autodesk.Aec.Geometry.Entity;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.Civil.ApplicationServices;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 
 using Oklabi_NET;
 

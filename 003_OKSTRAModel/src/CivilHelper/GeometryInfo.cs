@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using Oklabi_NET.Eisenbahn_Deutschland;
 using Oklabi_NET;
 using Oklabi_NET.Strassen_Deutschland;

@@ -234,7 +234,7 @@ namespace OKSTRA.Model.CivilHelper
                         : new SettingData();
                     // Every entry offers the names of all settings as choices, with the default
                     // preselected.
-                    MappingObject pyt = new MappingObject(allFachDatas.Select(d => d.Name).ToList(), comparer: entline.Layer, emsition: "", number: "", fachbedeutung: defData.Name, img: Resources.LineImg.ToImageSource());
+                    MappingObject pyt = new MappingObject(allFachDatas.Select(d => d.Name).ToList(), comp: entline.Layer, v1: "", v2: "", selectedFachdata: defData.Name, icon: Resources.LineImg.ToImageSource());
                     ListofExportableLines.Add(pyt);
                 }
             }

@@ -1,6 +1,5 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.Civil.Geometry;
 using System;
 using System.Linq;
 
@@ -184,7 +183,7 @@ namespace OKSTRA.Model.CivilHelper
             Autodesk.AutoCAD.DatabaseServices.Arc arc = (Autodesk.AutoCAD.DatabaseServices.Arc)this.LineToExport;
             // An arc is stored as start, end and the point halfway along its length, which fixes
             // the arc uniquely; e.g. a 10 m arc gives the point at 5 m.
-            CircularObject calist = new CircularObject(start: arc.StartPoint, end: arc.EndPoint, point: arc.GetPointAtDist(arc.Length / 2));
+            CircularObject calist = new CircularObject(Start: arc.StartPoint, End: arc.EndPoint, Middle: arc.GetPointAtDist(arc.Length / 2));
             geo.LineObject.Add(calist);
             return geo;
 
@@ -200,10 +199,10 @@ namespace OKSTRA.Model.CivilHelper
             Autodesk.AutoCAD.DatabaseServices.Circle arc = (Autodesk.AutoCAD.DatabaseServices.Circle)this.LineToExport;
             // A circle has no start or end, so it is split into two half arcs at parameters 0 and
             // π, each with its quarter point as middle point.
-            CircularObject calist1 = new CircularObject(start: arc.GetPointAtParameter(0), end: arc.GetPointAtParameter(Math.PI), point: arc.GetPointAtParameter(Math.PI / 2));
+            CircularObject calist1 = new CircularObject(Start: arc.GetPointAtParameter(0), End: arc.GetPointAtParameter(Math.PI), Middle: arc.GetPointAtParameter(Math.PI / 2));
             // The second half runs from π to 2π, ending where the first half started, so the two
             // halves close the circle.
-            CircularObject calist2 = new CircularObject(start: arc.GetPointAtParameter(Math.PI), end: arc.GetPointAtParameter(2* Math.PI), point: arc.GetPointAtParameter(Math.PI*1.5d));
+            CircularObject calist2 = new CircularObject(Start: arc.GetPointAtParameter(Math.PI), End: arc.GetPointAtParameter(2* Math.PI), Middle: arc.GetPointAtParameter(Math.PI*1.5d));
             geo.LineObject.Add(calist1);
             geo.LineObject.Add(calist2);
             return geo;

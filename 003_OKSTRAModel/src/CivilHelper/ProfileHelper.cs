@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.Civil.DatabaseServices;
 using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.Civil.Settings;
-using Civil3DWPF.Global;
 using CsvHelper;
 using CsvHelper.Configuration;
 using Oklabi.NET.Wrapper;

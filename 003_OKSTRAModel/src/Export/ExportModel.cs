@@ -14,7 +14,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using static OKSTRA.Model.OkstraSuperelevation;
 
 namespace OKSTRA.Model.Export
 {

@@ -3,13 +3,10 @@
 using Oklabi.NET;
 using Oklabi_NET;
 using Oklabi.NET.Wrapper;
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
-using OKSTRA.Model.C3D.Entities;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Export;
-using OKSTRA.Model.Interfaces;
 using OKSTRA.Model.SettingsDataBase;
-using OKSTRA.Model.Globals;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +14,6 @@ using System.Runtime;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
-using OKSTRA.Model.AutoCADHelper;
 using ProfileType = Autodesk.Civil.DatabaseServices.ProfileType;
 
 namespace OKSTRA.Model.Exporter

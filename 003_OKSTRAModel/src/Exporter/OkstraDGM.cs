@@ -4,7 +4,7 @@ using System.Linq;
 using Autodesk.AutoCAD.Geometry;
 using OKSTRA.Model.Export;
 using Oklabi.NET.Wrapper;
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using OKSTRA.Model.CivilHelper;
 
 namespace OKSTRA.Model.Exporter

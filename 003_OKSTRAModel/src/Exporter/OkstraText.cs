@@ -1,5 +1,4 @@
 using Oklabi.NET.Wrapper;
-using OKSTRA.Model.BindingModels;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.SettingsDataBase;
 using System.Linq;

@@ -2,9 +2,8 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
 using OKSTRA.Model.CivilHelper;
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using static OKSTRA.Model.CivilHelper.DrawingHelper;
-using static OKSTRA.Model.Logging;
 
 namespace OKSTRA.Model.Import
 {

@@ -1,6 +1,6 @@
 using Acad = Autodesk.AutoCAD.DatabaseServices;
 using Oklabi.NET.Wrapper;
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.OklabiHelper;
 using System;
@@ -10,7 +10,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Autodesk.Civil.ApplicationServices;
 using Autodesk.Civil.DatabaseServices;
-using CivSurface = Autodesk.Civil.DatabaseServices.Surface;
 using System.Collections.ObjectModel;
 using OKSTRA.Model.SettingsDataBase;
 using OKSTRA.Model.Properties;

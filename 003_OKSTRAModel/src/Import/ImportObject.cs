@@ -4,7 +4,7 @@ using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.OklabiHelper;
 using OKSTRA.Model.SettingsDataBase;
 using Oklabi.NET.Wrapper;
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -12,7 +12,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
-using static AutoCAD.Extensions.DatabaseServices.DefaultIdContextExtensions;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace OKSTRA.Model.Import

@@ -11,7 +11,6 @@ using System.IO;
 using System.Globalization;
 using System;
 using Autodesk.Civil.ApplicationServices;
-using Autodesk.Aec.ApplicationServices;
 using AutoCAD.Extensions.Civil.DatabaseServices;
 using Station = AutoCAD.Extensions.Civil.DatabaseServices.Station;
 

@@ -1,0 +1,61 @@
+// Stand-in for the curve classes of Autodesk.AutoCAD.Geometry: straight segments and circular arcs in the
+// plane (hatch loop curves) and in space (polyline segments). An arc runs counter-clockwise about its
+// normal from StartAngle to EndAngle, measured from its reference vector; EvaluatePoint takes an angle.
+namespace Autodesk.AutoCAD.Geometry
+{
+    public abstract partial class Curve2d
+    {
+        public abstract Point2d StartPoint { get; }
+        public abstract Point2d EndPoint { get; }
+    }
+
+    public partial class LineSegment2d : Curve2d
+    {
+        public LineSegment2d(Point2d start, Point2d end) { StartPoint = start; EndPoint = end; }
+        public override Point2d StartPoint { get; }
+        public override Point2d EndPoint { get; }
+    }
+
+    public partial class CircularArc2d : Curve2d
+    {
+        /// <summary>A full circle.</summary>
+        public CircularArc2d(Point2d center, double radius) : this(center, radius, 0, 2 * Math.PI, Vector2d.XAxis, false) { }
+        public CircularArc2d(Point2d center, double radius, double startAngle, double endAngle, Vector2d referenceVector, bool isClockWise)
+        {
+            Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle; ReferenceVector = referenceVector.GetNormal(); IsClockWise = isClockWise;
+        }
+        public Point2d Center { get; }
+        public double Radius { get; }
+        public double StartAngle { get; }
+        public double EndAngle { get; }
+        public Vector2d ReferenceVector { get; }
+        public bool IsClockWise { get; }
+        public Point2d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(IsClockWise ? -angle : angle) * Radius;
+        public override Point2d StartPoint => EvaluatePoint(StartAngle);
+        public override Point2d EndPoint => EvaluatePoint(EndAngle);
+    }
+
+    public partial class LineSegment3d
+    {
+        public LineSegment3d(Point3d start, Point3d end) { StartPoint = start; EndPoint = end; }
+        public Point3d StartPoint { get; }
+        public Point3d EndPoint { get; }
+    }
+
+    public partial class CircularArc3d
+    {
+        public CircularArc3d(Point3d center, Vector3d normal, Vector3d referenceVector, double radius, double startAngle, double endAngle)
+        {
+            Center = center; Normal = normal.GetNormal(); ReferenceVector = referenceVector.GetNormal(); Radius = radius; StartAngle = startAngle; EndAngle = endAngle;
+        }
+        public Point3d Center { get; }
+        public Vector3d Normal { get; }
+        public Vector3d ReferenceVector { get; }
+        public double Radius { get; }
+        public double StartAngle { get; }
+        public double EndAngle { get; }
+        public Point3d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(angle, Normal) * Radius;
+        public Point3d StartPoint => EvaluatePoint(StartAngle);
+        public Point3d EndPoint => EvaluatePoint(EndAngle);
+    }
+}
