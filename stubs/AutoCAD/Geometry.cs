@@ -34,7 +34,7 @@ namespace Autodesk.AutoCAD.Geometry
         public override string ToString() => FormattableString.Invariant($"({X},{Y})");
     }
 
-    public struct Point3d : IEquatable<Point3d>
+    public partial struct Point3d : IEquatable<Point3d>
     {
         public double X { get; }
         public double Y { get; }
@@ -95,7 +95,7 @@ namespace Autodesk.AutoCAD.Geometry
         public override string ToString() => FormattableString.Invariant($"({X},{Y})");
     }
 
-    public struct Vector3d : IEquatable<Vector3d>
+    public partial struct Vector3d : IEquatable<Vector3d>
     {
         public double X { get; }
         public double Y { get; }
@@ -147,7 +147,7 @@ namespace Autodesk.AutoCAD.Geometry
     }
 
     /// <summary>A 4x4 affine matrix, row-major.</summary>
-    public struct Matrix3d
+    public partial struct Matrix3d
     {
         private readonly double[] m;
         public Matrix3d(double[] values) { m = (double[])values.Clone(); }

@@ -153,7 +153,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal AlignmentEntityCollection(IList<AlignmentEntity> list) : base(list) { }
     }
 
-    public partial class Alignment : Entity
+    public partial class Alignment : Curve
     {
         private JsonArray entityData = new JsonArray();
         private Point2d start;
@@ -241,7 +241,7 @@ namespace Autodesk.Civil.DatabaseServices
             if (Parent != null)
             {
                 var (p, h) = Parent.Locate(station);
-                return (p + new Vector2d(Math.Sin(h), -Math.Cos(h)) * parentOffset, h);
+                return (p + new Vector2d(Math.Sin(h), -Math.Cos(h)) * OffsetAt(station), h);
             }
             var s = Chain.FirstOrDefault(c => station <= c.End + 1e-9) ?? Chain[^1];
             double t = Math.Clamp(station - s.Start, 0, s.Length);
@@ -341,6 +341,7 @@ namespace Autodesk.Civil.DatabaseServices
             }
             ReadSuperelevation(data);
             ReadOkstra(data);
+            ReadOffsets(data);
             segments = null;
         }
 
@@ -363,6 +364,7 @@ namespace Autodesk.Civil.DatabaseServices
             }
             WriteSuperelevation(data);
             WriteOkstra(data);
+            WriteOffsets(data);
         }
     }
 }
