@@ -3,7 +3,7 @@ namespace Autodesk.AutoCAD.Colors
 {
     public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195, ByPen = 196, Foreground = 197, LayerOff = 198, LayerFrozen = 199, None = 200 }
 
-    public sealed class Color
+    public sealed partial class Color
     {
         public ColorMethod ColorMethod { get; }
         public short ColorIndex { get; }

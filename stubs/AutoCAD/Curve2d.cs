@@ -44,16 +44,13 @@ namespace Autodesk.AutoCAD.Geometry
 
     public partial class CircularArc3d
     {
-        public CircularArc3d(Point3d center, Vector3d normal, Vector3d referenceVector, double radius, double startAngle, double endAngle)
+        public CircularArc3d(Point3d center, Vector3d normal, Vector3d referenceVector, double radius, double startAngle, double endAngle) : this(center, normal.GetNormal(), radius)
         {
-            Center = center; Normal = normal.GetNormal(); ReferenceVector = referenceVector.GetNormal(); Radius = radius; StartAngle = startAngle; EndAngle = endAngle;
+            ReferenceVector = referenceVector.GetNormal(); StartAngle = startAngle; EndAngle = endAngle;
         }
-        public Point3d Center { get; }
-        public Vector3d Normal { get; }
-        public Vector3d ReferenceVector { get; }
-        public double Radius { get; }
+        public Vector3d ReferenceVector { get; } = Vector3d.XAxis;
         public double StartAngle { get; }
-        public double EndAngle { get; }
+        public double EndAngle { get; } = 2 * Math.PI;
         public Point3d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(angle, Normal) * Radius;
         public Point3d StartPoint => EvaluatePoint(StartAngle);
         public Point3d EndPoint => EvaluatePoint(EndAngle);

@@ -43,7 +43,7 @@ namespace Autodesk.AutoCAD.Geometry
         }
     }
 
-    public class CircularArc3d
+    public partial class CircularArc3d
     {
         public CircularArc3d(Point3d center, Vector3d normal, double radius) { Center = center; Normal = normal; Radius = radius; }
         public Point3d Center { get; }

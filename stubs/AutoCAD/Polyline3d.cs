@@ -33,7 +33,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     /// <summary>The common part: vertices owned by the polyline, straight segments between their positions.</summary>
-    public abstract partial class VertexPolyline : Curve, IEnumerable<ObjectId>
+    public abstract partial class VertexPolyline : Curve, IEnumerable
     {
         private bool closed;
         public override bool Closed { get => closed; set => closed = value; }
@@ -49,8 +49,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return Database.AddObject(vertex, ObjectId);
         }
 
-        public IEnumerator<ObjectId> GetEnumerator() => VertexIds.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        /// <summary>The vertex ids (as objects, as the host gives them).</summary>
+        public IEnumerator GetEnumerator() => VertexIds.GetEnumerator();
 
         private List<Point3d> Path { get { var p = Points; if (closed && p.Count > 1) p.Add(p[0]); return p; } }
         public override Point3d StartPoint { get => Points.FirstOrDefault(); set { } }

@@ -10,7 +10,7 @@ using AcException = Autodesk.AutoCAD.Runtime.Exception;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public enum AlignmentType { Centerline, Offset, CurbReturn, Utility, Rail }
+    public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5, CantAlignment = 6, PressurePipeAlignment = 7 }
 
     public partial class Alignment
     {

@@ -10,7 +10,6 @@ using Autodesk.Civil.ApplicationServices;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public enum AlignmentType { Centerline = 1, Offset = 2, CurbReturn = 3, Utility = 4, Rail = 5, CantAlignment = 6, PressurePipeAlignment = 7 }
     public enum SpiralType { Clothoid = 1, SineHalfWave = 2, JapaneseCubic = 3, Bloss = 4, CubicParabola = 5, Sinusoidal = 6, BiQuadratic = 7 }
 
     public partial class DesignSpeed
@@ -94,7 +93,6 @@ namespace Autodesk.Civil.DatabaseServices
         private readonly List<DesignSpeed> designSpeeds = new List<DesignSpeed>();
 
         public string Description { get; set; } = string.Empty;
-        public AlignmentType AlignmentType { get; set; } = AlignmentType.Centerline;
         public DesignSpeedCollection DesignSpeeds => new DesignSpeedCollection(designSpeeds);
         public double ReferencePointStation { get => startStation; set { startStation = value; segments = null; } }
         public Point2d ReferencePoint { get => start; set { start = value; segments = null; } }
@@ -104,30 +102,14 @@ namespace Autodesk.Civil.DatabaseServices
             var db = document.Database;
             if (db.AllObjects.OfType<Alignment>().Any(a => !a.IsErased && a.Name == alignmentName))
                 throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.DuplicateKey, $"An alignment {alignmentName} exists.");
-            var alignment = new Alignment { Name = alignmentName, StyleId = styleId, AlignmentType = alignmentType };
+            var alignment = new Alignment { Name = alignmentName, StyleId = styleId, alignmentType = alignmentType };
             var id = db.AddObject(alignment, db.ModelSpaceId);
             alignment.LayerId = layerId;
             return id;
         }
 
-        /// <summary>The name, or the name with the first free number in brackets where it is taken.</summary>
-        public static string GetNextUniqueName(string baseName)
-        {
-            var names = HostApplicationServices.WorkingDatabase.AllObjects.OfType<Alignment>().Where(a => !a.IsErased).Select(a => a.Name).ToHashSet();
-            if (!names.Contains(baseName)) return baseName;
-            int i = 1;
-            while (names.Contains($"{baseName} ({i})")) i++;
-            return $"{baseName} ({i})";
-        }
-
         internal double EndRadius => Chain.Count == 0 || Chain[^1].K1 == 0 ? 0 : 1 / Chain[^1].K1;
         internal double StartRadius => Chain.Count == 0 || Chain[0].K0 == 0 ? 0 : 1 / Chain[0].K0;
-
-        private void Changing()
-        {
-            Database?.TransactionManager.TopTransaction?.Snapshot(this);
-            segments = null;
-        }
 
         /// <summary>The first element places the chain at its start point and direction.</summary>
         internal AlignmentEntity Append(Point3d startPoint, Point3d endPoint, JsonObject element)
@@ -145,6 +127,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal AlignmentEntity Append(JsonObject element)
         {
             Changing();
+            segments = null;
             entityData.Add(element);
             return Entities[^1];
         }
@@ -152,6 +135,7 @@ namespace Autodesk.Civil.DatabaseServices
         internal AlignmentSpiral Prepend(JsonObject element)
         {
             Changing();
+            segments = null;
             double radiusIn = (double)element["radiusIn"], radiusOut = (double)element["radiusOut"];
             var spiral = new Segment { Length = (double)element["length"], K0 = radiusIn == 0 ? 0 : 1 / radiusIn, K1 = radiusOut == 0 ? 0 : 1 / radiusOut };
             // The spiral laid from the origin at heading 0, then turned and moved so that its end meets the chain's start.
@@ -168,7 +152,6 @@ namespace Autodesk.Civil.DatabaseServices
         private void ReadOkstra(JsonObject data)
         {
             Description = (string)data["description"] ?? string.Empty;
-            AlignmentType = data["alignmentType"] != null ? Enum.Parse<AlignmentType>((string)data["alignmentType"]) : AlignmentType.Centerline;
             designSpeeds.Clear();
             foreach (JsonArray s in data["designSpeeds"] as JsonArray ?? new JsonArray())
                 designSpeeds.Add(new DesignSpeed((double)s[0], (double)s[1]));
@@ -177,7 +160,6 @@ namespace Autodesk.Civil.DatabaseServices
         private void WriteOkstra(JsonObject data)
         {
             if (Description.Length > 0) data["description"] = Description;
-            data["alignmentType"] = AlignmentType.ToString();
             if (designSpeeds.Count > 0) data["designSpeeds"] = new JsonArray(designSpeeds.Select(s => (JsonNode)new JsonArray(s.Station, s.Value)).ToArray());
         }
     }

@@ -147,6 +147,12 @@ namespace Autodesk.Civil.DatabaseServices
     {
         public string Code { get; set; }
         public ObjectId KeySetId { get; internal set; }
+        public bool ApplyStyleId { get; set; }
+        public ObjectId StyleId { get; set; }
+        public bool ApplyLabelStyleId { get; set; }
+        public ObjectId LabelStyleId { get; set; }
+        public bool ApplyLayerId { get; set; }
+        public ObjectId LayerId { get; set; }
         protected internal override void ReadData(JsonObject data) { Code = (string)data["code"]; KeySetId = new ObjectId(Database, Convert.ToInt64((string)data["keySet"], 16)); }
         protected internal override void WriteData(JsonObject data) { data["code"] = Code; data["keySet"] = KeySetId.Handle.ToString(); }
     }

@@ -94,7 +94,7 @@ namespace Autodesk.Civil.DatabaseServices
         public IEnumerable<SuperelevationCurve> SuperelevationCurves => superelevationCurves;
 
         /// <summary>The critical stations of all superelevation curves (and those outside them), by station.</summary>
-        public IEnumerable<SuperelevationCriticalStation> SuperelevationCriticalStations =>
+        public List<SuperelevationCriticalStation> SuperelevationCriticalStations =>
             superelevationCurves.SelectMany(c => c.Stations).Concat(looseStations).OrderBy(s => s.Station).ToList();
 
         /// <summary>Drawing-file form: a list of curves, each with its critical stations (a curve without "region": false holds the stations outside the curves).</summary>

@@ -6,9 +6,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 
 using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
-using Oklabi_NET.Eisenbahn_Deutschland;
 using Oklabi_NET;
-using Oklabi_NET.Strassen_Deutschland;
 
 
 namespace OKSTRA.Model.CivilHelper

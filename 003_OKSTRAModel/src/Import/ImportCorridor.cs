@@ -35,7 +35,7 @@ namespace OKSTRA.Model.Import
 
                     // The surface name joins the alignment name and the code, for example
                     // "A1-Fahrbahn".
-                    ObjectId tinSurfaceID = TinSurface.Create(((Autodesk.Civil.DatabaseServices.Entity)modelAlignment).Name + "-" + codeExport.OkstraType, codeExport.Style1);
+                    ObjectId tinSurfaceID = TinSurface.Create(modelAlignment.Name + "-" + codeExport.OkstraType, codeExport.Style1);
                     TinSurface tinSurface = (TinSurface)tinSurfaceID.GetObject(OpenMode.ForWrite);
                     tinSurface.BuildOptions.UseMaximumAngle = true;
                     // 90 degrees in radians, π/2 ≈ 1.5708; tin lines meeting at a larger angle are
