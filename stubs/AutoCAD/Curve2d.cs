@@ -48,9 +48,6 @@ namespace Autodesk.AutoCAD.Geometry
         {
             ReferenceVector = referenceVector.GetNormal(); StartAngle = startAngle; EndAngle = endAngle;
         }
-        public Vector3d ReferenceVector { get; } = Vector3d.XAxis;
-        public double StartAngle { get; }
-        public double EndAngle { get; } = 2 * Math.PI;
         public Point3d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(angle, Normal) * Radius;
         public Point3d StartPoint => EvaluatePoint(StartAngle);
         public Point3d EndPoint => EvaluatePoint(EndAngle);

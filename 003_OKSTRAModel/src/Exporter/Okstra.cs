@@ -39,10 +39,9 @@ namespace OKSTRA.Model.Exporter
                     var dammbalken = new Boeschung() { Bestandsstatus = "6" };
 
                     Boeschung OkstraEmbankmentobject;
-                    // Takes the first type key contained in the selected type text, so a short key
-                    // that is a substring of a longer one can match first; key order in
-                    // OkstraEmbankmentTypes decides.
-                    var OkstraType = Model.OkstraEmbankmentTypes.Where(t => ExportObject.SelectedOkstraType.Contains(t.Key)).First();
+                    // The selected type text is "Langtext;Kennung"; the key is the Kennung after the
+                    // last ';'.
+                    var OkstraType = Model.OkstraEmbankmentTypes.Where(t => t.Key == ExportObject.SelectedOkstraType.Split(';').Last()).First();
                     dammbalken.Art_Boeschung = OkstraType.Key;
                     OkstraEmbankmentobject = dammbalken;
 
@@ -346,7 +345,7 @@ namespace OKSTRA.Model.Exporter
                             Bestandsstatus = "6",
                             Bezeichnung = profile.Name,
                             Informationstext = profile.Description,
-                            Art_Gradiente = Model.OkstraProfileTypes.Where(t => profile.SelectedOkstraType.Contains(t.Key)).First().Key,
+                            Art_Gradiente = Model.OkstraProfileTypes.Where(t => t.Key == profile.SelectedOkstraType.Split(';').Last()).First().Key,
                             gehoert_zu_Achse = achse,
                             hat_Grad_Koor = GetGeometry(db, p.Geometry.ProfileEntities!),
                         };
@@ -359,7 +358,8 @@ namespace OKSTRA.Model.Exporter
                             Bestandsstatus = "6",
                             Bezeichnung = profile.Name,
                             Informationstext = profile.Description,
-                            Art_Horizontlinie = Model.OkstraProfileTypes.Where(t => profile.SelectedOkstraType.Contains(t.Key)).First().Key,
+                            // The existing-ground line takes its key from its own table, Art_Horizontlinie.
+                            Art_Horizontlinie = Oklabi.NET.Wrapper.Schluesseltabelle.GetTable("Art_Horizontlinie", Model.SelectedOkstraVersion).Where(t => t.Key == profile.SelectedOkstraType.Split(';').Last()).First().Key,
                             gehoert_zu_Achse = achse,
                             hat_Hor_Koor = GetGeometryHor(db, p.Geometry.ProfileEntities!),
                         };

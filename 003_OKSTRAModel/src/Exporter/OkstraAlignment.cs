@@ -48,11 +48,11 @@ namespace OKSTRA.Model.Exporter
                         // ends up in the caller's catch.
                         ExportableAlignment AlignmentToExprt = Model.AlignmentToExport.First(a => a.Name == AlignmentObject.Name);
 
-                        // Each OKSTRA code is the first key contained in the selected type text,
-                        // so one key that is a substring of another may match first.
-                        string Art_Achse = Model.OkstraAlignmentTypes.Where(t => (AlignmentObject.SelectedOkstraType.Contains(t.Key))).First().Key;
-                        string NetzFunktion = Model.OkstraNetzTypes.Where(t => (AlignmentObject.SelectedOkstraType1.Contains(t.Key))).First().Key;
-                        string StreetCat = Model.OkstraStreetCatgry.Where(t => (AlignmentObject.SelectedOkstraType2.Contains(t.Key))).First().Key;
+                        // Each OKSTRA code is the Kennung after the last ';' of the selected type text
+                        // ("Langtext;Kennung").
+                        string Art_Achse = Model.OkstraAlignmentTypes.Where(t => t.Key == AlignmentObject.SelectedOkstraType.Split(';').Last()).First().Key;
+                        string NetzFunktion = Model.OkstraNetzTypes.Where(t => t.Key == AlignmentObject.SelectedOkstraType1.Split(';').Last()).First().Key;
+                        string StreetCat = Model.OkstraStreetCatgry.Where(t => t.Key == AlignmentObject.SelectedOkstraType2.Split(';').Last()).First().Key;
 
                         var okAlignment = AddAlignment(db, AlignmentToExprt, Art_Achse, NetzFunktion, StreetCat);
                         // Add throws on a duplicate ObjectId, so an alignment that is checked

@@ -69,7 +69,7 @@ namespace OKSTRA.Model.Exporter
                                     Bestandsstatus = "6",
                                     Art_des_Horizonts = "1",
                                     Bezeichnung = linkinfo.Name,
-                                    Art_Profillinie = Model.CrossSectionTyps.Where(t => (expLink.SelectedOkstraType.Contains(t.Key))).First().Key,
+                                    Art_Profillinie = Model.CrossSectionTyps.Where(t => t.Key == expLink.SelectedOkstraType.Split(';').Last()).First().Key,
                                     hat_QP_Punkt = GetPoints(db, linkinfo.Info),
                                     gehoert_zu_Querprofil = querProfile,
                                 };

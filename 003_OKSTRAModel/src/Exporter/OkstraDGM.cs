@@ -36,7 +36,7 @@ namespace OKSTRA.Model.Exporter
                         continue;
                     DGM dgmObject = new DGM()
                     {
-                        Art_DGM = Model.OkstraDGMTypes.Where(t => (ExportObject.SelectedOkstraType.Contains(t.Key))).First().Key,
+                        Art_DGM = Model.OkstraDGMTypes.Where(t => t.Key == ExportObject.SelectedOkstraType.Split(';').Last()).First().Key,
                         Bezeichnung = dgm.Name,
                         Informationstext = dgm.Description
                     };

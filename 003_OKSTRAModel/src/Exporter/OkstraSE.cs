@@ -75,7 +75,7 @@ namespace OKSTRA.Model.Exporter
                                 Spurnummer = OffsetAlignmentData.OkstraSpurNumber,
                                 Bezeichnung = OffsetAlignmentData.SpurName,
                                 von_Deckenbuch = deckbuch,
-                                Art_verallg_Spur = Model.SpurTyps.Where(t => OffsetAlignment.SelectedOkstraType1.Contains(t.Key)).First().Key
+                                Art_verallg_Spur = Model.SpurTyps.Where(t => t.Key == OffsetAlignment.SelectedOkstraType1.Split(';').Last()).First().Key
                             };
                             db.Add(sp);
                             // Every point is added to both the database and this set; the set is
