@@ -14,6 +14,8 @@ namespace Autodesk.Civil
     {
         LeftOutShoulderCrossSlope, LeftOutLaneCrossSlope, LeftInLaneCrossSlope, LeftInShoulderCrossSlope,
         RightInShoulderCrossSlope, RightInLaneCrossSlope, RightOutLaneCrossSlope, RightOutShoulderCrossSlope,
+        // The outside lanes under the names the rule check uses.
+        Left = LeftOutLaneCrossSlope, Right = RightOutLaneCrossSlope,
     }
 }
 

@@ -65,7 +65,7 @@ namespace Autodesk.Civil.DatabaseServices
             foreach (JsonObject l in (JsonArray)Data["links"])
             {
                 double offset = (double)l["offset"];
-                var side = offset < 0 ? SuperelevationCrossSegmentType.LeftOutLaneCrossSlope : SuperelevationCrossSegmentType.RightOutLaneCrossSlope;
+                var side = offset < 0 ? SuperelevationCrossSegmentType.Left : SuperelevationCrossSegmentType.Right;
                 double slope = Alignment.SuperelevationAt(station, side);
                 if (double.IsNaN(slope)) slope = (double)l["slope"];
                 var link = new CalculatedLink();

@@ -34,10 +34,10 @@ namespace Program.Tests
             var right = Named<Civil.Profile>(db, p => p.Name, "Gradiente rechts");
             foreach (var s in stations)
             {
-                Assert.Equal(Math.Round((left.ElevationAt(s.Station) - main.ElevationAt(s.Station)) / 3.5, 4), s.GetSlope(SuperelevationCrossSegmentType.LeftOutLaneCrossSlope), 6);
-                Assert.Equal(Math.Round((right.ElevationAt(s.Station) - main.ElevationAt(s.Station)) / 3.5, 4), s.GetSlope(SuperelevationCrossSegmentType.RightOutLaneCrossSlope), 6);
+                Assert.Equal(Math.Round((left.ElevationAt(s.Station) - main.ElevationAt(s.Station)) / 3.5, 4), s.GetSlope(SuperelevationCrossSegmentType.Left), 6);
+                Assert.Equal(Math.Round((right.ElevationAt(s.Station) - main.ElevationAt(s.Station)) / 3.5, 4), s.GetSlope(SuperelevationCrossSegmentType.Right), 6);
             }
-            Assert.Equal(-0.06, stations[^1].GetSlope(SuperelevationCrossSegmentType.RightOutLaneCrossSlope), 4);
+            Assert.Equal(-0.06, stations[^1].GetSlope(SuperelevationCrossSegmentType.Right), 4);
         }
 
         [Fact]

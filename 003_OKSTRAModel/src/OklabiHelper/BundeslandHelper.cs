@@ -25,11 +25,13 @@ namespace OKSTRA.Model.OklabiHelper
                     list.Add(state);
                 }
             } catch (Exception ex) {
-                System.Windows.MessageBox.Show(ex.Message + "\nGetAllStates");
+                ShowMessageBox(ex.Message + "\nGetAllStates");
             }
 
             return list;
         }
+
+        internal static void ShowMessageBox(string message) => MessageBox.Show(message);
 
         /// <summary>
         /// Expects "prefix-Name-NM.csv", for example "fb-Bayern-23.csv" gives Name "Bayern", high 2
@@ -167,7 +169,7 @@ namespace OKSTRA.Model.OklabiHelper
 
             // Diese Datei existiert nicht bzw.kann nicht gelesen werden.
             if (!File.Exists(filePath)) {           
-                MessageBox.Show("Unable to Find File: " + filePath);
+                BundeslandHelper.ShowMessageBox("Unable to Find File: " + filePath);
                 return;
             }
 
