@@ -5,6 +5,7 @@ using Autodesk.Civil.DatabaseServices;
 using Autodesk.Gis.Map.Platform;
 using AutoCAD.Extensions.DatabaseServices;
 using Grunderwerb.Geospatial.Data;
+using Parcel = Grunderwerb.Geospatial.Data.Parcel;
 using OSGeo.MapGuide;
 
 namespace Grunderwerb.Geospatial;

@@ -1,6 +1,6 @@
 // Stand-in for the curve classes of Autodesk.AutoCAD.Geometry: straight segments and circular arcs in the
-// plane (hatch loop curves) and in space (polyline segments). An arc runs counter-clockwise about its
-// normal from StartAngle to EndAngle, measured from its reference vector; EvaluatePoint takes an angle.
+// plane (hatch loop curves) and in space (polyline segments). An arc runs counter-clockwise (about its
+// normal) from StartAngle to EndAngle, measured from its reference vector; EvaluatePoint takes an angle.
 namespace Autodesk.AutoCAD.Geometry
 {
     public abstract partial class Curve2d
@@ -44,12 +44,6 @@ namespace Autodesk.AutoCAD.Geometry
 
     public partial class CircularArc3d
     {
-        public CircularArc3d(Point3d center, Vector3d normal, Vector3d referenceVector, double radius, double startAngle, double endAngle) : this(center, normal.GetNormal(), radius)
-        {
-            ReferenceVector = referenceVector.GetNormal(); StartAngle = startAngle; EndAngle = endAngle;
-        }
-        public Point3d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(angle, Normal) * Radius;
-        public Point3d StartPoint => EvaluatePoint(StartAngle);
-        public Point3d EndPoint => EvaluatePoint(EndAngle);
+        public Point3d EvaluatePoint(double angle) => PointAt(angle);
     }
 }

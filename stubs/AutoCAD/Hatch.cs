@@ -1,6 +1,8 @@
-// Stand-in for Autodesk.AutoCAD.DatabaseServices.Hatch: a pattern filling loops. A loop appended from a
+// Stand-in for Autodesk.AutoCAD.DatabaseServices.Hatch: a pattern filling loops, associative to the
+// boundary objects they were appended from (its area is the area their curves enclose). A loop from a
 // polyline keeps its vertices and bulges (a polyline loop); one from lines, arcs or circles keeps those
-// as plane curves. The loops are stored with the hatch.
+// as plane curves. The loops are stored with the hatch; a hatch the drawing file gives by its boundary
+// objects only has one loop per boundary object.
 using System.Collections;
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.Geometry;
@@ -37,21 +39,38 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public partial class Hatch : Entity
     {
         private readonly List<HatchLoop> loops = new List<HatchLoop>();
+        private readonly List<long> boundary = new List<long>();
         public string PatternName { get; private set; } = "SOLID";
         public HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;
         public double PatternScale { get; set; } = 1;
         public bool Associative { get; set; }
         public double Elevation { get; set; }
         public Vector3d Normal => Vector3d.ZAxis;
-        public int NumberOfLoops => loops.Count;
+        public int NumberOfLoops => Loops.Count;
+
+        public ObjectIdCollection GetAssociatedObjectIds() =>
+            new ObjectIdCollection(boundary.Select(h => Database.TryGetObjectId(new Handle(h), out var id) ? id : ObjectId.Null).Where(id => !id.IsNull && !id.IsErased));
+
+        private IEnumerable<Curve> Curves => GetAssociatedObjectIds().Select(id => id.Target).OfType<Curve>();
+
+        public double Area => Curves.Sum(c => c.Area);
+
+        private List<HatchLoop> Loops => loops.Count > 0 || Database == null ? loops
+            : GetAssociatedObjectIds().Select(id => Loop(HatchLoopTypes.Default, new ObjectIdCollection { id })).ToList();
 
         public void SetHatchPattern(HatchPatternType type, string name) { PatternType = type; PatternName = name; }
-        public HatchLoop GetLoopAt(int index) => loops[index];
+        public HatchLoop GetLoopAt(int index) => Loops[index];
         public Plane GetPlane() => new Plane(new Point3d(0, 0, Elevation), Normal);
         public void EvaluateHatch(bool underEstimateNumLines) { }
 
         /// <summary>A loop of the boundary objects: a polyline gives a polyline loop, other curves their plane curves.</summary>
         public void AppendLoop(HatchLoopTypes type, ObjectIdCollection ids)
+        {
+            loops.Add(Loop(type, ids));
+            boundary.AddRange(ids.Select(id => id.Handle.Value));
+        }
+
+        private static HatchLoop Loop(HatchLoopTypes type, ObjectIdCollection ids)
         {
             var loop = new HatchLoop(type);
             foreach (var id in ids)
@@ -77,11 +96,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
                         throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "A hatch loop needs lines, arcs, circles or polylines.");
                 }
             }
-            loops.Add(loop);
+            return loop;
         }
 
         protected override IEnumerable<Point3d> ExtentPoints() =>
-            loops.SelectMany(l => l.IsPolyline ? l.Polyline.Cast<BulgeVertex>().Select(v => v.Vertex) : l.Curves.SelectMany(c => new[] { c.StartPoint, c.EndPoint }))
+            Loops.SelectMany(l => l.IsPolyline ? l.Polyline.Cast<BulgeVertex>().Select(v => v.Vertex) : l.Curves.SelectMany(c => new[] { c.StartPoint, c.EndPoint }))
                  .Select(p => new Point3d(p.X, p.Y, Elevation));
 
         protected internal override void ReadData(JsonObject data)
@@ -90,6 +109,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             PatternName = (string)data["pattern"] ?? "SOLID";
             PatternScale = (double?)data["scale"] ?? 1;
             Elevation = (double?)data["elevation"] ?? 0;
+            boundary.Clear();
+            foreach (var h in data["boundary"] as JsonArray ?? new JsonArray()) boundary.Add(Convert.ToInt64((string)h, 16));
             loops.Clear();
             foreach (JsonObject l in data["loops"] as JsonArray ?? new JsonArray())
             {
@@ -110,7 +131,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             data["pattern"] = PatternName;
             if (PatternScale != 1) data["scale"] = PatternScale;
             if (Elevation != 0) data["elevation"] = Elevation;
-            data["loops"] = new JsonArray(loops.Select(l =>
+            if (boundary.Count > 0) data["boundary"] = new JsonArray(boundary.Select(h => (JsonNode)h.ToString("X")).ToArray());
+            if (loops.Count > 0) data["loops"] = new JsonArray(loops.Select(l =>
             {
                 var o = new JsonObject();
                 if (l.IsPolyline)

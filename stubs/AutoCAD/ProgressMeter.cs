@@ -1,15 +1,23 @@
-// Stand-in for Autodesk.AutoCAD.Runtime.ProgressMeter: the host shows the task on its command line when
-// it starts and when it ends.
+// Stand-in for Autodesk.AutoCAD.Runtime.ProgressMeter: the progress shown on the host's command line.
+using Autodesk.AutoCAD.ApplicationServices;
+
 namespace Autodesk.AutoCAD.Runtime
 {
-    public partial class ProgressMeter : IDisposable
+    public partial class ProgressMeter : DisposableWrapper
     {
         private int limit, position;
-        private string task;
+
+        public void Start() => Start(string.Empty);
+        public void Start(string displayString)
+        {
+            position = 0;
+            HostCommandLine.Write("\n" + displayString);
+        }
+
         public void SetLimit(int max) => limit = max;
-        public void Start(string displayString) { task = displayString; position = 0; ApplicationServices.HostCommandLine.Write($"\n{task}...\n"); }
-        public void MeterProgress() => position++;
-        public void Stop() => ApplicationServices.HostCommandLine.Write($"\n{task}: {Math.Min(position, limit)} of {limit} done.\n");
-        public void Dispose() { }
+
+        public void MeterProgress() => Interlocked.Increment(ref position);
+
+        public void Stop() => HostCommandLine.Write($" {position}/{limit}\n");
     }
 }

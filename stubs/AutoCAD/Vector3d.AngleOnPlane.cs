@@ -1,5 +1,5 @@
-// Stand-in for AutoCAD's Vector3d.AngleOnPlane: the angle of the vector projected onto the plane, measured
-// from the plane's X axis (chosen by the arbitrary axis rule from its normal) about its normal.
+// Stand-in for Vector3d.AngleOnPlane: the angle of the vector's projection on the plane, counter-clockwise
+// about the plane's normal from the plane's x axis (the world x axis where the normal is z).
 namespace Autodesk.AutoCAD.Geometry
 {
     public partial struct Vector3d
@@ -7,9 +7,10 @@ namespace Autodesk.AutoCAD.Geometry
         public double AngleOnPlane(Plane plane)
         {
             var n = plane.Normal;
-            var x = (Math.Abs(n.X) < 1.0 / 64 && Math.Abs(n.Y) < 1.0 / 64 ? YAxis.CrossProduct(n) : ZAxis.CrossProduct(n)).GetNormal();
-            var y = n.CrossProduct(x);
-            double a = Math.Atan2(DotProduct(y), DotProduct(x));
+            var xAxis = Math.Abs(n.X) < 1e-12 && Math.Abs(n.Y) < 1e-12 ? XAxis : n.CrossProduct(ZAxis).GetNormal();
+            var p = this - n * DotProduct(n);
+            if (p.Length < 1e-12) return 0;
+            double a = Math.Atan2(n.CrossProduct(xAxis).DotProduct(p), xAxis.DotProduct(p));
             return a < 0 ? a + 2 * Math.PI : a;
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for Civil 3D feature lines (Autodesk.Civil.DatabaseServices.FeatureLine): a named 3D line of
 // points joined by straight or arc segments (bulges), made from a polyline, with elevations that can be
-// taken from a surface. It is a curve: its base curve is the polyline through its points in plan (at the
-// first point's elevation).
+// taken from a surface. Like every Civil entity it is a curve (in plan, along its base curve).
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -38,16 +37,6 @@ namespace Autodesk.Civil.DatabaseServices
             {
                 var p = points[i].Point;
                 points[i] = (new Point3d(p.X, p.Y, surface.FindElevationAtXY(p.X, p.Y)), points[i].Bulge);
-            }
-        }
-
-        public Curve BaseCurve
-        {
-            get
-            {
-                var polyline = new Polyline { Layer = Layer, Elevation = points.FirstOrDefault().Point.Z };
-                for (int i = 0; i < points.Count; i++) polyline.AddVertexAt(i, new Point2d(points[i].Point.X, points[i].Point.Y), points[i].Bulge, 0, 0);
-                return polyline;
             }
         }
 

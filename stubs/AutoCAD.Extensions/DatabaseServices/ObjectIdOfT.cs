@@ -24,7 +24,7 @@ namespace AutoCAD.Extensions.DatabaseServices
         public override string ToString() => OId.ToString();
     }
 
-    public static class DatabaseExtensions
+    public static partial class DatabaseExtensions
     {
         /// <summary>The ids of the live objects of type T (or derived) in the database, in handle order.</summary>
         public static List<ObjectId<T>> GetAllObjectIdsOfType<T>(this Database db) where T : DBObject =>
