@@ -30,10 +30,10 @@ namespace Program.Tests
             Assert.Contains("OKSTRAEXPORT failed: it needs WPF", output);
         }
 
-        /// <summary>The state of the shipped catalogue, its meanings as the settings database holds them.</summary>
+        /// <summary>The state of 003's catalogue, its meanings as the settings database holds them.</summary>
         private static StateData State()
         {
-            var land = Assert.Single(BundeslandHelper.GetAllStates());
+            var land = BundeslandHelper.GetAllStates().Single(s => s.Name == "Bayern 2.1");
             CSVDATA.ReadData(land);
             var state = new StateData(land.StateName, land.VersionHigh.ToString(), land.VersionLow.ToString());
             state.UpdateData(land.PointsData.Select(d => new SettingData(d.Fachbedeutung, d.Bezeichnung, FachDataType.Point))
