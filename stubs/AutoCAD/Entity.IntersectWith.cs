@@ -140,7 +140,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
-        public void ReverseCurve()
+        public virtual void ReverseCurve()
         {
             if (this is not Line line)
                 throw new Runtime.Exception(ErrorStatus.NotImplementedYet, "Reversing a " + GetType().Name);

@@ -1,7 +1,6 @@
 // Stand-in for the alignment members that the OKSTRA exchange uses (Autodesk.Civil.DatabaseServices): the
-// alignment's type, description and design speeds, new alignments, and the layout of their elements
-// (fixed lines and curves through given points, spirals that continue or precede the chain). Elements
-// join tangentially: each starts where the chain ends, in its direction.
+// alignment's description and design speeds, new alignments, and more of the layout of their elements:
+// fixed lines and curves after others, spirals that continue or precede the chain.
 using System.Collections;
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -55,37 +54,30 @@ namespace Autodesk.Civil.DatabaseServices
 
     public partial class AlignmentEntityCollection
     {
-        internal Alignment Alignment;
-
-        public AlignmentLine AddFixedLine(Point3d startPoint, Point3d endPoint) => (AlignmentLine)Alignment.Append(startPoint, endPoint, Line(startPoint, endPoint));
         public AlignmentLine AddFixedLine(int previousEntityId, Point3d startPoint, Point3d endPoint) => AddFixedLine(startPoint, endPoint);
 
-        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d endPoint, double radius, bool isClockwise) =>
-            (AlignmentArc)Alignment.Append(startPoint, endPoint, Arc(startPoint, endPoint, radius, isClockwise, false));
-        public AlignmentArc AddFixedCurve(int previousEntityId, Point3d startPoint, Point3d endPoint, double radius, bool isClockwise, bool isGreaterThan180) =>
-            (AlignmentArc)Alignment.Append(startPoint, endPoint, Arc(startPoint, endPoint, radius, isClockwise, isGreaterThan180));
+        public AlignmentArc AddFixedCurve(int previousEntityId, Point3d startPoint, Point3d endPoint, double radius, bool isClockwise, bool isGreaterThan180)
+        {
+            var a = new Point2d(startPoint.X, startPoint.Y);
+            var b = new Point2d(endPoint.X, endPoint.Y);
+            double half = Math.Asin(Math.Min(1, a.GetDistanceTo(b) / (2 * radius)));
+            return (AlignmentArc)Owner.AddFixed(Alignment.FixedArc(a, b, radius, isGreaterThan180 ? 2 * Math.PI - 2 * half : 2 * half, isClockwise));
+        }
 
         /// <summary>A spiral after the chain, from the chain's end curvature to the radius.</summary>
         public AlignmentSpiral AddFloatSpiral(int previousEntityId, double radius, double length, bool isClockwise, SpiralType spiralType) =>
-            (AlignmentSpiral)Alignment.Append(Spiral(Alignment.EndRadius, Signed(radius, isClockwise), length));
+            (AlignmentSpiral)Owner.AddFixed(Spiral(Owner.EndRadius, Signed(radius, isClockwise), length));
         public AlignmentSpiral AddFixedSpiral(int previousEntityId, double radius1, double radius2, double length, SpiralType spiralType) =>
-            (AlignmentSpiral)Alignment.Append(Spiral(Signed(radius1, Alignment.EndRadius < 0), Signed(radius2, Alignment.EndRadius < 0), length));
+            (AlignmentSpiral)Owner.AddFixed(Spiral(Signed(radius1, Owner.EndRadius < 0), Signed(radius2, Owner.EndRadius < 0), length));
         public AlignmentSpiral AddFixedSpiral(int previousEntityId, Point3d startPoint, Point3d piPoint, double radius1, double radius2, double length, bool isClockwise, SpiralType spiralType) =>
-            (AlignmentSpiral)Alignment.Append(Spiral(Signed(radius1, isClockwise), Signed(radius2, isClockwise), length));
+            (AlignmentSpiral)Owner.AddFixed(Spiral(Signed(radius1, isClockwise), Signed(radius2, isClockwise), length));
 
         /// <summary>A spiral before the chain: it ends where the chain starts, from the radius to the chain's start curvature.</summary>
         public AlignmentSpiral AddFloatSpiral(double radius, double length, int nextEntityId, bool isClockwise, SpiralType spiralType) =>
-            Alignment.Prepend(Spiral(Signed(radius, isClockwise), Alignment.StartRadius, length));
+            Owner.Prepend(Spiral(Signed(radius, isClockwise), Owner.StartRadius, length));
 
         private static double Signed(double radius, bool clockwise) => double.IsInfinity(radius) || radius == 0 ? 0 : clockwise ? -Math.Abs(radius) : Math.Abs(radius);
-        private static JsonObject Line(Point3d a, Point3d b) => new JsonObject { ["type"] = "Line", ["length"] = a.DistanceTo2d(b) };
         private static JsonObject Spiral(double radiusIn, double radiusOut, double length) => new JsonObject { ["type"] = "Spiral", ["length"] = length, ["radiusIn"] = radiusIn, ["radiusOut"] = radiusOut };
-        private static JsonObject Arc(Point3d a, Point3d b, double radius, bool clockwise, bool greaterThan180)
-        {
-            double half = Math.Asin(Math.Min(1, a.DistanceTo2d(b) / (2 * radius)));
-            double angle = greaterThan180 ? 2 * Math.PI - 2 * half : 2 * half;
-            return new JsonObject { ["type"] = "Arc", ["length"] = radius * angle, ["radius"] = clockwise ? -radius : radius };
-        }
     }
 
     public partial class Alignment
@@ -110,27 +102,6 @@ namespace Autodesk.Civil.DatabaseServices
 
         internal double EndRadius => Chain.Count == 0 || Chain[^1].K1 == 0 ? 0 : 1 / Chain[^1].K1;
         internal double StartRadius => Chain.Count == 0 || Chain[0].K0 == 0 ? 0 : 1 / Chain[0].K0;
-
-        /// <summary>The first element places the chain at its start point and direction.</summary>
-        internal AlignmentEntity Append(Point3d startPoint, Point3d endPoint, JsonObject element)
-        {
-            if (entityData.Count == 0)
-            {
-                start = new Point2d(startPoint.X, startPoint.Y);
-                direction = Math.Atan2(endPoint.Y - startPoint.Y, endPoint.X - startPoint.X);
-                if ((string)element["type"] == "Arc")
-                    direction -= (double)element["length"] / (double)element["radius"] / 2;
-            }
-            return Append(element);
-        }
-
-        internal AlignmentEntity Append(JsonObject element)
-        {
-            Changing();
-            segments = null;
-            entityData.Add(element);
-            return Entities[^1];
-        }
 
         internal AlignmentSpiral Prepend(JsonObject element)
         {

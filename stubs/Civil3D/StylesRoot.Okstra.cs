@@ -1,6 +1,5 @@
 // Stand-in for the Civil 3D styles that the OKSTRA exchange lists (Autodesk.Civil.DatabaseServices.Styles):
-// point, surface, alignment and profile styles, the alignment and profile label set styles and the point
-// label styles; each a named object of the drawing, listed in handle order.
+// point, surface and profile styles, the profile label set styles and the point label styles; each a named object of the drawing, listed in handle order.
 using System.Collections;
 using Autodesk.AutoCAD.DatabaseServices;
 
@@ -8,9 +7,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
 {
     public partial class PointStyle : StyleBase { }
     public partial class SurfaceStyle : StyleBase { }
-    public partial class AlignmentStyle : StyleBase { }
     public partial class ProfileStyle : StyleBase { }
-    public partial class AlignmentLabelSetStyle : StyleBase { }
     public partial class ProfileLabelSetStyle : StyleBase { }
 
     /// <summary>The ids of the drawing's styles of one type.</summary>
@@ -30,9 +27,6 @@ namespace Autodesk.Civil.DatabaseServices.Styles
 
     public partial class LabelSetStylesRoot
     {
-        private readonly Database database;
-        internal LabelSetStylesRoot(Database database) { this.database = database; }
-        public StyleCollection<AlignmentLabelSetStyle> AlignmentLabelSetStyles => new StyleCollection<AlignmentLabelSetStyle>(database);
         public StyleCollection<ProfileLabelSetStyle> ProfileLabelSetStyles => new StyleCollection<ProfileLabelSetStyle>(database);
     }
 
@@ -47,9 +41,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     {
         public PointStyleCollection PointStyles => new PointStyleCollection(database);
         public StyleCollection<SurfaceStyle> SurfaceStyles => new StyleCollection<SurfaceStyle>(database);
-        public StyleCollection<AlignmentStyle> AlignmentStyles => new StyleCollection<AlignmentStyle>(database);
         public StyleCollection<ProfileStyle> ProfileStyles => new StyleCollection<ProfileStyle>(database);
-        public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(database);
     }
 
     public partial class LabelStylesRoot
