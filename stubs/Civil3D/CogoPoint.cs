@@ -23,6 +23,7 @@ namespace Autodesk.Civil.DatabaseServices
             Location = data["location"].ToPoint3d();
             PointNumber = (uint?)data["number"] ?? 0;
             RawDescription = (string)data["description"] ?? string.Empty;
+            ReadOkstra(data);
         }
 
         protected internal override void WriteData(JsonObject data)
@@ -31,6 +32,7 @@ namespace Autodesk.Civil.DatabaseServices
             data["location"] = Location.ToJson();
             data["number"] = PointNumber;
             data["description"] = RawDescription;
+            WriteOkstra(data);
         }
     }
 
