@@ -200,8 +200,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void Explode(DBObjectCollection entitySet) => throw new Runtime.Exception(ErrorStatus.NotApplicable, GetType().Name + " cannot be exploded.");
         public void Highlight() { }
         public void Unhighlight() { }
-        public void SetDatabaseDefaults() { }
-        public void SetDatabaseDefaults(Database db) { }
+        /// <summary>The database's defaults: the entity goes on the current layer.</summary>
+        public void SetDatabaseDefaults() => SetDatabaseDefaults(Database ?? HostApplicationServices.WorkingDatabase);
+        public void SetDatabaseDefaults(Database db) { if (db?.Clayer.Target is LayerTableRecord current) layer = current.Name; }
         public void SetPropertiesFrom(Entity other)
         {
             Layer = other.Layer; Color = other.Color; Linetype = other.Linetype; LineWeight = other.LineWeight;

@@ -41,8 +41,9 @@ namespace OKSTRA.Model.CivilHelper
             {
                 var vertices = ConvertLine(OkstraLine);
                 var polyline3D = new Polyline3d();
-                polyline3D.LayerId = LayerID;
+                // The defaults first: they set the current layer, which the mapped layer replaces.
                 polyline3D.SetDatabaseDefaults();
+                polyline3D.LayerId = LayerID;
                 // The polyline is appended to the block before any vertices are added, because
                 // AppendVertex on Polyline3d needs a database-resident entity.
                 TableRecord.AppendEntity(polyline3D);
@@ -87,9 +88,9 @@ namespace OKSTRA.Model.CivilHelper
                         // Default plane is XY at origin, so Convert2d just drops Z.
                         Plane plane = new Plane();
 
-                        // The arc's third point is passed in from GibZentrum, yet here it is used
-                        // as a point on the arc. The bulge is tan of half the difference between
-                        // the direction start→third point and the direction third point→end.
+                        // The arc's third point is a point on the arc (PointOnArc). The bulge is tan of
+                        // half the difference between the direction start→third point and the
+                        // direction third point→end.
                         double arcline1angle = ((CircularObject)item).ArcStartPoint.Convert2d(plane).GetVectorTo(((CircularObject)item).ArcMiddlePoint.Convert2d(plane)).Angle;
                         double angle = Math.Tan((((CircularObject)item).ArcMiddlePoint.Convert2d(plane).GetVectorTo(((CircularObject)item).ArcEndPoint.Convert2d(plane)).Angle - arcline1angle) / 2);
 
@@ -112,8 +113,8 @@ namespace OKSTRA.Model.CivilHelper
 
                 // A 2D polyline has one elevation, so every Z except the start point's is dropped.
                 polyline2D.Elevation = startpoint.Z;
-                polyline2D.LayerId = LayerID;
                 polyline2D.SetDatabaseDefaults();
+                polyline2D.LayerId = LayerID;
                 TableRecord.AppendEntity(polyline2D);
                 ta.AddNewlyCreatedDBObject(polyline2D, true);
                 return polyline2D;
@@ -194,6 +195,20 @@ namespace OKSTRA.Model.CivilHelper
             return points;
         }
 
+        /// <summary>
+        /// The middle of the arc, from its centre: on the minor arc (a half circle is taken
+        /// counter-clockwise, as AutoCAD draws arcs and circles).
+        /// </summary>
+        public static GeoPunkt PointOnArc(GeoKreisbogen arc)
+        {
+            GeoPunkt c = arc.GibZentrum(), a = arc.GibAnfangsPunkt(), e = arc.GibEndPunkt();
+            double r = Math.Sqrt((a.X() - c.X()) * (a.X() - c.X()) + (a.Y() - c.Y()) * (a.Y() - c.Y()));
+            var toMiddle = new Vector2d((a.X() + e.X()) / 2 - c.X(), (a.Y() + e.Y()) / 2 - c.Y());
+            if (toMiddle.Length < 1e-9 * r) toMiddle = new Vector2d(a.Y() - e.Y(), e.X() - a.X());
+            toMiddle = toMiddle.GetNormal() * r;
+            return GeoPunkt.Erzeuge(Koordinate.Erzeuge(c.X() + toMiddle.X, c.Y() + toMiddle.Y, a.Z()));
+        }
+
         public static Point3d ConvertPoint(GeoPunkt OkstraPunkt)
         {
 
@@ -220,7 +235,7 @@ namespace OKSTRA.Model.CivilHelper
                         if (item is GeoKreisbogen)
                         {
                             GeoKreisbogen kreisbogen = (GeoKreisbogen)item;
-                            loop.Add(new CircularObject(kreisbogen.GibAnfangsPunkt(), kreisbogen.GibEndPunkt(), kreisbogen.GibZentrum()));
+                            loop.Add(new CircularObject(kreisbogen.GibAnfangsPunkt(), kreisbogen.GibEndPunkt(), PointOnArc(kreisbogen)));
                         }
                         else if (item is GeoLinie)
                         {
@@ -305,7 +320,7 @@ namespace OKSTRA.Model.CivilHelper
                 if(item is GeoKreisbogen)
                 {
                     GeoKreisbogen kreisbogen = (GeoKreisbogen)item;
-                    returnvalue.Add(new CircularObject(kreisbogen.GibAnfangsPunkt(), kreisbogen.GibEndPunkt(), kreisbogen.GibZentrum()));
+                    returnvalue.Add(new CircularObject(kreisbogen.GibAnfangsPunkt(), kreisbogen.GibEndPunkt(), PointOnArc(kreisbogen)));
                 }
                 else if(item is GeoLinie)
                 {

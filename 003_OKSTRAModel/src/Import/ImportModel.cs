@@ -344,8 +344,7 @@ namespace OKSTRA.Model.Import
             SurfaceStyles = DGMHelper.GetDGMStyles(Document);
             TextStyles = TextHelper.GetTextStyles();
             AllLayers = DrawingHelper.GetLayerIDS();
-            // The selection lists start empty here, but EmbankmentToImport is not set and stays
-            // null until assigned elsewhere.
+            // The selection lists start empty here.
             PointsToImport = new List<ImportObject>();
             LinesToImport = new List<ImportObject>();
             HatchesToImport = new List<ImportObject>();
@@ -354,6 +353,7 @@ namespace OKSTRA.Model.Import
             AlignmentToImport = new ObservableCollection<ImportObject>();
             CorridorToImport = new ObservableCollection<ImportObject>();
             SEToImport = new ObservableCollection<ImportObject>();
+            EmbankmentToImport = new List<ImportObject>();
         }
 
         /// <summary>

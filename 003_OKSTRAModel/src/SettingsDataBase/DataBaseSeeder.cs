@@ -1,3 +1,4 @@
+using Microsoft.EntityFrameworkCore;
 using OKSTRA.Model.OklabiHelper;
 using System;
 using System.Collections.Generic;
@@ -151,7 +152,7 @@ namespace OKSTRA.Model.SettingsDataBase
             // every state.
             if (db.FachData != null)
             {
-                foreach (var state in db.StatesData)
+                foreach (var state in db.StatesData.Include(s => s.FachData))
                 {
                     if (currentState == null || currentState.Name == state.Name)
                     {
@@ -176,7 +177,8 @@ namespace OKSTRA.Model.SettingsDataBase
         /// </summary>
         private StateData AddStateData(SettingsContext db, BundesLand bundesLand)
         {
-            var dbState = db.StatesData.FirstOrDefault(s => s.Name == bundesLand.Name);
+            // The state's catalogue is loaded with it, so that the rows it has are found.
+            var dbState = db.StatesData.Include(s => s.FachData).FirstOrDefault(s => s.Name == bundesLand.Name);
             if (dbState == null)
             {
                 var state = new StateData(bundesLand.StateName, Convert.ToString(bundesLand.VersionHigh), Convert.ToString(bundesLand.VersionLow));
