@@ -7,12 +7,16 @@ using OKSTRA.Model.CivilHelper;
 using OKSTRA.Model.Commands;
 using OKSTRA.Model.Export;
 using OKSTRA.Model.Exporter;
+using OKSTRA.Model.Import;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.ApplicationServices.Core;
 using OKSTRA.Model.OklabiHelper;
 using OKSTRA.Model.SettingsDataBase;
 using Oklabi.NET.Wrapper;
 using Oklabi_NET;
 using Xunit;
 using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
+using Database = Oklabi.NET.Wrapper.Database;
 
 namespace Program.Tests
 {
@@ -176,6 +180,107 @@ namespace Program.Tests
             var read = Export(model);
 
             Assert.Equal(key, read.OfType<Achse>().Single(a => a.Bezeichnung == "Achse 1" && a.Art_Achse == "1").Strassenkategorie);
+        }
+
+        [Theory]
+        [InlineData("OKSTRAIMPORT")]
+        [InlineData("OKSTRASETTINGS")]
+        [InlineData("OKSTRAMAPPING")]
+        public void TheImportAndSettingsStartsReachTheirModelsAndNeedWpf(string command)
+        {
+            var (output, _) = HostRunner.Run(HostRunner.SamplePath("okstra.dwg"), command, "", "", "QUIT");
+
+            Assert.Contains(command + " failed: it needs WPF", output);
+        }
+
+        /// <summary>The import model's lists after the read of the export of the sample (its constructor opens the settings database with WPF messages).</summary>
+        private static ImportModel ImportOfTheExport()
+        {
+            var read = Export(Model());
+            var model = (ImportModel)RuntimeHelpers.GetUninitializedObject(typeof(ImportModel));
+            model.AllOkstraObjects = read;
+            return model;
+        }
+
+        [Fact]
+        public void TheExportedFileIsReadBackIntoTheImportListsByKind()
+        {
+            var model = ImportOfTheExport();
+
+            Assert.Equal(8, model.AllPointObjects.Count);
+            Assert.Equal(4, model.AllLineObjects.Count);
+            Assert.Single(model.AllHatcheObjects);
+            Assert.Single(model.AllTextObjects);
+            Assert.Equal("Gelaende", Assert.Single(model.AllSurfaceObjects).Bezeichnung);
+            Assert.NotEmpty(model.AllSurfaceObjects[0].hat_Dreiecke);
+            Assert.Equal("Achse 1", Assert.Single(model.AllAlignmentObjects).Bezeichnung);
+            Assert.Single(model.AllEmbankmentObjects);
+        }
+
+        [Fact]
+        public void AReadLineWithAnArcBecomesAPolylineWithTheArcOnTheMappedLayer()
+        {
+            var line = ImportOfTheExport().AllLineObjects.Single(l => l.Liniengeometrie.GibKomponenten().OfType<GeoKreisbogen>().Any());
+            var db = Application.DocumentManager.MdiActiveDocument.Database;
+            using var ta = db.TransactionManager.StartTransaction();
+            var space = (BlockTableRecord)ta.GetObject(db.ModelSpaceId, OpenMode.ForWrite);
+            var layer = ((LayerTable)ta.GetObject(db.LayerTableId, OpenMode.ForRead))["Gruen"];
+
+            var polyline = Assert.IsType<Polyline>(GeometryConverter.GetPolyline(line.Liniengeometrie, layer, ta, space));
+
+            Assert.Equal("Gruen", polyline.Layer);
+            // The straight from (0,0) to (10,0) and the quarter circle on to (20,10): bulge tan(90°/4).
+            Assert.Equal(new[] { (0.0, 0.0), (10.0, 0.0), (10.0, 0.0), (20.0, 10.0) }, Enumerable.Range(0, polyline.NumberOfVertices).Select(i => (Math.Round(polyline.GetPoint2dAt(i).X, 6), Math.Round(polyline.GetPoint2dAt(i).Y, 6))));
+            Assert.Equal(Math.Tan(Math.PI / 8), polyline.GetBulgeAt(2), 6);
+        }
+
+        [Fact]
+        public void AStraightLineBecomesA3dPolylineAndAnAreaClosedLoops()
+        {
+            var model = ImportOfTheExport();
+            var straight = model.AllLineObjects.Single(l => GeometryConverter.ConvertPoint(l.Liniengeometrie.GibAnfangsPunkt()).Y == -10);
+            var db = Application.DocumentManager.MdiActiveDocument.Database;
+            using var ta = db.TransactionManager.StartTransaction();
+            var space = (BlockTableRecord)ta.GetObject(db.ModelSpaceId, OpenMode.ForWrite);
+
+            var polyline3d = Assert.IsType<Polyline3d>(GeometryConverter.GetPolyline(straight.Liniengeometrie, db.LayerZero, ta, space));
+            Assert.Equal(new[] { (0.0, -10.0), (30.0, -10.0) }, polyline3d.Cast<ObjectId>().Select(id => ((PolylineVertex3d)ta.GetObject(id, OpenMode.ForRead)).Position).Select(p => (p.X, p.Y)));
+
+            var loop = GeometryConverter.GetLoop(Assert.Single(GeometryConverter.GethatchSegments(Assert.Single(model.AllHatcheObjects).Flaechengeometrie)));
+            Assert.True(loop.Closed);
+            Assert.Equal(50, loop.Area, 6);
+        }
+
+        [Fact]
+        public void TheCatalogueSeedsTheSettingsDatabaseAndAnUpdateAddsNoRowTwice()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "okstra-tests", Guid.NewGuid().ToString("N"), "OkstraSettings.sqlite");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            // The seeder's constructor sets the WPF cursor; its New and Update steps run below it.
+            void Seed(string step, SettingsContext db)
+            {
+                var seeder = RuntimeHelpers.GetUninitializedObject(typeof(DataBaseSeeder));
+                typeof(DataBaseSeeder).GetProperty("AllStates", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(seeder, BundeslandHelper.GetAllStates());
+                var args = step == "NewDB" ? new object[] { db } : new object[] { db, null };
+                typeof(DataBaseSeeder).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(seeder, args);
+            }
+            using (var db = new SettingsContext(file))
+            {
+                db.Database.EnsureCreated();
+                Seed("NewDB", db);
+            }
+
+            using (var db = new SettingsContext(file))
+                Seed("UpdateDB", db);
+
+            using (var db = new SettingsContext(file))
+            {
+                var bayern = db.GetSortedStatesData().First(s => s.Name == "Bayern 2.1");
+                var rows = db.FachData.Where(f => f.StateDataId == bayern.Id).ToList();
+                Assert.Equal(17, rows.Count);
+                Assert.Equal(17, rows.Select(r => (r.Fachbedeutung, r.DataType)).Distinct().Count());
+                Assert.Contains(rows, r => r.Fachbedeutung == "L003" && r.Description == "Böschungsoberkante" && r.DataType == FachDataType.Line);
+            }
         }
     }
 }

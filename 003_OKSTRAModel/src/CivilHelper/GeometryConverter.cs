@@ -39,7 +39,9 @@ namespace OKSTRA.Model.CivilHelper
             // branch.
             if (linesegmentcheck.All(a => a.GetType() == typeof(StraightLine)))
             {
-                var vertices = ConvertLine(OkstraLine);
+                // A line of straight parts (as the export writes it) gives their points; a line of
+                // points gives those.
+                var vertices = linesegmentcheck.Count > 0 ? linesegmentcheck.SelectMany(l => ((StraightLine)l).Vertices).ToList() : ConvertLine(OkstraLine);
                 var polyline3D = new Polyline3d();
                 // The defaults first: they set the current layer, which the mapped layer replaces.
                 polyline3D.SetDatabaseDefaults();
