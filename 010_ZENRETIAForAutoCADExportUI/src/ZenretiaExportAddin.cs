@@ -95,10 +95,11 @@ namespace ZENRETIA.ForAutoCAD.Export.UI
                 return;
             }
             var tempDirInfo = GetTemporaryDirectory(Logger);
-            if (!tempDirInfo.Exists)
+            // GetTemporaryDirectory returns null when the folder could not be made; the export stops.
+            if (tempDirInfo == null)
             {
-                LogAndShowMessage(Logger, string.Format(LVExportResources.ErrorCreatingTempDir, tempDirInfo.FullName), LVExportResources.DialogBoxTitle, null, dialogless ? editor : null);
-                editor.WriteMessage(LVExportResources.ErrorCreatingTempDir);
+                LogAndShowMessage(Logger, string.Format(LVExportResources.ErrorCreatingTempDir, Path.Combine(Path.GetTempPath(), "Autodesk", "ACAD")), LVExportResources.DialogBoxTitle, null, dialogless ? editor : null);
+                return;
             }
             LVExportService lvExportService = new LVExportService(document);
             

@@ -30,7 +30,8 @@ namespace ZENRETIA.ForAutoCAD.Export.LV
         private const string _gaebModelNumber = "M1";
         private const string _gaebModelType = "Bill of Quantities";
         private const string _gaebFromatType = "GAEB-DA-XML";
-        private const string _gaebFormatVersion = "3.3";
+        // The version 004 writes the file in.
+        private const string _gaebFormatVersion = GaebExportService.GaebVersion;
 
         private const string _ifcModelNumber = "M2";
         private const string _ifcModelType = "Building Model";
