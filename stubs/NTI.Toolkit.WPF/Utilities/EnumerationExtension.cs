@@ -1,6 +1,7 @@
 // Stand-in for NTI.Toolkit.WPF.Utilities.EnumerationExtension: the values of an enum type, each with its
-// description (its [Description] attribute, else its name), for a selection list.
+// description (its [Display] or [Description] attribute, else its name), for a selection list.
 using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
 using System.Reflection;
 using System.Windows.Markup;
 
@@ -16,7 +17,8 @@ namespace NTI.Toolkit.WPF.Utilities
             Enum.GetValues(enumType).Cast<object>().Select(value => new EnumerationMember
             {
                 Value = value,
-                Description = enumType.GetField(value.ToString())?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString(),
+                Description = enumType.GetField(value.ToString())?.GetCustomAttribute<DisplayAttribute>()?.GetDescription()
+                    ?? enumType.GetField(value.ToString())?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString(),
             }).ToList();
 
         public override object ProvideValue(IServiceProvider serviceProvider) => GetEnumValues();
