@@ -1,5 +1,4 @@
 using ZENRETIA.ForAutoCAD.Mappings.DinSpec;
-using ZENRETIA.ForAutoCAD.Mappings.DinSpec.FeatureSelector;
 using ZENRETIA.ForAutoCAD.Mappings.DinSpec.TypeMappings;
 using System;
 using System.ComponentModel;

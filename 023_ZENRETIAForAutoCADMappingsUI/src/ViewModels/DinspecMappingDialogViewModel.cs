@@ -1,4 +1,3 @@
-using ZENRETIA.ForAutoCAD.Mappings.DinSpec.FeatureSelector;
 using ZENRETIA.ForAutoCAD.Mappings.DinSpec.TypeMappings;
 using ZENRETIA.ForAutoCAD.Mappings.UI.Converters;
 using System;

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using ZENRETIA.ForAutoCAD.Mappings.Quantity;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -10,6 +13,11 @@ namespace ZENRETIA.ForAutoCAD.Mappings.UI.ViewModels
   {
     private Type _selectedTypeToAdd;
     public ObservableCollection<QuantityTypeMappingViewModel> MappedTypes { get; set; }
+
+    public QuantityMappingDialogViewModel(IEnumerable<TypeMapping> typeMappings)
+    {
+      MappedTypes = new ObservableCollection<QuantityTypeMappingViewModel>(typeMappings.Select(tm => new QuantityTypeMappingViewModel(tm)));
+    }
 
     public Type SelectedTypeToAdd
     {
