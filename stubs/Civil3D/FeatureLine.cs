@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public class FeatureLine : Entity
+    public partial class FeatureLine : Entity
     {
         private readonly List<(Point3d Point, double Bulge)> points = new List<(Point3d, double)>();
 
