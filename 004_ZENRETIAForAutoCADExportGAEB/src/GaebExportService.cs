@@ -229,10 +229,12 @@ namespace ZENRETIA.ForAutoCAD.Export.GAEB
         private void AddItem(XElement itemListElement, BIMElementWorkItem workItem, int itemNum)
         {
             // The item ID is also recorded for every source work item, so mappings point drawing
-            // objects at this item.
+            // objects at this item. The source items are those of the category that were aggregated
+            // into it (same DIN 276, description and unit price).
             var itemId = CreateId(workItem.GetHashCode());
 
-            foreach (var originalWorkItem in workItem.Group.WorkItems)
+            foreach (var originalWorkItem in workItem.Group.WorkItems.Where(w => w.DIN276 == workItem.DIN276
+                && w.ShortDescription == workItem.ShortDescription && w.UnitPrice.Sum == workItem.UnitPrice.Sum))
             {
                 _exportResult.GaebMappings.Add(
                     new KeyValuePair<ObjectId, string>(originalWorkItem.BIMElement.ObjectId, itemId));

@@ -55,15 +55,15 @@ namespace ZENRETIA.ForAutoCAD.UI
             zenretiaPaletteSet.StateChanged += ZenretiaPaletteSet_StateChanged;
 
             _browseDialog = new BrowseDialog(SelectionHandler.Instance, zenretiaService, Logger);
-            zenretiaPaletteSet.AddVisual(Resources.Sample, _browseDialog);
+            zenretiaPaletteSet.AddVisual(Properties.Resources.Sample, _browseDialog);
 
             var costDialog = new CostDialog(zenretiaService, Logger);
-            zenretiaPaletteSet.AddVisual(Resources.ConstructionCosts, costDialog);
+            zenretiaPaletteSet.AddVisual(Properties.Resources.ConstructionCosts, costDialog);
 
             // Costs are recomputed only when their tab is activated, not on every drawing change.
             zenretiaPaletteSet.PaletteActivated += async (sender, e) =>
             {
-                if (e.Activated.Name == Resources.ConstructionCosts) await costDialog.RefreshAsync();
+                if (e.Activated.Name == Properties.Resources.ConstructionCosts) await costDialog.RefreshAsync();
             };
         }
 

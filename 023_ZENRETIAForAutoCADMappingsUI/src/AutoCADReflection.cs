@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Autodesk.AutoCAD.Internal;
 
 using ZENRETIA.ForAutoCAD.Mappings.DinSpec.TypeMappings;
 

@@ -86,9 +86,12 @@ namespace ZENRETIA.ForAutoCAD.Export.LV
             }
             else
             {
-                MessageBox.Show(sb.ToString(), title, MessageBoxButton.OK);
+                ShowMessageBox(sb.ToString(), title);
             }
         }
+
+        // A method of its own, so that the command-line path above runs where WPF cannot load.
+        private static void ShowMessageBox(string message, string title) => MessageBox.Show(message, title, MessageBoxButton.OK);
 
         public static FileInfo GetNewFileNameUsingEditor(
             ILogger logger,

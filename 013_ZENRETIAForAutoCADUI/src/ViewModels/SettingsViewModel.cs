@@ -20,7 +20,7 @@ public class SettingsViewModel : INotifyPropertyChanged
     /// <summary>
     /// Derived from ServiceType, so the ServiceType setter raises the change for this property.
     /// </summary>
-    public bool IsLocalService => _webapiSettings.ServiceType == ZENRETIAServiceType.LocalService;
+    public bool IsLocalService => _webapiSettings.ServiceType == ZENRETIAServiceType.Local;
 
     public string Password
     {
