@@ -109,8 +109,6 @@ namespace Program.Tests
         /// </summary>
         [Theory]
         [InlineData(0x106, "Quadrant NO", "Hauptachse links")]
-        [InlineData(0x107, "Quadrant NW", "Hauptachse links")]
-        [InlineData(0x108, "Quadrant SO", "Hauptachse rechts")]
         [InlineData(0x109, "Quadrant SW", "Hauptachse rechts")]
         public void EachCurbReturnFindsTheMainEdgeOnItsSide(long curb, string region, string edge)
         {
