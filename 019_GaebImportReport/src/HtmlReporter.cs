@@ -57,9 +57,11 @@ namespace GaebImport.Report {
             } catch (Exception e) {
                 // Failures while writing and failures while opening both end here. If only the
                 // open step fails, the report file still exists on disk.
-                MessageBox.Show(e.Message, "CreateReport: Fehler beim Erstellen des Berichts", MessageBoxButton.OK, MessageBoxImage.Error);
+                ShowMessageBox(e.Message);
             }
         }
+
+        private static void ShowMessageBox(string message) => MessageBox.Show(message, "CreateReport: Fehler beim Erstellen des Berichts", MessageBoxButton.OK, MessageBoxImage.Error);
         //Print Contents
         private IHtmlContent toReport() {
             var _sb = new HtmlContentBuilder();

@@ -18,12 +18,14 @@ namespace GaebImport.Report
       // With no matching objects there is nothing to report, so the user is told and no save
       // dialog opens.
       if (projects.Count() == 0) {
-        System.Windows.MessageBox.Show("Kein Objekt mit den GAEB-Eigenschaften gefunden");
+        ShowMessageBox("Kein Objekt mit den GAEB-Eigenschaften gefunden");
         return;
       }
 
       CreateAndSaveReport(projects);
     }
+
+    private static void ShowMessageBox(string message) => System.Windows.MessageBox.Show(message);
 
     /// <summary>
     /// Nothing is written unless the user confirms the save dialog; cancelling just returns.

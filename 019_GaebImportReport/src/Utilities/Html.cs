@@ -147,12 +147,12 @@ namespace GaebImport.Report.Utilities
     /// <summary>
     /// Erstellt ein Absatz-Hmtl Block.
     /// </summary>
-    public static IHtmlContent P(string toRender, string color, string boldweight, string size)
+    public static IHtmlContent P(string toRender, string color, string boldweight, string fontsize)
     {
       var content = new TagBuilder("p");
       content.InnerHtml.AppendHtml(toRender);
       // The size is a bare number that gets "px" appended, e.g. "14" gives font-size:14px.
-      content.Attributes.Add("style", "font-weight:" + boldweight + ";color:" + color + ";font-size:" + size + "px;");
+      content.Attributes.Add("style", "font-weight:" + boldweight + ";color:" + color + ";font-size:" + fontsize + "px;");
       return content;
     }
 
@@ -244,7 +244,7 @@ namespace GaebImport.Report.Utilities
     /// </summary>
     /// <param name="toRender">Zeigt Inhalt an</param>
     /// <param name="align">Addiert die align-Klasse zum Div, align-left zum Beispiel</param>
-    public static IHtmlContent Div(IHtmlContent toRender, string align)
+    public static IHtmlContent Div(IHtmlContent toRender, string align = "")
     {
       var div = new TagBuilder("div");
       if (align != string.Empty)
@@ -258,11 +258,12 @@ namespace GaebImport.Report.Utilities
     /// </summary>
     /// <param name="toRender">Inhalt als string</param>
     /// <param name="align">Ausrichtung: left=links, right=rechts,center=mittig</param>
-    public static IHtmlContent Th(string toRender, string align)
+    public static IHtmlContent Th(string toRender, string align, double fontsize = double.NaN, int cols = 1)
     {
       var th = new TagBuilder("th");
-      // This call resolves to Div with size NaN, so the header gets no font size.
-      th.InnerHtml.AppendHtml(Div(toRender, align));
+      if (cols != 1) th.Attributes.Add("colspan", cols.ToString());
+      // Without a font size the header's div gets none.
+      th.InnerHtml.AppendHtml(Div(toRender, align, fontsize));
       return th;
     }
 
@@ -323,7 +324,7 @@ namespace GaebImport.Report.Utilities
     /// </summary>
     /// <param name="toRender">Inhalt</param>
     /// <param name="align">Ausrichtung: left=links, right=rechts,center=mittig</param>
-    public static IHtmlContent Th(IHtmlContent toRender, string align, string style, int colspan, int rowspan)
+    public static IHtmlContent Th(IHtmlContent toRender, string align, string style = "", int cols = 1, int rowspan = 1)
     {
       // Unlike the string overloads, the content is not wrapped in a div and no valign is set.
       var th = new TagBuilder("th");
@@ -331,7 +332,7 @@ namespace GaebImport.Report.Utilities
       if (!string.IsNullOrWhiteSpace(style))
         th.Attributes.Add("style", style);
       th.Attributes.Add("align", align);
-      if (colspan != 1) th.Attributes.Add("colspan", colspan.ToString());
+      if (cols != 1) th.Attributes.Add("colspan", cols.ToString());
       if (rowspan != 1) th.Attributes.Add("rowspan", rowspan.ToString());
       return th;
     }
@@ -390,11 +391,11 @@ namespace GaebImport.Report.Utilities
     /// Erstellt einen Table-Zeile
     /// </summary>
     /// <param name="toRender">Inhalt</param>
-    public static IHtmlContent Tr(string bgcolor = "", params IHtmlContent[] toRender)
+    public static IHtmlContent Tr(string color = "", params IHtmlContent[] toRender)
     {
       var table = new TagBuilder("tr");
-      // A blank bgcolor leaves the row without a background attribute.
-      if (!string.IsNullOrWhiteSpace(bgcolor)) table.Attributes.Add("bgcolor", bgcolor);
+      // A blank color leaves the row without a background attribute.
+      if (!string.IsNullOrWhiteSpace(color)) table.Attributes.Add("bgcolor", color);
       foreach (var item in toRender)
       {
         table.InnerHtml.AppendHtml(item);
@@ -414,7 +415,7 @@ namespace GaebImport.Report.Utilities
     /// </summary>
     /// <param name="toRender">Inhalt als string</param>
     /// <param name="align">Ausrichtung: left=links, right=rechts,center=mittig</param>
-    public static IHtmlContent Td(string toRender, string width = "", int colspan = 1, string style = "", string align = "", double size = 12)
+    public static IHtmlContent Td(string toRender, string width = "", int colspan = 1, string style = "", string align = "", double fontsize = 12)
     {
       var td = new TagBuilder("td");
       td.Attributes.Add("valign", "top");
@@ -427,7 +428,7 @@ namespace GaebImport.Report.Utilities
       // The align attribute is written even when empty, which emits align="".
       td.Attributes.Add("align", align);
       // The default size of 12 sets a 12px font on the inner div.
-      td.InnerHtml.AppendHtml(Div(toRender, align, size));
+      td.InnerHtml.AppendHtml(Div(toRender, align, fontsize));
       return td;
     }
     /// <summary>
@@ -435,13 +436,16 @@ namespace GaebImport.Report.Utilities
     /// </summary>
     /// <param name="toRender">Inhalt als string</param>
     /// <param name="align">Ausrichtung: left=links, right=rechts,center=mittig</param>
-    public static IHtmlContent Tdb(string toRender, string width = "", int colspan = 1, string style = "", string align = "")
+    public static IHtmlContent Tdb(string toRender, string width = "", int colspan = 1, string style = "", string align = "", string border = "")
     {
       var td = new TagBuilder("td");
       td.Attributes.Add("valign", "top");
       if (!string.IsNullOrWhiteSpace(width))
         td.Attributes.Add("width", width);
       if (colspan != 1) td.Attributes.Add("colspan", colspan.ToString());
+      // A border (e.g. "solid") is the cell's border style, after the given style.
+      if (!string.IsNullOrWhiteSpace(border))
+        style = (string.IsNullOrWhiteSpace(style) ? "" : style.TrimEnd(';') + ";") + "border:" + border;
       if (!string.IsNullOrWhiteSpace(style))
         td.Attributes.Add("style", style);
       if (!string.IsNullOrWhiteSpace(align)) td.AddCssClass($"align-{align}");
