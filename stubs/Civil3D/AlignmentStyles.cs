@@ -5,8 +5,8 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.Civil.DatabaseServices.Styles
 {
-    public class AlignmentStyle : StyleBase { }
-    public class AlignmentLabelSetStyle : StyleBase { }
+    public partial class AlignmentStyle : StyleBase { }
+    public partial class AlignmentLabelSetStyle : StyleBase { }
 
     /// <summary>The ids of the drawing's styles of one type, in handle order.</summary>
     public class StyleCollectionBase : IEnumerable<ObjectId>
@@ -25,7 +25,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         public LabelSetStylesRoot LabelSetStyles => new LabelSetStylesRoot(database);
     }
 
-    public class LabelSetStylesRoot
+    public partial class LabelSetStylesRoot
     {
         private readonly Database database;
         internal LabelSetStylesRoot(Database database) { this.database = database; }
