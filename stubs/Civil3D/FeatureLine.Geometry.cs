@@ -12,7 +12,7 @@ namespace Autodesk.Civil.DatabaseServices
 {
     public partial class FeatureLine
     {
-        public bool Closed => points.Count > 2 && points[0].Point.IsEqualTo(points[^1].Point);
+        public override bool Closed { get => points.Count > 2 && points[0].Point.IsEqualTo(points[^1].Point); set { } }
 
         /// <summary>The plan form: a polyline of the points and bulges at the first point's elevation (not in the database).</summary>
         public Curve BaseCurve
@@ -35,7 +35,7 @@ namespace Autodesk.Civil.DatabaseServices
 
         public double Length3D => SegmentLengths((Polyline)BaseCurve).Sum();
 
-        public Point3d GetPointAtDist(double distance)
+        public override Point3d GetPointAtDist(double distance)
         {
             var plan = (Polyline)BaseCurve;
             var lengths = SegmentLengths(plan);

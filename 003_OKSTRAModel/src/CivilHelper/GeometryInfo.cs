@@ -5,10 +5,8 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 
-using Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
-using Oklabi_NET.Eisenbahn_Deutschland;
+using static Oklabi.NET.Wrapper.AllgemeineGeometrieobjekte;
 using Oklabi_NET;
-using Oklabi_NET.Strassen_Deutschland;
 
 
 namespace OKSTRA.Model.CivilHelper
