@@ -1,6 +1,6 @@
 // Stand-in for Civil 3D feature lines (Autodesk.Civil.DatabaseServices.FeatureLine): a named 3D line of
 // points joined by straight or arc segments (bulges), made from a polyline, with elevations that can be
-// taken from a surface.
+// taken from a surface. Like every Civil entity it is a curve (in plan, along its base curve).
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -8,7 +8,7 @@ using Autodesk.AutoCAD.Runtime;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public partial class FeatureLine : Entity
+    public partial class FeatureLine : Curve
     {
         private readonly List<(Point3d Point, double Bulge)> points = new List<(Point3d, double)>();
 
@@ -39,6 +39,13 @@ namespace Autodesk.Civil.DatabaseServices
                 points[i] = (new Point3d(p.X, p.Y, surface.FindElevationAtXY(p.X, p.Y)), points[i].Bulge);
             }
         }
+
+        public override Point3d StartPoint { get => points.FirstOrDefault().Point; set { } }
+        public override Point3d EndPoint { get => points.LastOrDefault().Point; set { } }
+        public override double EndParam => BaseCurve.EndParam;
+        public override Point3d GetPointAtParameter(double param) => BaseCurve.GetPointAtParameter(param);
+        public override double GetDistanceAtParameter(double param) => BaseCurve.GetDistanceAtParameter(param);
+        public override double GetParameterAtDistance(double dist) => BaseCurve.GetParameterAtDistance(dist);
 
         protected override IEnumerable<Point3d> ExtentPoints() => points.Select(p => p.Point);
 

@@ -16,7 +16,7 @@ namespace Program.Tests
         public ZenretiaAutoCADApiTests(BimServiceFixture fixture) { service = fixture.Service; }
 
         /// <summary>The sample drawing open in the host: kerbs 100, 101 (and 104 without key), asphalt 102 (and 105 without key), manhole 103.</summary>
-        private static Document Open() => HostRunner.Run(HostRunner.SamplePath("zenretia.dwg"), "QUIT").Document;
+        private static Document Open() => HostRunner.Run(HostRunner.SamplePath("zenretia-keys.dwg"), "QUIT").Document;
 
         private static ObjectId Id(Document doc, long handle) { doc.Database.TryGetObjectId(new Handle(handle), out var id); return id; }
 

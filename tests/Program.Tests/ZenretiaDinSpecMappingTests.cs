@@ -48,7 +48,7 @@ namespace Program.Tests
         [InlineData("Gehweg", false)]
         public void MappedFeaturesAreTheObjectsMeasuresAndMatchingDomainValues(string layer, bool hasKind)
         {
-            var doc = HostRunner.Run(HostRunner.SamplePath("zenretia.dwg"), "QUIT").Document;
+            var doc = HostRunner.Run(HostRunner.SamplePath("zenretia-keys.dwg"), "QUIT").Document;
             doc.Database.TryGetObjectId(new Handle(0x100), out var id);
             var mapping = DinspecMappingFile.Read().GetMappingFor(typeof(Line));
 
@@ -71,7 +71,7 @@ namespace Program.Tests
         [InlineData("Asphalt", null)]
         public void ATypeMappedByPropertyTakesTheElementOfTheMatchingValue(string layer, string element)
         {
-            var doc = HostRunner.Run(HostRunner.SamplePath("zenretia.dwg"), "QUIT").Document;
+            var doc = HostRunner.Run(HostRunner.SamplePath("zenretia-keys.dwg"), "QUIT").Document;
             doc.Database.TryGetObjectId(new Handle(0x103), out var id);
             TransactionHelper.Wrap(ta => ((Entity)ta.GetObject(id, OpenMode.ForWrite)).Layer = layer);
 
