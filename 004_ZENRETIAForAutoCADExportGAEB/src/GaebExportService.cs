@@ -174,7 +174,9 @@ namespace ZENRETIA.ForAutoCAD.Export.GAEB
             using (var progress = new ProgressMeterCollection<AutoCADApi.BIMElements.BIMElement>(AutoCADApi.Properties.Resources.GetCostsFromZENRETIA,
                 bimElement =>
                 {
-                    bimElements.Add(bimElement);
+                    // The costs arrive from parallel tasks, so the list is filled under a lock.
+                    lock (bimElements)
+                        bimElements.Add(bimElement);
                 }))
             {
                 // Call async method

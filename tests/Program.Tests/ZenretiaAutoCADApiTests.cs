@@ -5,15 +5,13 @@ using Xunit;
 using ZENRETIA.ForAutoCAD.AutoCADApi;
 using ZENRETIA.ForAutoCAD.AutoCADApi.BIMElements;
 using ZENRETIA.ForAutoCAD.WebApi;
-using static Program.Tests.BimServiceFixture;
+using static Program.Tests.ZenretiaKeys;
 
 namespace Program.Tests
 {
-    [Collection("BimService")]
     public class ZenretiaAutoCADApiTests
     {
-        private readonly ZENRETIAService service;
-        public ZenretiaAutoCADApiTests(BimServiceFixture fixture) { service = fixture.Service; }
+        private readonly ZENRETIAService service = ZenretiaKeys.Service();
 
         /// <summary>The sample drawing open in the host: kerbs 100, 101 (and 104 without key), asphalt 102 (and 105 without key), manhole 103.</summary>
         private static Document Open() => HostRunner.Run(HostRunner.SamplePath("zenretia-keys.dwg"), "QUIT").Document;

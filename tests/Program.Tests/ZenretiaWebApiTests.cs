@@ -1,6 +1,4 @@
 using System.Net;
-using System.Net.Sockets;
-using BimService;
 using Xunit;
 using ZENRETIA.ForAutoCAD.WebApi;
 using ZENRETIA.ForAutoCAD.WebApi.BIMServiceReference;
@@ -8,46 +6,27 @@ using ZENRETIA.ForAutoCAD.WebApi.Properties;
 
 namespace Program.Tests
 {
-    /// <summary>The stand-in BIM service on a free port of this machine, and the client (012) pointed at it.</summary>
-    public sealed class BimServiceFixture : IDisposable
+    /// <summary>The catalogue keys of the stand-in BIM service.</summary>
+    public static class ZenretiaKeys
     {
         public const string Hochbord = "0080.001-002-001.01", Tiefbord = "0080.001-002-002.01", Asphalt = "0080.002-001-001.01", Schacht = "0009.001-001-001.01";
-        public BimServer Server { get; }
-        public ZENRETIAService Service { get; }
 
-        public BimServiceFixture()
+        /// <summary>The client (012) pointed at the stand-in service that the test run started.</summary>
+        public static ZENRETIAService Service()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Server = new BimServer(port, Path.Combine(AppContext.BaseDirectory, "catalogue.xml"));
-            Server.Start();
-            Settings.Default["ServiceAddressOnline"] = Server.Address + "Service/V2/BIMService.asmx";
-            Settings.Default.ServiceType = ZENRETIAServiceType.Online;
-            Service = ZENRETIAService.GetInstance(NLog.LogManager.GetLogger("tests"), out _);
-        }
-
-        public void Dispose()
-        {
-            ZENRETIAService.DisposeService();
-            Server.Dispose();
+            ZenretiaServer.Start();
+            return ZENRETIAService.GetInstance(NLog.LogManager.GetLogger("tests"), out _);
         }
     }
 
-    [CollectionDefinition("BimService")]
-    public class BimServiceCollection : ICollectionFixture<BimServiceFixture> { }
-
-    [Collection("BimService")]
     public class ZenretiaWebApiTests
     {
-        private readonly ZENRETIAService service;
-        public ZenretiaWebApiTests(BimServiceFixture fixture) { service = fixture.Service; }
+        private readonly ZENRETIAService service = ZenretiaKeys.Service();
 
         [Fact]
         public async Task InformationOfAKnownKeyHasCaptionPricesAndTaxonomies()
         {
-            var info = await BIMInformation.CreateAsync(service, BimServiceFixture.Hochbord);
+            var info = await BIMInformation.CreateAsync(service, ZenretiaKeys.Hochbord);
 
             Assert.Equal("Hochbord aus Beton", info.Description);
             Assert.Equal("Hochbord 15/30 setzen", info.ShortDescription);
@@ -83,29 +62,29 @@ namespace Program.Tests
         public async Task AKeyPickedInTheWebGuiIsTheCurrentKey()
         {
             service.InitializeGui("autocadBimCallback", true);
-            var url = await service.PresetGuiBIMKeyAsync(BimServiceFixture.Asphalt);
+            var url = await service.PresetGuiBIMKeyAsync(ZenretiaKeys.Asphalt);
             using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-            Assert.Contains(BimServiceFixture.Asphalt, await http.GetStringAsync(url));
+            Assert.Contains(ZenretiaKeys.Asphalt, await http.GetStringAsync(url));
 
             var search = await http.GetStringAsync(await service.PresetGuiSearchAsync("bord"));
-            Assert.Contains(BimServiceFixture.Tiefbord, search);
-            Assert.DoesNotContain(BimServiceFixture.Schacht, search);
+            Assert.Contains(ZenretiaKeys.Tiefbord, search);
+            Assert.DoesNotContain(ZenretiaKeys.Schacht, search);
 
-            var pick = await http.GetAsync(new Uri(new Uri(url), "select?key=" + BimServiceFixture.Asphalt));
+            var pick = await http.GetAsync(new Uri(new Uri(url), "select?key=" + ZenretiaKeys.Asphalt));
             Assert.Equal(HttpStatusCode.Redirect, pick.StatusCode);
             Assert.EndsWith("autocadBimCallback", pick.Headers.Location.AbsolutePath);
-            Assert.Equal(BimServiceFixture.Asphalt, await service.GetCurrentBIMKeyAsync());
+            Assert.Equal(ZenretiaKeys.Asphalt, await service.GetCurrentBIMKeyAsync());
         }
 
         [Fact]
         public async Task FeatureSetsAnswerTheMatchingKeyAndAnUnknownSetFails()
         {
-            var hochbord = await service.GetDINSPECFeaturesAsync(BimServiceFixture.Hochbord);
-            var tiefbordValue = (await service.GetDINSPECFeaturesAsync(BimServiceFixture.Tiefbord)).FeatureValues.Single();
+            var hochbord = await service.GetDINSPECFeaturesAsync(ZenretiaKeys.Hochbord);
+            var tiefbordValue = (await service.GetDINSPECFeaturesAsync(ZenretiaKeys.Tiefbord)).FeatureValues.Single();
 
-            Assert.Equal(BimServiceFixture.Hochbord, await service.SetDINSPECFeaturesAsync(hochbord, BimServiceFixture.Tiefbord));
+            Assert.Equal(ZenretiaKeys.Hochbord, await service.SetDINSPECFeaturesAsync(hochbord, ZenretiaKeys.Tiefbord));
             hochbord.FeatureValues = new[] { tiefbordValue, new DINSPECNumericFeatureValueIdentification { FeatureId = Guid.NewGuid(), Value = 12.5m } };
-            Assert.Equal(BimServiceFixture.Tiefbord, await service.SetDINSPECFeaturesAsync(hochbord, BimServiceFixture.Hochbord));
+            Assert.Equal(ZenretiaKeys.Tiefbord, await service.SetDINSPECFeaturesAsync(hochbord, ZenretiaKeys.Hochbord));
 
             hochbord.ElementId = Guid.NewGuid();
             await Assert.ThrowsAsync<System.ServiceModel.FaultException>(() => service.SetDINSPECFeaturesAsync(hochbord, null));
