@@ -37,6 +37,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
             var root = JsonNode.Parse(File.ReadAllText(fileName)) as JsonObject
                 ?? throw new Runtime.Exception(ErrorStatus.InvalidInput, fileName + " is no drawing.");
             var objectsData = root["objects"] as JsonArray ?? new JsonArray();
+            // The insertion units (INSUNITS) by name; metres where the file names none.
+            db.Insunits = Enum.Parse<UnitsValue>((string)root["insunits"] ?? nameof(UnitsValue.Meters));
             // New objects (the layers here, and whatever commands create) take handles above the file's.
             foreach (JsonObject o in objectsData)
                 if (o["handle"] != null) db.ReserveHandle(Convert.ToInt64((string)o["handle"], 16));
@@ -83,6 +85,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public static void Write(Database db, string fileName)
         {
             var root = new JsonObject();
+            if (db.Insunits != UnitsValue.Meters)
+                root["insunits"] = db.Insunits.ToString();
             var layers = new JsonArray();
             foreach (ObjectId id in (LayerTable)db.LayerTableId.Target)
             {

@@ -55,12 +55,24 @@ namespace Program.Tests
         }
 
         [Fact]
+        public async Task ACorridorHasASubElementPerPointAndShapeCodeWithItsOwnKey()
+        {
+            var doc = HostRunner.Run(HostRunner.SamplePath("gaeb.dwg"), "QUIT").Document;
+            XDataHelper.SetBIMKeys(Id(doc, 0x114), new BIMKeyDictionary(Asphalt + "&Crown:" + Hochbord));
+
+            var corridor = await BIMElement.CreateAsync(Id(doc, 0x114), service);
+
+            Assert.Equal(("Strasse 1", Asphalt), (corridor.Name, corridor.BIMKey));
+            Assert.Equal(new[] { "Crown", "ETW", "ETW_Sub", "Pave" }, corridor.SubElements.Select(s => s.Name));
+            var crown = corridor.SubElements.First();
+            Assert.Equal((Hochbord, "Hochbord aus Beton"), (crown.BIMKey, crown.Information.Description));
+            Assert.All(corridor.SubElements.Skip(1), s => Assert.False(s.HasBimKey));
+        }
+
+        [Fact]
         public async Task AMillimetreDrawingIsMeasuredInThePriceUnits()
         {
-            var doc = Open();
-            doc.Database.Insunits = UnitsValue.Millimeters;
-
-            var elements = await Costs(doc);
+            var elements = await Costs(HostRunner.Run(HostRunner.SamplePath("zenretia-keys-mm.dwg"), "QUIT").Document);
 
             Assert.Equal(new Quantity(0.0125m, "m"), elements[0].Quantity);
             Assert.Equal(new Quantity(0.00004m, "m2"), elements[2].Quantity);
