@@ -61,17 +61,18 @@ namespace GaebImport.Model
         [CommandMethod("GAEBHIDE")]
         public static void Hide() => ShowOrHide(false);
 
-        /// <summary>Shows only the objects with GAEB items of a phase, or hides them; a second run removes the overrule.</summary>
+        /// <summary>
+        /// Shows only the objects with GAEB items of a phase (* for all), or hides them; a second run,
+        /// or Enter at the phase, removes the overrule.
+        /// </summary>
         private static void ShowOrHide(bool showGaebItems)
         {
-            if (HasGaebProperties.Instance != null)
+            var phase = HasGaebProperties.Instance != null ? "" : AskPhase(Phases().Append("*"), "<remove>");
+            if (phase == null) return;
+            if (phase.Length == 0)
                 HasGaebProperties.RemoveOverrule();
             else
-            {
-                var phase = AskPhase(Phases(), "<all>");
-                if (phase == null) return;
-                HasGaebProperties.AddOverrule(showGaebItems, phase);
-            }
+                HasGaebProperties.AddOverrule(showGaebItems, phase == "*" ? "" : phase);
             Ed.Regen();
         }
 
@@ -112,6 +113,7 @@ namespace GaebImport.Model
 
             // Each corridor solid takes the item where a node on its path (baseline, region, assembly,
             // subassembly, shape) is checked.
+            GaebLabels.ImportLabelFromDwg();
             int count = 0;
             foreach (var solid in CivilHelper.GetCorridorSolids().Where(s => s.Value.CorridorName == name))
                 foreach (var corridor in corridorModel.AllObjects)

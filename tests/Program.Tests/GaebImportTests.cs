@@ -120,13 +120,16 @@ namespace Program.Tests
         public void HideHidesTheAssignedObjectsOfThePhaseAndASecondRunShowsThemAgain()
         {
             var (output, _) = HostRunner.Run(HostRunner.SamplePath("gaeb.dwg"),
-                new[] { "GAEBPHASES", "Phase 1;Phase 2" }.Concat(Import("Bord", "Phase 1", "", "", "", "Asphalt", "Phase 2", "")).Concat(new[] { "GAEBHIDE", "Phase 1", "GAEBHIDE", "QUIT" }).ToArray());
+                new[] { "GAEBPHASES", "Phase 1;Phase 2" }.Concat(Import("Bord", "Phase 1", "", "", "", "Asphalt", "Phase 2", "")).Concat(new[] { "GAEBHIDE", "Phase 1", "GAEBHIDE", "GAEBSHOW", "*", "GAEBSHOW", "", "QUIT" }).ToArray());
 
-            var regens = output.Split('\n').Where(l => l.StartsWith("Regenerating model")).ToList();
-            Assert.Equal(2, regens.Count);
+            var regens = output.Split('\n').Where(l => l.StartsWith("Regenerating model")).Select(l => l.TrimEnd('\r')).ToList();
+            Assert.Equal(4, regens.Count);
             // The lines of phase 1 and the GAEB labels are hidden, the polyline of phase 2 is not.
-            Assert.Matches(@"hidden \(100 101( [0-9A-F]+){3}\)", regens[0]);
-            Assert.Equal("Regenerating model: 21 shown, 0 hidden.", regens[1].TrimEnd('\r'));
+            Assert.Matches(@"hidden \(100 101( [0-9A-F]+){3}\)\.$", regens[0]);
+            Assert.Equal("Regenerating model: 21 shown, 0 hidden.", regens[1]);
+            // Showing the GAEB objects of all phases hides the others: the hatch, points, pipes, corridor, solids.
+            Assert.StartsWith("Regenerating model: 6 shown, 15 hidden (103 104 ", regens[2]);
+            Assert.Equal("Regenerating model: 21 shown, 0 hidden.", regens[3]);
         }
 
         [Fact]
@@ -170,6 +173,26 @@ namespace Program.Tests
             Assert.Equal("115", solid.Key.Handle.ToString());
             Assert.Equal(("Strasse 1", "Baseline (1)", "Region (1)", "Regelquerschnitt", "113", "Pave", "Volumen"),
                 (solid.Value.CorridorName, solid.Value.BaselineName, solid.Value.RegionName, solid.Value.AssemblyName, solid.Value.SubassemblyHandle, solid.Value.CodeName, solid.Value.SubassemblyName));
+        }
+
+        [Fact]
+        public void ACorridorSetHoldsEachCorridorValueUnderItsOwnName()
+        {
+            HostRunner.Run(HostRunner.SamplePath("gaeb.dwg"), "QUIT");
+            var model = new GaebImport.Model.ViewModels.ImportViewModel(GAEB.Read(new FileInfo(GaebFile)), new string[0]);
+            var item = model.Categories[0].Categories[1].ItemViewModels[2];
+            item.Position = "02.0030";
+            var db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
+            db.TryGetObjectId(new Handle(0x115), out var solid);
+
+            GaebLabels.ImportLabelFromDwg();
+            GaebExtendedDataProperties.AddPropertySetDefination(solid, new GaebProperties(item, "Strasse 1", "Regelquerschnitt", "Fahrbahn-Right", "112", "113", "Pave"), true);
+
+            var set = Sets(db, 0x115)["GaebProperties-Corridor"];
+            Assert.Equal(("Regelquerschnitt", "Fahrbahn-Right", "112", "113", "Pave", "Strasse 1"),
+                (set["AssemblyName"], set["SubAssemblyName"], set["AssemblyHandle"], set["SubAssemblyHandle"], set["ShapeCode"], set["BelongsTo"]));
+            Assert.Equal(("02.0030", "Betonplatte"), (set["ItemPosition"], set["ItemOutLineText"]));
+            Assert.Equal(@"Volumen: 277\PVolumen\P7 m3\P02.0030", Label(db, 0x115));
         }
 
         [Fact]

@@ -236,11 +236,10 @@ namespace GaebImport.Model.Helpers
                     {
                         int i = ps.PropertyNameToId(pd.Name);
                         var vOld = ps.GetAt(i);
-                        // The first property whose name is contained in the stored name wins, so a
-                        // property name that is a prefix of another, declared earlier, would take
-                        // its value.
+                        // The stored name is the property's name with the set's number, so that
+                        // SubAssemblyName does not take AssemblyName's value.
                         var Property = Properties.GetType().GetProperties()
-                                .FirstOrDefault(p => pd.Name.Contains(p.Name));
+                                .FirstOrDefault(p => pd.Name == p.Name + GetSuffix(psdc.Name));
 
                         ps.SetAt(i, Property.GetValue(Properties));
                     }
@@ -272,7 +271,7 @@ namespace GaebImport.Model.Helpers
                         int i = ps.PropertyNameToId(pd.Name);
                         var vOld = ps.GetAt(i);
                         var Property = Properties.GetType().GetProperties()
-                                .FirstOrDefault(p => pd.Name.Contains(p.Name));
+                                .FirstOrDefault(p => pd.Name == p.Name + GetSuffix(psdc.Name));
                         // One differing value rules out the set. A set that fails to open or
                         // compare is skipped by the catch, and "" means no match.
                         if (vOld.ToString() != Property.GetValue(Properties).ToString())
