@@ -29,8 +29,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public partial class HatchLoop
     {
-        public HatchLoop(HatchLoopTypes type) { LoopType = type; }
-        public HatchLoopTypes LoopType { get; }
+        public HatchLoop(HatchLoopTypes type) { }
         public bool IsPolyline => Polyline.Count > 0;
         public BulgeVertexCollection Polyline { get; } = new BulgeVertexCollection();
         public List<Curve2d> Curves { get; } = new List<Curve2d>();

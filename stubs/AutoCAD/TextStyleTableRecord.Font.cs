@@ -4,10 +4,8 @@ namespace Autodesk.AutoCAD.GraphicsInterface
 {
     public partial struct FontDescriptor
     {
-        public FontDescriptor(string typeFace, bool bold, bool italic, int characterSet, int pitchAndFamily) { TypeFace = typeFace; Bold = bold; Italic = italic; }
+        public FontDescriptor(string typeFace, bool bold, bool italic, int characterSet, int pitchAndFamily) { TypeFace = typeFace; }
         public string TypeFace { get; }
-        public bool Bold { get; }
-        public bool Italic { get; }
     }
 }
 

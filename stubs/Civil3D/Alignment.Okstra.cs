@@ -9,7 +9,7 @@ using Autodesk.Civil.ApplicationServices;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public enum SpiralType { Clothoid = 1, SineHalfWave = 2, JapaneseCubic = 3, Bloss = 4, CubicParabola = 5, Sinusoidal = 6, BiQuadratic = 7 }
+    public enum SpiralType { Clothoid = 1 }
 
     public partial class DesignSpeed
     {
@@ -22,7 +22,6 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private readonly List<DesignSpeed> speeds;
         internal DesignSpeedCollection(List<DesignSpeed> speeds) { this.speeds = speeds; }
-        public int Count => speeds.Count;
         public DesignSpeed Add(double station, double value)
         {
             if (speeds.Any(s => Math.Abs(s.Station - station) < 1e-6))

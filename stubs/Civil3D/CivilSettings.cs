@@ -4,7 +4,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.Civil.Settings
 {
-    public enum SettingsObjectLayerType { Alignment, AlignmentLabeling, Profile, ProfileEntitiesLinework, ProfileLabeling, Surface, Point, Corridor }
+    public enum SettingsObjectLayerType { Alignment, ProfileEntitiesLinework }
 
     public partial class SettingsObjectLayer
     {

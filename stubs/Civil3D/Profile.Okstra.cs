@@ -21,7 +21,6 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private readonly Profile profile;
         internal ProfilePVICollection(Profile profile) { this.profile = profile; }
-        public int Count => profile.pvis.Count;
         public IEnumerator<ProfilePVI> GetEnumerator() => profile.pvis.Select(p => new ProfilePVI(p.Station, p.Elevation, p.Radius)).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 

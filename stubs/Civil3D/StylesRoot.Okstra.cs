@@ -16,9 +16,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
         private readonly Database database;
         internal StyleCollection(Database database) { this.database = database; }
         private List<ObjectId> Ids => database.AllObjects.OfType<T>().Where(s => !s.IsErased).OrderBy(s => s.Handle.Value).Select(s => s.ObjectId).ToList();
-        public int Count => Ids.Count;
         public ObjectId this[int index] => Ids[index];
-        public ObjectId this[string name] => database.AllObjects.OfType<T>().First(s => !s.IsErased && s.Name == name).ObjectId;
         public IEnumerator<ObjectId> GetEnumerator() => Ids.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

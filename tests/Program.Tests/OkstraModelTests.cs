@@ -282,5 +282,30 @@ namespace Program.Tests
                 Assert.Contains(rows, r => r.Fachbedeutung == "L003" && r.Description == "Böschungsoberkante" && r.DataType == FachDataType.Line);
             }
         }
+
+        [Fact]
+        public void ReadAxisElementsLayOutTheAlignmentAgain()
+        {
+            var read = Export(Model());
+            var db = Application.DocumentManager.MdiActiveDocument.Database;
+            var elements = new HashSet<Achselement>(read.OfType<Achselement>().OrderBy(e => e.Anfangsstation_rechnerisch));
+            using var ta = db.TransactionManager.StartTransaction();
+            var id = Autodesk.Civil.DatabaseServices.Alignment.Create(CivilApplication.ActiveDocument, "Achse 1 (1)", ObjectId.Null, db.LayerZero, ObjectId.Null, ObjectId.Null, Autodesk.Civil.DatabaseServices.AlignmentType.Centerline);
+
+            AlignmentHelper.AddAlignmentEntitiesNew(ta, id, elements);
+
+            var alignment = (Autodesk.Civil.DatabaseServices.Alignment)ta.GetObject(id, OpenMode.ForRead);
+            var original = AlignmentHelper.GetAllAlignmentNames()["Achse 1"];
+            var source = (Autodesk.Civil.DatabaseServices.Alignment)ta.GetObject(original, OpenMode.ForRead);
+            Assert.Equal(3, alignment.Entities.Count);
+            Assert.Equal(source.Length, alignment.Length, 6);
+            double e1 = 0, n1 = 0, e2 = 0, n2 = 0;
+            foreach (var station in new[] { 0.0, 75, 125, 199 })
+            {
+                source.PointLocation(station, 0, ref e1, ref n1);
+                alignment.PointLocation(station, 0, ref e2, ref n2);
+                Assert.Equal((Math.Round(e1, 6), Math.Round(n1, 6)), (Math.Round(e2, 6), Math.Round(n2, 6)));
+            }
+        }
     }
 }
