@@ -22,8 +22,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public partial class DatabaseSummaryInfoBuilder
     {
-        public DatabaseSummaryInfoBuilder() { }
-
         public DatabaseSummaryInfoBuilder(DatabaseSummaryInfo info)
         {
             foreach (var kv in info.Custom ?? new List<KeyValuePair<string, string>>()) CustomPropertyTable[kv.Key] = kv.Value;

@@ -1,5 +1,5 @@
-// Stand-in for AutoCAD's 2D and 3D polylines (Polyline2d, Polyline3d) and their vertices: as in the
-// host, the vertices are objects of their own owned by the polyline (the drawing file names the
+// Stand-in for AutoCAD's 3D polylines (Polyline3d) and the vertex polylines (see Polyline2d.cs): as in
+// the host, the vertices are objects of their own owned by the polyline (the drawing file names the
 // polyline as their owner), and the polyline enumerates their ids. Segments are straight.
 using System.Collections;
 using System.Text.Json.Nodes;
@@ -14,8 +14,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         protected internal override void ReadData(JsonObject data) { base.ReadData(data); Position = data["position"].ToPoint3d(); }
         protected internal override void WriteData(JsonObject data) { base.WriteData(data); data["position"] = Position.ToJson(); }
     }
-
-    public partial class Vertex2d : Vertex { }
 
     public partial class PolylineVertex3d : Vertex { }
 
@@ -77,15 +75,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         protected internal override void ReadData(JsonObject data) { base.ReadData(data); closed = (bool?)data["closed"] ?? false; }
         protected internal override void WriteData(JsonObject data) { base.WriteData(data); if (closed) data["closed"] = true; }
-    }
-
-    /// <summary>A 2D polyline: its vertices lie at its elevation.</summary>
-    public partial class Polyline2d : VertexPolyline
-    {
-        public double Elevation { get; set; }
-        protected override Point3d VertexPoint(Vertex v) => new Point3d(v.Position.X, v.Position.Y, Elevation);
-        protected internal override void ReadData(JsonObject data) { base.ReadData(data); Elevation = (double?)data["elevation"] ?? 0; }
-        protected internal override void WriteData(JsonObject data) { base.WriteData(data); if (Elevation != 0) data["elevation"] = Elevation; }
     }
 
     public partial class Polyline3d : VertexPolyline { }

@@ -12,8 +12,6 @@ namespace Autodesk.Civil.DatabaseServices
         public Point3d Location { get; set; }
         public uint PointNumber { get; set; }
         public string RawDescription { get; set; } = string.Empty;
-        public double Easting => Location.X;
-        public double Northing => Location.Y;
 
         protected override IEnumerable<Point3d> ExtentPoints() => new[] { Location };
 
@@ -45,13 +43,5 @@ namespace Autodesk.Civil.DatabaseServices
         public IEnumerator<ObjectId> GetEnumerator() => database.AllObjects.OfType<CogoPoint>().Where(p => !p.IsErased)
             .OrderBy(p => p.Handle.Value).Select(p => p.ObjectId).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-}
-
-namespace Autodesk.Civil.ApplicationServices
-{
-    public partial class CivilDocument
-    {
-        public Autodesk.Civil.DatabaseServices.CogoPointCollection CogoPoints => new Autodesk.Civil.DatabaseServices.CogoPointCollection(Database);
     }
 }

@@ -5,7 +5,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace Autodesk.Civil
 {
-    public enum FeatureLinePointType { PIPoint = 1, ElevationPoint = 2, AllPoints = 3 }
+    public enum FeatureLinePointType { ElevationPoint = 2 }
 }
 
 namespace Autodesk.Civil.DatabaseServices

@@ -5,18 +5,17 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.Civil
 {
-    public enum StyleConflictResolverType { Override = 0, Rename = 1, Ignore = 2 }
+    public enum StyleConflictResolverType { Override = 0 }
 }
 
 namespace Autodesk.Civil.DatabaseServices.Styles
 {
-    /// <summary>A text component of a label style: its name and contents.</summary>
+    /// <summary>A text component of a label style, known by its name.</summary>
     public partial class LabelStyleTextComponent : Autodesk.AutoCAD.DatabaseServices.DBObject
     {
-        public string Name { get; set; } = string.Empty;
-        public string Contents { get; set; } = string.Empty;
-        protected internal override void ReadData(JsonObject data) { Name = (string)data["name"] ?? ""; Contents = (string)data["contents"] ?? ""; }
-        protected internal override void WriteData(JsonObject data) { data["name"] = Name; data["contents"] = Contents; }
+        internal string Name { get; set; } = string.Empty;
+        protected internal override void ReadData(JsonObject data) => Name = (string)data["name"] ?? "";
+        protected internal override void WriteData(JsonObject data) => data["name"] = Name;
     }
 
     public partial class LabelStyle
@@ -26,13 +25,11 @@ namespace Autodesk.Civil.DatabaseServices.Styles
 
         /// <summary>
         /// Copies the style with its text components into the other drawing; a style of the same name and
-        /// collection there is overridden (its components replaced), or kept with Ignore.
+        /// collection there is overridden (its components replaced).
         /// </summary>
         public void ExportTo(Database targetDb, StyleConflictResolverType resolver)
         {
-            var existing = targetDb.AllObjects.OfType<LabelStyle>().FirstOrDefault(s => !s.IsErased && s.Name == Name && s.Collection == Collection);
-            if (existing != null && resolver == StyleConflictResolverType.Ignore) return;
-            var target = existing;
+            var target = targetDb.AllObjects.OfType<LabelStyle>().FirstOrDefault(s => !s.IsErased && s.Name == Name && s.Collection == Collection);
             if (target == null)
             {
                 target = new LabelStyle { Name = Name, Collection = Collection };
@@ -43,7 +40,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
             foreach (ObjectId id in TextComponentIds)
             {
                 var component = (LabelStyleTextComponent)id.Target;
-                targetDb.AddObject(new LabelStyleTextComponent { Name = component.Name, Contents = component.Contents }, target.ObjectId);
+                targetDb.AddObject(new LabelStyleTextComponent { Name = component.Name }, target.ObjectId);
             }
         }
     }

@@ -10,8 +10,8 @@ namespace Autodesk.Civil.DatabaseServices
     public partial class NoteLabel : Entity
     {
         private readonly Dictionary<long, string> overrides = new Dictionary<long, string>();
-        public Point3d Location { get; set; }
-        public ObjectId StyleId { get; set; }
+        internal Point3d Location { get; set; }
+        internal ObjectId StyleId { get; set; }
         public string StyleName => (StyleId.Target as LabelStyle)?.Name ?? string.Empty;
 
         /// <summary>A new label in model space of the working database.</summary>

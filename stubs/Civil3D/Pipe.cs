@@ -1,5 +1,5 @@
-// Stand-in for Civil 3D's pipe network parts: gravity pipes and structures (Part) and pressure pipes and
-// fittings (PressurePart), each with its network's name and a description.
+// Stand-in for Civil 3D's gravity pipe network parts (Part): pipes and structures, each with its
+// network's name and a description.
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -50,39 +50,5 @@ namespace Autodesk.Civil.DatabaseServices
             base.WriteData(data);
             data["location"] = Location.ToJson(); data["height"] = Height; data["diameter"] = DiameterOrWidth;
         }
-    }
-
-    public abstract partial class PressurePart : Entity
-    {
-        public string NetworkName { get; set; } = string.Empty;
-        public string Description { get; set; } = string.Empty;
-        protected internal override void ReadData(JsonObject data) { base.ReadData(data); NetworkName = (string)data["network"] ?? ""; Description = (string)data["description"] ?? ""; }
-        protected internal override void WriteData(JsonObject data) { base.WriteData(data); data["network"] = NetworkName; data["description"] = Description; }
-    }
-
-    public partial class PressurePipe : PressurePart
-    {
-        public Point3d StartPoint { get; set; }
-        public Point3d EndPoint { get; set; }
-        public double OuterDiameter { get; set; }
-        protected override IEnumerable<Point3d> ExtentPoints() => new[] { StartPoint, EndPoint };
-        protected internal override void ReadData(JsonObject data)
-        {
-            base.ReadData(data);
-            StartPoint = data["start"].ToPoint3d(); EndPoint = data["end"].ToPoint3d(); OuterDiameter = (double?)data["outerDiameter"] ?? 0;
-        }
-        protected internal override void WriteData(JsonObject data)
-        {
-            base.WriteData(data);
-            data["start"] = StartPoint.ToJson(); data["end"] = EndPoint.ToJson(); data["outerDiameter"] = OuterDiameter;
-        }
-    }
-
-    public partial class PressureFitting : PressurePart
-    {
-        public Point3d Location { get; set; }
-        protected override IEnumerable<Point3d> ExtentPoints() => new[] { Location };
-        protected internal override void ReadData(JsonObject data) { base.ReadData(data); Location = data["location"].ToPoint3d(); }
-        protected internal override void WriteData(JsonObject data) { base.WriteData(data); data["location"] = Location.ToJson(); }
     }
 }
