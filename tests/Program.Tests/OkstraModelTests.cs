@@ -254,8 +254,10 @@ namespace Program.Tests
         [Fact]
         public void TheCatalogueSeedsTheSettingsDatabaseAndAnUpdateAddsNoRowTwice()
         {
-            var file = Path.Combine(Path.GetTempPath(), "okstra-tests", Guid.NewGuid().ToString("N"), "OkstraSettings.sqlite");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            // The database's folder as the models set it (and keep it in the settings).
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "okstra-tests", Guid.NewGuid().ToString("N"))).FullName;
+            var file = new DataBasePath(folder).DbPath;
+            Assert.Equal(Path.Combine(folder, "OkstraSettings.sqlite"), file);
             // The seeder's constructor sets the WPF cursor; its New and Update steps run below it.
             void Seed(string step, SettingsContext db)
             {
