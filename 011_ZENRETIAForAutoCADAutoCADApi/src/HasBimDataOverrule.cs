@@ -20,11 +20,12 @@ namespace ZENRETIA.ForAutoCAD.AutoCADApi
         }
 
         /// <summary>
-        /// Restricts the overrule to objects carrying xdata under the ZENRETIA application name.
+        /// Restricts the overrule to objects carrying keys: XDataHelper writes them into the
+        /// extension dictionary entry "ZENRETIA" (XData is only its fallback read).
         /// </summary>
         public HasBimDataOverrule()
         {
-            SetXDataFilter("ZENRETIA");
+            SetExtensionDictionaryEntryFilter(XDataHelper.zenretiaApplication);
         }
 
         /// <summary>

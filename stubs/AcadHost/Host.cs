@@ -145,7 +145,10 @@ namespace AcadHost
                     if (!instances.TryGetValue(key, out target))
                         instances[key] = target = Activator.CreateInstance(method.DeclaringType);
                 }
-                method.Invoke(target, null);
+                if (method.IsDefined(typeof(System.Runtime.CompilerServices.AsyncStateMachineAttribute)))
+                    CommandSynchronizationContext.Run(() => method.Invoke(target, null));
+                else
+                    method.Invoke(target, null);
             }
             catch (System.Exception e)
             {
