@@ -174,7 +174,8 @@ namespace ZENRETIA.ForAutoCAD.Export.GAEB
             using (var progress = new ProgressMeterCollection<AutoCADApi.BIMElements.BIMElement>(AutoCADApi.Properties.Resources.GetCostsFromZENRETIA,
                 bimElement =>
                 {
-                    bimElements.Add(bimElement);
+                    // GetCostsAsync adds from several thread-pool tasks at once.
+                    lock (bimElements) bimElements.Add(bimElement);
                 }))
             {
                 // Call async method

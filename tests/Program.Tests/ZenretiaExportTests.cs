@@ -21,13 +21,16 @@ namespace Program.Tests
 
         public static void Start()
         {
-            if (server != null) return;
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            server = new BimService.BimServer(port, Path.Combine(AppContext.BaseDirectory, "catalogue.xml"));
-            server.Start();
+            if (server == null)
+            {
+                var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                listener.Start();
+                int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                server = new BimService.BimServer(port, Path.Combine(AppContext.BaseDirectory, "catalogue.xml"));
+                server.Start();
+            }
+            // Set each time: reloading the settings drops it.
             ZENRETIA.ForAutoCAD.WebApi.Properties.Settings.Default["ServiceAddressOnline"] = server.Address + "Service/V2/BIMService.asmx";
         }
     }
@@ -63,6 +66,16 @@ namespace Program.Tests
             Assert.Contains("Windows Forms", output);
             Assert.Equal(2, XDocument.Load(x81).Descendants(Gaeb81 + "BoQCtgy").Count());
             Assert.False(File.Exists(mmc));
+        }
+
+        [Theory]
+        [InlineData("zenretiaExportGAEB")]
+        [InlineData("zenretiaExportLV")]
+        public void DialogExportsStopWhereTheyNeedWpf(string command)
+        {
+            var (output, _) = HostRunner.Run(HostRunner.SamplePath("zenretia.dwg"), command, "QUIT");
+
+            Assert.Contains("needs WPF", output);
         }
 
         [Fact]
