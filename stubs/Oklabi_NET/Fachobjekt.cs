@@ -23,12 +23,13 @@ namespace Oklabi_NET
         public AnyType Gib(string name) =>
             Eigenschaften.TryGetValue(name, out var wert) ? wert : throw new ArgumentException($"{Objektart.Name} has no value for {name}.");
 
-        /// <summary>Adds the values to those the property already has.</summary>
+        /// <summary>Adds the values to those the property already has (a related object once, see Verknuepft).</summary>
         public void FuegeHinzu(string name, AnyType wert)
         {
-            if (!Eigenschaften.TryGetValue(name, out var vorhanden))
-                Eigenschaften[name] = vorhanden = new AnyType { Mehrwertig = Objektart.IstMehrwertig(name) };
-            vorhanden.Werte.AddRange(wert.Werte);
+            var vorhanden = Wert(name);
+            foreach (var w in wert.Werte)
+                if (!Verknuepft(name, vorhanden, w))
+                    vorhanden.Werte.Add(w);
             vorhanden.Mehrwertig |= wert.Mehrwertig;
         }
 

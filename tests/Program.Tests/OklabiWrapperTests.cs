@@ -63,6 +63,9 @@ namespace Program.Tests
             var elemente = achse2.hat_Achselement.OrderBy(e => e.Anfangsstation_rechnerisch).ToList();
             Assert.Equal(new[] { ("1", 100.0, 0.0), ("2", 57.25, 300.0) }, elemente.Select(e => (e.Elementtyp, e.Laenge, e.Radius_zu_Beginn)));
             Assert.Same(elemente[0].endet_bei_Achshauptpunkt, elemente[1].beginnt_bei_Achshauptpunkt);
+            // Each relation is read from both sides, though each was written only from the object added later.
+            Assert.All(elemente, e => Assert.Same(achse2, e.gehoert_zu_Achse));
+            Assert.Same(elemente[1], Assert.Single(elemente[1].beginnt_bei_Achshauptpunkt.Beginn_von_Achselement));
             var start = elemente[0].beginnt_bei_Achshauptpunkt.Punktgeometrie;
             Assert.Equal((100.0, 200.0, 50.5), (start.X(), start.Y(), start.Z()));
 

@@ -213,8 +213,17 @@ namespace Program.Tests
             Assert.Single(model.AllTextObjects);
             Assert.Equal("Gelaende", Assert.Single(model.AllSurfaceObjects).Bezeichnung);
             Assert.NotEmpty(model.AllSurfaceObjects[0].hat_Dreiecke);
-            Assert.Equal("Achse 1", Assert.Single(model.AllAlignmentObjects).Bezeichnung);
             Assert.Single(model.AllEmbankmentObjects);
+            // The alignment with what points to it in the file: its elements, profiles, speeds, cross-sections and superelevation.
+            var achse = Assert.Single(model.AllAlignmentObjects);
+            Assert.Equal("Achse 1", achse.Bezeichnung);
+            Assert.Equal(new[] { "1", "2", "1" }, achse.hat_Achselement.OrderBy(e => e.Anfangsstation_rechnerisch).Select(e => e.Elementtyp));
+            Assert.Equal(("Gradiente 1", "Gelaende 1"), (Assert.Single(achse.hat_Gradiente).Bezeichnung, Assert.Single(achse.hat_Horizontlinie).Bezeichnung));
+            Assert.Contains(Assert.Single(achse.hat_Geschwindigkeitsband).hat_V_Koor, v => v.Station == 0 && v.Geschwindigkeit == 80);
+            Assert.Same(achse, Assert.Single(model.AllAlignmentWithCorridor));
+            Assert.Contains(achse.hat_Querprofil, q => q.Station == 50 && q.hat_Profillinie.Any(p => p.Bezeichnung == "Belag"));
+            Assert.Same(achse, Assert.Single(model.AllAlignmentWithSE));
+            Assert.Contains(achse.hat_Deckenbuch.hat_verallg_Spur, s => s.hat_Querneigungsband?.hat_QN_Punkt.Any(q => q.Station == 100 && q.Querneigung == 4) == true);
         }
 
         [Fact]
@@ -288,9 +297,9 @@ namespace Program.Tests
         [Fact]
         public void ReadAxisElementsLayOutTheAlignmentAgain()
         {
-            var read = Export(Model());
+            // The elements as the import passes them: those the read alignment has.
+            var elements = Assert.Single(ImportOfTheExport().AllAlignmentObjects).hat_Achselement;
             var db = Application.DocumentManager.MdiActiveDocument.Database;
-            var elements = new HashSet<Achselement>(read.OfType<Achselement>().OrderBy(e => e.Anfangsstation_rechnerisch));
             using var ta = db.TransactionManager.StartTransaction();
             var id = Autodesk.Civil.DatabaseServices.Alignment.Create(CivilApplication.ActiveDocument, "Achse 1 (1)", ObjectId.Null, db.LayerZero, ObjectId.Null, ObjectId.Null, Autodesk.Civil.DatabaseServices.AlignmentType.Centerline);
 
