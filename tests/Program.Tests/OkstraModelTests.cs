@@ -291,6 +291,8 @@ namespace Program.Tests
                 Assert.Equal(17, rows.Count);
                 Assert.Equal(17, rows.Select(r => (r.Fachbedeutung, r.DataType)).Distinct().Count());
                 Assert.Contains(rows, r => r.Fachbedeutung == "L003" && r.Description == "Böschungsoberkante" && r.DataType == FachDataType.Line);
+                // Every state shipped in fbliste (017's too, in the same folder) has its catalogue.
+                Assert.All(db.GetSortedStatesData(), s => Assert.NotEmpty(db.FachData.Where(f => f.StateDataId == s.Id)));
             }
         }
 
