@@ -8,7 +8,7 @@ using System.Xml.Linq;
 namespace GaebToolBox330
 {
     /// <summary>A node of the file: its element, its attributes and its child nodes.</summary>
-    public class GX_Node
+    public partial class GX_Node
     {
         internal XElement Element { get; private set; }
 
@@ -33,7 +33,7 @@ namespace GaebToolBox330
     }
 
     /// <summary>Formatted text (p, span, br): gText is its plain text, lines joined by line breaks.</summary>
-    public class GX_Text : GX_Node
+    public partial class GX_Text : GX_Node
     {
         public string gText => string.Join("\n", Paragraphs(Element).Where(p => p.Length > 0));
 
@@ -51,7 +51,7 @@ namespace GaebToolBox330
         })).Trim();
     }
 
-    public class GX_GAEB : GX_Node
+    public partial class GX_GAEB : GX_Node
     {
         public GX_PrjInfo PrjInfo { get; private set; }
         public GX_Award Award { get; private set; }
@@ -78,36 +78,36 @@ namespace GaebToolBox330
         }
     }
 
-    public class GX_PrjInfo : GX_Node
+    public partial class GX_PrjInfo : GX_Node
     {
         public string NamePrj => Value("NamePrj");
     }
 
-    public class GX_Award : GX_Node
+    public partial class GX_Award : GX_Node
     {
         public GX_BoQ BoQ => From<GX_BoQ>(Child("BoQ"));
     }
 
-    public class GX_BoQ : GX_Node
+    public partial class GX_BoQ : GX_Node
     {
         public string att_ID => Attribute("ID");
         public GX_BoQInfo BoQInfo => From<GX_BoQInfo>(Child("BoQInfo"));
         public GX_BoQBody BoQBody => From<GX_BoQBody>(Child("BoQBody"));
     }
 
-    public class GX_BoQInfo : GX_Node
+    public partial class GX_BoQInfo : GX_Node
     {
         public string LblBoQ => Value("LblBoQ");
     }
 
-    public class GX_BoQBody : GX_Node
+    public partial class GX_BoQBody : GX_Node
     {
         public GX_Itemlist Itemlist => From<GX_Itemlist>(Child("Itemlist"));
     }
 
-    public class GX_Itemlist : GX_Node { }
+    public partial class GX_Itemlist : GX_Node { }
 
-    public class GX_BoQCtgy : GX_Node
+    public partial class GX_BoQCtgy : GX_Node
     {
         public string att_ID => Attribute("ID");
         public string att_RNoPart => Attribute("RNoPart");
@@ -115,7 +115,7 @@ namespace GaebToolBox330
         public GX_BoQBody BoQBody => From<GX_BoQBody>(Child("BoQBody"));
     }
 
-    public class GX_Item : GX_Node
+    public partial class GX_Item : GX_Node
     {
         public string att_ID => Attribute("ID");
         public string att_RNoPart => Attribute("RNoPart");
@@ -126,19 +126,19 @@ namespace GaebToolBox330
         public GX_Description Description => From<GX_Description>(Child("Description"));
     }
 
-    public class GX_Description : GX_Node
+    public partial class GX_Description : GX_Node
     {
         public GX_CompleteText CompleteText => From<GX_CompleteText>(Child("CompleteText"));
         public GX_OutlineText OutlineText => From<GX_OutlineText>(Child("OutlineText"));
     }
 
-    public class GX_CompleteText : GX_Node
+    public partial class GX_CompleteText : GX_Node
     {
         public GX_Text DetailTxt => From<GX_Text>(Child("DetailTxt"));
         public GX_OutlineText OutlineText => From<GX_OutlineText>(Child("OutlineText"));
     }
 
-    public class GX_OutlineText : GX_Node
+    public partial class GX_OutlineText : GX_Node
     {
         public GX_Text OutlTxt => From<GX_Text>(Child("OutlTxt"));
     }
