@@ -122,7 +122,9 @@ namespace Program.Tests
             var (output, _) = HostRunner.Run(HostRunner.SamplePath("gaeb.dwg"),
                 new[] { "GAEBPHASES", "Phase 1;Phase 2" }.Concat(Import("Bord", "Phase 1", "", "", "", "Asphalt", "Phase 2", "")).Concat(new[] { "GAEBHIDE", "Phase 1", "GAEBHIDE", "GAEBSHOW", "*", "GAEBSHOW", "", "QUIT" }).ToArray());
 
-            var regens = output.Split('\n').Where(l => l.StartsWith("Regenerating model")).Select(l => l.TrimEnd('\r')).ToList();
+            // The regen of each GAEBHIDE / GAEBSHOW (other add-ins regenerate too, e.g. when a document is activated).
+            var regens = output.Split("\nCommand: ").Where(c => c.StartsWith("GAEBHIDE") || c.StartsWith("GAEBSHOW"))
+                .Select(c => c.Split('\n').Last(l => l.StartsWith("Regenerating model")).TrimEnd('\r')).ToList();
             Assert.Equal(4, regens.Count);
             // The lines of phase 1 and the GAEB labels are hidden, the polyline of phase 2 is not.
             Assert.Matches(@"hidden \(100 101( [0-9A-F]+){3}\)\.$", regens[0]);
