@@ -40,7 +40,6 @@ namespace Autodesk.Civil.DatabaseServices
         public ObjectId LabelStyleId { get; set; }
 
         public string GetUDPValue(UDPString udp) => udpValues.TryGetValue(udp.Name, out var v) ? (string)v : udp.DefaultValue;
-        public double GetUDPValue(UDPDouble udp) => udpValues.TryGetValue(udp.Name, out var v) ? (double)v : udp.DefaultValue;
         public void SetUDPValue(UDPString udp, string value) { Database?.TransactionManager.TopTransaction?.Snapshot(this); udpValues[udp.Name] = value; }
         public void SetUDPValue(UDPDouble udp, double value) { Database?.TransactionManager.TopTransaction?.Snapshot(this); udpValues[udp.Name] = value; }
 
@@ -73,14 +72,14 @@ namespace Autodesk.Civil.DatabaseServices
         public string Name { get; }
     }
     public partial class AttributeTypeInfoString : AttributeTypeInfo { public AttributeTypeInfoString(string name) : base(name) { } public string DefaultValue { get; set; } = string.Empty; }
-    public partial class AttributeTypeInfoDouble : AttributeTypeInfo { public AttributeTypeInfoDouble(string name) : base(name) { } public double DefaultValue { get; set; } }
+    public partial class AttributeTypeInfoDouble : AttributeTypeInfo { public AttributeTypeInfoDouble(string name) : base(name) { } }
 
     public abstract partial class UDP
     {
         public string Name { get; internal set; }
     }
     public partial class UDPString : UDP { public string DefaultValue { get; internal set; } = string.Empty; }
-    public partial class UDPDouble : UDP { public double DefaultValue { get; internal set; } }
+    public partial class UDPDouble : UDP { }
 
     /// <summary>A named group of user-defined properties of points, kept in the drawing.</summary>
     public partial class UDPClassification : DBObject
@@ -91,7 +90,7 @@ namespace Autodesk.Civil.DatabaseServices
             ? (UDP)new UDPDouble { Name = (string)p["name"] } : new UDPString { Name = (string)p["name"] }).ToList();
 
         public UDPString CreateUDP(AttributeTypeInfoString info) { Add(info.Name, "String"); return new UDPString { Name = info.Name, DefaultValue = info.DefaultValue }; }
-        public UDPDouble CreateUDP(AttributeTypeInfoDouble info) { Add(info.Name, "Double"); return new UDPDouble { Name = info.Name, DefaultValue = info.DefaultValue }; }
+        public UDPDouble CreateUDP(AttributeTypeInfoDouble info) { Add(info.Name, "Double"); return new UDPDouble { Name = info.Name }; }
 
         private void Add(string name, string type)
         {

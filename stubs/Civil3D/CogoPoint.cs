@@ -39,7 +39,6 @@ namespace Autodesk.Civil.DatabaseServices
     {
         private readonly Database database;
         internal CogoPointCollection(Database database) { this.database = database; }
-        public int Count => this.Count<ObjectId>();
         public IEnumerator<ObjectId> GetEnumerator() => database.AllObjects.OfType<CogoPoint>().Where(p => !p.IsErased)
             .OrderBy(p => p.Handle.Value).Select(p => p.ObjectId).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.Civil.DatabaseServices
 {
-    public enum ProfileType { EG = 0, FG = 1, OffsetProfile = 2, File = 3, CorridorFeature = 4, QuickProfile = 5 }
+    public enum ProfileType { EG = 0, FG = 1 }
 
     public partial class ProfilePVI
     {

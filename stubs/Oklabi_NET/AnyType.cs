@@ -59,7 +59,5 @@ namespace Oklabi_NET
         private T Einzel<T>() => Werte.Count > 0 ? (T)Werte[0] : throw new InvalidOperationException("The value is empty.");
 
         public Aufzaehler GibEnumerator() => new(Werte.ToList(), false);
-
-        public void Vernichte() { }
     }
 }

@@ -11,7 +11,5 @@ namespace Oklabi_NET
         public IEnumerable<Geometrie> GibKomponenten() => Komponenten.ToList();
 
         public Aufzaehler GibEnumerator() => new(Komponenten.Cast<object>().ToList(), false);
-
-        public void Vernichte() { }
     }
 }

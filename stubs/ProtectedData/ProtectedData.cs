@@ -3,7 +3,7 @@
 // Another user, or a changed blob, cannot unprotect it and gets a CryptographicException, as with DPAPI.
 namespace System.Security.Cryptography
 {
-    public enum DataProtectionScope { CurrentUser = 0, LocalMachine = 1 }
+    public enum DataProtectionScope { CurrentUser = 0 }
 
     public static class ProtectedData
     {
