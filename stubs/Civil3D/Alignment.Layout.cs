@@ -25,13 +25,8 @@ namespace Autodesk.Civil.DatabaseServices
             (AlignmentLine)Owner.AddFixed(Alignment.FixedLine(new Point2d(startPoint.X, startPoint.Y), new Point2d(endPoint.X, endPoint.Y)));
 
         /// <summary>The shorter arc of that radius from the start to the end point, turning as told.</summary>
-        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d endPoint, double radius, bool isClockwise)
-        {
-            var a = new Point2d(startPoint.X, startPoint.Y);
-            var b = new Point2d(endPoint.X, endPoint.Y);
-            double angle = 2 * Math.Asin(Math.Min(1, a.GetDistanceTo(b) / (2 * radius)));
-            return (AlignmentArc)Owner.AddFixed(Alignment.FixedArc(a, b, radius, angle, isClockwise));
-        }
+        public AlignmentArc AddFixedCurve(Point3d startPoint, Point3d endPoint, double radius, bool isClockwise) =>
+            AddFixedCurve(0, startPoint, endPoint, radius, isClockwise, false);
     }
 
     public partial class Alignment

@@ -10,7 +10,7 @@ namespace Autodesk.Civil.DatabaseServices.Styles
     public partial class ProfileStyle : StyleBase { }
     public partial class ProfileLabelSetStyle : StyleBase { }
 
-    /// <summary>The ids of the drawing's styles of one type.</summary>
+    /// <summary>The ids of the drawing's styles of one type, in handle order.</summary>
     public partial class StyleCollection<T> : IEnumerable<ObjectId> where T : StyleBase
     {
         private readonly Database database;
