@@ -10,9 +10,8 @@ namespace Autodesk.AutoCAD.EditorInput
 
     public class InputPointContext
     {
-        internal InputPointContext(Point3d point) { RawPoint = point; ComputedPoint = point; }
+        internal InputPointContext(Point3d point) { RawPoint = point; }
         public Point3d RawPoint { get; }
-        public Point3d ComputedPoint { get; }
     }
 
     public class PointMonitorEventArgs : EventArgs

@@ -9,7 +9,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private Point3d[] corners = new Point3d[4];
         public Face() { }
         public Face(Point3d p0, Point3d p1, Point3d p2, bool e0, bool e1, bool e2, bool e3) { corners = new[] { p0, p1, p2, p2 }; }
-        public Face(Point3d p0, Point3d p1, Point3d p2, Point3d p3, bool e0, bool e1, bool e2, bool e3) { corners = new[] { p0, p1, p2, p3 }; }
         public Point3d GetVertexAt(short index) => corners[index];
         protected override IEnumerable<Point3d> ExtentPoints() => corners;
         protected internal override void ReadData(JsonObject data)

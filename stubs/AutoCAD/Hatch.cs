@@ -40,7 +40,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly List<HatchLoop> loops = new List<HatchLoop>();
         private readonly List<long> boundary = new List<long>();
         public string PatternName { get; private set; } = "SOLID";
-        public HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;
         public double PatternScale { get; set; } = 1;
         public bool Associative { get; set; }
         public double Elevation { get; set; }
@@ -57,7 +56,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private List<HatchLoop> Loops => loops.Count > 0 || Database == null ? loops
             : GetAssociatedObjectIds().Select(id => Loop(HatchLoopTypes.Default, new ObjectIdCollection { id })).ToList();
 
-        public void SetHatchPattern(HatchPatternType type, string name) { PatternType = type; PatternName = name; }
+        public void SetHatchPattern(HatchPatternType type, string name) => PatternName = name;
         public HatchLoop GetLoopAt(int index) => Loops[index];
         public Plane GetPlane() => new Plane(new Point3d(0, 0, Elevation), Normal);
         public void EvaluateHatch(bool underEstimateNumLines) { }

@@ -1,5 +1,5 @@
-// Stand-in for Autodesk.AutoCAD.Windows.PaletteSet: a named set of palettes (WPF visuals by name). The host
-// cannot show one: making it visible fails with a message that says so.
+// Stand-in for Autodesk.AutoCAD.Windows.PaletteSet: a named set of palettes (WPF visuals by name, not kept,
+// as nothing here shows them). The host cannot show one: making it visible fails with a message that says so.
 using System.Windows.Media;
 
 namespace Autodesk.AutoCAD.Windows
@@ -9,16 +9,14 @@ namespace Autodesk.AutoCAD.Windows
 
     public partial class Palette
     {
-        internal Palette(string name, Visual visual) { Name = name; Visual = visual; }
+        internal Palette(string name) { Name = name; }
         public string Name { get; }
-        public Visual Visual { get; }
     }
 
     public class PaletteActivatedEventArgs : EventArgs
     {
-        public PaletteActivatedEventArgs(Palette activated, Palette deactivated) { Activated = activated; Deactivated = deactivated; }
+        public PaletteActivatedEventArgs(Palette activated) { Activated = activated; }
         public Palette Activated { get; }
-        public Palette Deactivated { get; }
     }
     public delegate void PaletteActivatedEventHandler(object sender, PaletteActivatedEventArgs e);
 
@@ -27,7 +25,6 @@ namespace Autodesk.AutoCAD.Windows
 
     public partial class PaletteSet : IDisposable
     {
-        private readonly List<Palette> palettes = new List<Palette>();
         private bool visible;
 
         public PaletteSet(string name) { Name = name; }
@@ -35,17 +32,11 @@ namespace Autodesk.AutoCAD.Windows
         public string Name { get; }
         public System.Drawing.Size MinimumSize { get; set; }
         public DockSides Dock { get; set; }
-        public int Count => palettes.Count;
 
         public event PaletteSetStateEventHandler StateChanged;
         public event PaletteActivatedEventHandler PaletteActivated;
 
-        public Palette AddVisual(string name, Visual control)
-        {
-            var palette = new Palette(name, control);
-            palettes.Add(palette);
-            return palette;
-        }
+        public Palette AddVisual(string name, Visual control) => new Palette(name);
 
         public bool Visible
         {
@@ -61,6 +52,6 @@ namespace Autodesk.AutoCAD.Windows
 
         public void Close() => Visible = false;
 
-        public void Dispose() => palettes.Clear();
+        public void Dispose() { }
     }
 }

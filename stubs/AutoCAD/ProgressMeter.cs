@@ -7,7 +7,6 @@ namespace Autodesk.AutoCAD.Runtime
     {
         private int limit, position;
 
-        public void Start() => Start(string.Empty);
         public void Start(string displayString)
         {
             position = 0;

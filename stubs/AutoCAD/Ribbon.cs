@@ -1,6 +1,6 @@
 // Stand-in for Autodesk.Windows (AdWindows): the ribbon as plain data. Tabs hold panels, panels hold
-// buttons and toggle buttons with their text, tool tip, image key and the handler they run; the host's
-// RIBBON command lists them and presses them.
+// buttons and toggle buttons with their text, tool tip and the handler they run (no images: nothing draws
+// them); the host's RIBBON command lists them and presses them.
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 
@@ -20,7 +20,6 @@ namespace Autodesk.Windows
 
     public partial class RibbonTab
     {
-        public string Id { get; set; }
         public string Title { get; set; }
         public Collection<RibbonPanel> Panels { get; } = new Collection<RibbonPanel>();
     }
@@ -41,18 +40,14 @@ namespace Autodesk.Windows
         public string Id { get; set; }
         public string Text { get; set; }
         public object ToolTip { get; set; }
-        public RibbonItemSize Size { get; set; }
     }
 
     public partial class RibbonButton : RibbonItem
     {
-        /// <summary>The image's key (a pack URI or a resource name); images are not drawn here.</summary>
-        public string LargeImageKey { get; set; }
         public ICommand CommandHandler { get; set; }
-        public object CommandParameter { get; set; }
 
-        /// <summary>What a click does: the handler runs with the parameter.</summary>
-        public virtual void Press() => CommandHandler?.Execute(CommandParameter ?? this);
+        /// <summary>What a click does: the handler runs with the button.</summary>
+        public virtual void Press() => CommandHandler?.Execute(this);
     }
 
     public partial class RibbonToggleButton : RibbonButton

@@ -13,11 +13,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public partial class TextStyleTableRecord
     {
-        private GraphicsInterface.FontDescriptor? font;
-        public GraphicsInterface.FontDescriptor Font
-        {
-            get => font ?? new GraphicsInterface.FontDescriptor(System.IO.Path.GetFileNameWithoutExtension(FileName), false, false, 0, 0);
-            set => font = value;
-        }
+        public GraphicsInterface.FontDescriptor Font => new GraphicsInterface.FontDescriptor(System.IO.Path.GetFileNameWithoutExtension(FileName), false, false, 0, 0);
     }
 }

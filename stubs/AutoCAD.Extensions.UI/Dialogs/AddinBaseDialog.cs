@@ -20,13 +20,7 @@ namespace AutoCAD.Extensions.UI.Dialogs
             InputBindings.Add(new KeyBinding(CancelCommand, Key.Escape, ModifierKeys.None));
         }
 
-        public AddinBaseDialog(AutoCADAddin addin) : this()
-        {
-            Addin = addin;
-            Title = addin.GetType().Assembly.GetName().Name;
-        }
-
-        public AutoCADAddin Addin { get; }
+        public AddinBaseDialog(AutoCADAddin addin) : this() { Title = addin.GetType().Assembly.GetName().Name; }
 
         public virtual void OnOk(object sender, ExecutedRoutedEventArgs e) => DialogResult = true;
 

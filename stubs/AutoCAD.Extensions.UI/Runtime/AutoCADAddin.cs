@@ -30,7 +30,7 @@ namespace AutoCAD.Extensions.UI.Runtime
 
         public virtual void Initialize()
         {
-            tab = new RibbonTab { Id = addinType.FullName, Title = Title };
+            tab = new RibbonTab { Title = Title };
             var source = new RibbonPanelSource { Title = Title };
             tab.Panels.Add(new RibbonPanel { Source = source });
             foreach (var method in addinType.GetMethods(BindingFlags.Public | BindingFlags.Instance))
@@ -51,8 +51,6 @@ namespace AutoCAD.Extensions.UI.Runtime
             button.Id = method.Name;
             button.Text = plain != null ? plain.Text : fromResource.Lookup(fromResource.TextKey);
             button.ToolTip = plain != null ? plain.ToolTip : fromResource.Lookup(fromResource.ToolTipKey);
-            button.LargeImageKey = plain != null ? plain.LargeImageUri : fromResource.LargeImageKey;
-            button.Size = plain != null ? RibbonItemSize.Large : fromResource.Size;
             button.CommandHandler = new ButtonHandler(this, method);
             return button;
         }

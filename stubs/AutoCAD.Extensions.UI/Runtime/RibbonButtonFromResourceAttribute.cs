@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD.Extensions.UI.Runtime.RibbonButtonFromResourceAttribute: a ribbon button whose
-// text, tool tip and image are named properties of a resource class.
+// text, tool tip and image are named properties of a resource class (image and size are taken, not drawn).
 using Autodesk.Windows;
 
 namespace AutoCAD.Extensions.UI.Runtime
