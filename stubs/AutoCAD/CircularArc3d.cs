@@ -1,11 +1,15 @@
-// Stand-in for AutoCAD's CircularArc3d (Autodesk.AutoCAD.Geometry): the arc in the XY plane through three
-// points (centre, normal and radius are declared beside IntersectWith). Its normal points so that the arc runs counter-clockwise about it from the first point (+Z or
-// -Z); the reference vector points from the centre to the first point, StartAngle is 0 and EndAngle the
-// swept angle.
+// Stand-in for AutoCAD's CircularArc3d (Autodesk.AutoCAD.Geometry): a circle by centre, normal and radius,
+// or the arc in the XY plane through three points. The arc's normal points so that it runs
+// counter-clockwise about it from the first point (+Z or -Z); the reference vector points from the centre
+// to the first point, StartAngle is 0 and EndAngle the swept angle; EvaluatePoint takes an angle.
+using Autodesk.AutoCAD.DatabaseServices;
+
 namespace Autodesk.AutoCAD.Geometry
 {
     public partial class CircularArc3d
     {
+        public CircularArc3d(Point3d center, Vector3d normal, double radius) { Center = center; Normal = normal; Radius = radius; }
+
         public CircularArc3d(Point3d startPoint, Point3d pointOnArc, Point3d endPoint)
         {
             double ax = startPoint.X, ay = startPoint.Y, bx = pointOnArc.X, by = pointOnArc.Y, cx = endPoint.X, cy = endPoint.Y;
@@ -22,8 +26,24 @@ namespace Autodesk.AutoCAD.Geometry
             EndAngle = Angle(endPoint);
         }
 
+        public Point3d Center { get; }
+        public Vector3d Normal { get; }
+        public double Radius { get; }
         public Vector3d ReferenceVector { get; }
         public double StartAngle { get; }
         public double EndAngle { get; }
+        public Point3d StartPoint => EvaluatePoint(StartAngle);
+        public Point3d EndPoint => EvaluatePoint(EndAngle);
+
+        /// <summary>The point at the angle, turned from the reference vector about the normal.</summary>
+        public Point3d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(angle, Normal) * Radius;
+
+        /// <summary>The points where the two circles meet, in plan; null where they do not.</summary>
+        public Point3d[] IntersectWith(CircularArc3d other)
+        {
+            var points = CurvePiece.Cut(new[] { CurvePiece.Arc(Center.Convert2d(), Radius, 0, 2 * Math.PI) },
+                new[] { CurvePiece.Arc(other.Center.Convert2d(), other.Radius, 0, 2 * Math.PI) });
+            return points.Count == 0 ? null : points.Select(p => new Point3d(p.X, p.Y, Center.Z)).ToArray();
+        }
     }
 }

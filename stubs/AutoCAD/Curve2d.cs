@@ -1,6 +1,7 @@
 // Stand-in for the curve classes of Autodesk.AutoCAD.Geometry: straight segments and circular arcs in the
-// plane (hatch loop curves) and in space (polyline segments). An arc runs counter-clockwise (about its
-// normal) from StartAngle to EndAngle, measured from its reference vector; EvaluatePoint takes an angle.
+// plane (hatch loop curves) and straight segments in space (polyline segments; the arcs in space are in
+// CircularArc3d.cs). An arc runs counter-clockwise (about its normal) from StartAngle to EndAngle,
+// measured from its reference vector; EvaluatePoint takes an angle.
 namespace Autodesk.AutoCAD.Geometry
 {
     public abstract partial class Curve2d
@@ -40,10 +41,5 @@ namespace Autodesk.AutoCAD.Geometry
         public LineSegment3d(Point3d start, Point3d end) { StartPoint = start; EndPoint = end; }
         public Point3d StartPoint { get; }
         public Point3d EndPoint { get; }
-    }
-
-    public partial class CircularArc3d
-    {
-        public Point3d EvaluatePoint(double angle) => PointAt(angle);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the geometry members intersections call (Autodesk.AutoCAD.Geometry): Point3d.DistanceTo,
-// Vector3d.MultiplyBy, Matrix3d.PlaneToWorld and CoordinateSystem3d, CircularArc3d.IntersectWith.
-using Autodesk.AutoCAD.DatabaseServices;
+// Vector3d.MultiplyBy, Matrix3d.PlaneToWorld and CoordinateSystem3d (CircularArc3d.IntersectWith is in CircularArc3d.cs).
 
 namespace Autodesk.AutoCAD.Geometry
 {
@@ -33,22 +32,6 @@ namespace Autodesk.AutoCAD.Geometry
             var y = z.CrossProduct(x);
             var o = plane.PointOnPlane;
             return new Matrix3d(new[] { x.X, y.X, z.X, o.X, x.Y, y.Y, z.Y, o.Y, x.Z, y.Z, z.Z, o.Z, 0, 0, 0, 1.0 });
-        }
-    }
-
-    public partial class CircularArc3d
-    {
-        public CircularArc3d(Point3d center, Vector3d normal, double radius) { Center = center; Normal = normal; Radius = radius; }
-        public Point3d Center { get; }
-        public Vector3d Normal { get; }
-        public double Radius { get; }
-
-        /// <summary>The points where the two circles meet, in plan; null where they do not.</summary>
-        public Point3d[] IntersectWith(CircularArc3d other)
-        {
-            var points = CurvePiece.Cut(new[] { CurvePiece.Arc(Center.Convert2d(), Radius, 0, 2 * Math.PI) },
-                new[] { CurvePiece.Arc(other.Center.Convert2d(), other.Radius, 0, 2 * Math.PI) });
-            return points.Count == 0 ? null : points.Select(p => new Point3d(p.X, p.Y, Center.Z)).ToArray();
         }
     }
 }

@@ -62,17 +62,18 @@ namespace AutoCAD.Extensions.DatabaseServices
         private object Convert(object value, Type type)
         {
             if (type == typeof(ObjectId))
-                return value is string handle ? ToObjectId(handle) : value ?? ObjectId.Null;
+                return ToObjectId(dictionary.Database, value);
             if (type == typeof(bool))
                 return System.Convert.ToInt32(value) != 0;
             return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        // A drawing read from its file gives the stored ids back as handles.
-        private ObjectId ToObjectId(string handle)
+        /// <summary>A stored id: a drawing read from its file gives the stored ids back as handles.</summary>
+        internal static ObjectId ToObjectId(Database db, object value)
         {
-            var value = System.Convert.ToInt64(handle, 16);
-            return value != 0 && dictionary.Database.TryGetObjectId(new Handle(value), out var id) ? id : ObjectId.Null;
+            if (value is not string handle) return value as ObjectId? ?? ObjectId.Null;
+            var h = System.Convert.ToInt64(handle, 16);
+            return h != 0 && db.TryGetObjectId(new Handle(h), out var id) ? id : ObjectId.Null;
         }
 
         public void Dispose() { }

@@ -1,6 +1,5 @@
 // Stand-in for AutoCAD.Extensions.DatabaseServices.TransactionHelper: runs an action in a top transaction
 // on the active document's database, commits it, and aborts it on an exception.
-using System.Diagnostics;
 using Autodesk.AutoCAD.DatabaseServices;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
@@ -24,22 +23,7 @@ namespace AutoCAD.Extensions.DatabaseServices
             var doc = AcApp.DocumentManager.MdiActiveDocument;
             var db = doc?.Database ?? HostApplicationServices.WorkingDatabase;
             using var docLock = lockDocument ? doc?.LockDocument() : null;
-            using var ta = db.TransactionManager.StartTransaction();
-            try
-            {
-                var result = func(ta);
-                ta.Commit();
-                return result;
-            }
-            catch (Exception e)
-            {
-                ta.Abort();
-                if (printException)
-                    doc?.Editor.WriteMessage("\n" + Autodesk.AutoCAD.ApplicationServices.HostCommandLine.Describe(e) + "\n");
-                if (debugThis && Debugger.IsAttached)
-                    Debugger.Break();
-                return default;
-            }
+            return Run(db, doc, func, printException, debugThis);
         }
     }
 }

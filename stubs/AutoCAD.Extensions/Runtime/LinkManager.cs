@@ -3,6 +3,7 @@
 // object was changed hands its dependents to UpdateLinkedEntities once the outermost transaction ends.
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using AutoCAD.Extensions.DatabaseServices;
 using NLog;
 
 namespace AutoCAD.Extensions.Runtime
@@ -25,7 +26,7 @@ namespace AutoCAD.Extensions.Runtime
                 if (nod.Contains(name))
                     foreach (var entry in (DBDictionary)ta.GetObject(nod.GetAt(name), OpenMode.ForRead))
                         foreach (var from in ((Xrecord)ta.GetObject(entry.Value, OpenMode.ForRead)).Data ?? new ResultBuffer())
-                            if (db.TryGetObjectId(new Handle(Convert.ToInt64(entry.Key, 16)), out var to) && ToObjectId(db, from.Value) is var f && !f.IsNull)
+                            if (ExtensionDictionary.ToObjectId(db, entry.Key) is var to && !to.IsNull && ExtensionDictionary.ToObjectId(db, from.Value) is var f && !f.IsNull)
                                 Dependents(f).Add(to);
                 ta.Commit();
             }
@@ -75,9 +76,6 @@ namespace AutoCAD.Extensions.Runtime
 
         private HashSet<ObjectId> Dependents(ObjectId from) =>
             dependents.TryGetValue(from, out var set) ? set : dependents[from] = new HashSet<ObjectId>();
-
-        private static ObjectId ToObjectId(Database db, object value) =>
-            value is ObjectId id ? id : value is string h && db.TryGetObjectId(new Handle(Convert.ToInt64(h, 16)), out var found) ? found : ObjectId.Null;
 
         /// <summary>Called with the live dependents of the objects that were changed.</summary>
         protected abstract void UpdateLinkedEntities(IEnumerable<ObjectId> tos);
