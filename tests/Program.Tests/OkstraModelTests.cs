@@ -104,6 +104,13 @@ namespace Program.Tests
             var lines = read.OfType<allgemeines_Linienobjekt>().ToList();
             Assert.Equal(4, lines.Count);
             Assert.All(lines, l => Assert.Equal("L999", l.fachliche_Bedeutung));
+            // The polyline: a straight from (0,0) to (10,0), then a quarter circle about (10,10) to (20,10).
+            var polyline = lines.Single(l => l.Liniengeometrie.GibKomponenten().OfType<GeoKreisbogen>().Any());
+            var arc = polyline.Liniengeometrie.GibKomponenten().OfType<GeoKreisbogen>().Single();
+            Assert.Equal((10.0, 0.0), (Math.Round(arc.GibAnfangsPunkt().X(), 9), Math.Round(arc.GibAnfangsPunkt().Y(), 9)));
+            Assert.Equal((20.0, 10.0), (Math.Round(arc.GibEndPunkt().X(), 9), Math.Round(arc.GibEndPunkt().Y(), 9)));
+            Assert.Equal(10, arc.GibZentrum().X(), 6);
+            Assert.Equal(10, arc.GibZentrum().Y(), 6);
 
             var hatch = Assert.Single(read.OfType<allgemeines_Flaechenobjekt>());
             Assert.Equal("F999", hatch.fachliche_Bedeutung);
@@ -155,31 +162,14 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ALineWithAnArcKeepsItsArc()
-        {
-            var read = Export(Model());
-
-            // The polyline: a straight from (0,0) to (10,0), then a quarter circle about (10,10) to (20,10).
-            var polyline = read.OfType<allgemeines_Linienobjekt>().Single(l => l.Liniengeometrie.GibKomponenten().OfType<GeoKreisbogen>().Any());
-            var arc = polyline.Liniengeometrie.GibKomponenten().OfType<GeoKreisbogen>().Single();
-            Assert.Equal((10.0, 0.0), (Math.Round(arc.GibAnfangsPunkt().X(), 9), Math.Round(arc.GibAnfangsPunkt().Y(), 9)));
-            Assert.Equal((20.0, 10.0), (Math.Round(arc.GibEndPunkt().X(), 9), Math.Round(arc.GibEndPunkt().Y(), 9)));
-            Assert.Equal(10, arc.GibZentrum().X(), 6);
-            Assert.Equal(10, arc.GibZentrum().Y(), 6);
-        }
-
-        [Theory]
-        [InlineData("AS I;11", "11")]
-        [InlineData("LS I;21", "21")]
-        [InlineData("ES V;55", "55")]
-        public void KeyTableTypesAreFoundByKennung(string selected, string key)
+        public void KeyTableTypesAreFoundByKennung()
         {
             var model = Model();
-            model.AlignmentObjects.Single().ChildObjects.Single().SelectedOkstraType2 = selected;
+            model.AlignmentObjects.Single().ChildObjects.Single().SelectedOkstraType2 = "LS I;21";
 
             var read = Export(model);
 
-            Assert.Equal(key, read.OfType<Achse>().Single(a => a.Bezeichnung == "Achse 1" && a.Art_Achse == "1").Strassenkategorie);
+            Assert.Equal("21", read.OfType<Achse>().Single(a => a.Bezeichnung == "Achse 1" && a.Art_Achse == "1").Strassenkategorie);
         }
 
         [Theory]

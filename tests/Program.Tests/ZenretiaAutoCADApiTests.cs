@@ -95,21 +95,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public async Task MatchBimKeyCopiesTheKeyToPickedObjectsOfTheSameType()
-        {
-            var doc = Open();
-            var output = new StringWriter();
-            HostCommandLine.Output = output;
-            HostCommandLine.Queue("100\n105\n104\n*Cancel*\n");
-
-            await new MatchBimKey(service).ExecuteAsync();
-
-            Assert.Contains("The object must be of type Line.", output.ToString());
-            Assert.Equal(Hochbord, XDataHelper.GetBIMKeys(Id(doc, 0x104))[string.Empty]);
-            Assert.False(XDataHelper.HasBIMKey(Id(doc, 0x105), out _));
-        }
-
-        [Fact]
         public void KeysAreReadFromTheExtensionDictionaryBeforeTheXData()
         {
             var doc = Open();

@@ -82,7 +82,7 @@ namespace Program.Tests
         public void ContainerLinksEachObjectsIfcGuidToTheItemsItsCostsWentTo()
         {
             var doc = OpenSample(out var drawing);
-            var temp = LvExtensions.GetTemporaryDirectory(Logger);
+            var temp = new DirectoryInfo(Path.GetDirectoryName(drawing));
             // The steps of -zenretiaExportLV, the IFC export run as IFCExtension.Export runs it.
             var lv = new LVExportService(doc) { MmcFileInfo = new FileInfo(Path.ChangeExtension(drawing, "mmc")) };
             lv.GaebFileInfo = LvExtensions.ExportGaeb(doc, Costs, "zenretia", temp.FullName, out var gaebMappings, out var result);
@@ -155,8 +155,8 @@ namespace Program.Tests
         [Fact]
         public void SetGuidsKeepsAStoredGuidAndFillsAnEmptyOne()
         {
-            var doc = OpenSample(out _);
-            var ifc = new IFCExtension(doc.Editor, "zenretia", Path.GetTempPath());
+            var doc = OpenSample(out var drawing);
+            var ifc = new IFCExtension(doc.Editor, "zenretia", Path.GetDirectoryName(drawing));
             ifc.SetGUIDs(Logger, new[] { Id(doc, 0x100), Id(doc, 0x101) });
             const string stored = "3vB2YO$MX4xv5uCqZZG05x";
             using (var ta = doc.Database.TransactionManager.StartTransaction())

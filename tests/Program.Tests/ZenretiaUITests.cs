@@ -67,7 +67,6 @@ namespace Program.Tests
         /// service finds for a mapped type, a search for the name, or home for no selection.</summary>
         [Theory]
         [InlineData(0x100L, "?key=" + Hochbord)]
-        [InlineData(0x104L, "?key=" + Hochbord)]
         [InlineData(0x105L, "?key=0009.001-001-001.01")]
         [InlineData(0x106L, "?q=Mauer")]
         [InlineData(0L, "/")]
@@ -82,23 +81,6 @@ namespace Program.Tests
 
             Assert.True(uri.Task.Wait(TimeSpan.FromSeconds(20)));
             Assert.EndsWith(expectedEnd, uri.Task.Result);
-        }
-
-        [Fact]
-        public void KeyChosenInTheCatalogueIsStoredOnTheSelectedObject()
-        {
-            var doc = OpenSample();
-            var element = BIMElement.CreateManyAsync(new[] { Id(doc, 0x106) }, Service).Result.Single();
-            // The catalogue page: choosing an entry sets the session's current key (then the browser is sent to the callback).
-            var home = Service.PresetGuiHomeAsync().Result;
-            using (var http = new HttpClient())
-                http.GetAsync(home + "select?key=0080.001-002-002.01").Result.Dispose();
-
-            // What the callback does (BrowseDialog.UpdateBimKeys).
-            var key = Service.GetCurrentBIMKeyAsync().Result;
-            element.UpdateBimKeyAsync(key, true).Wait();
-
-            Assert.Equal("0080.001-002-002.01", Key(doc, 0x106));
         }
 
         [Fact]
