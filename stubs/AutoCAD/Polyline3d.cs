@@ -23,8 +23,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private bool closed;
         public override bool Closed { get => closed; set => closed = value; }
 
-        private List<Point3d> Points => Database == null ? new List<Point3d>()
-            : Database.AllObjects.OfType<Vertex>().Where(v => v.OwnerId == ObjectId && !v.IsErased).OrderBy(v => v.Handle.Value).Select(VertexPoint).ToList();
+        /// <summary>The live vertices the polyline owns, in order.</summary>
+        private IEnumerable<Vertex> Vertices => Database == null ? Enumerable.Empty<Vertex>()
+            : Database.AllObjects.OfType<Vertex>().Where(v => v.OwnerId == ObjectId && !v.IsErased).OrderBy(v => v.Handle.Value);
+
+        private List<Point3d> Points => Vertices.Select(VertexPoint).ToList();
 
         protected virtual Point3d VertexPoint(Vertex v) => v.Position;
 
@@ -70,8 +73,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>The ids of the vertices, in order.</summary>
-        public IEnumerator GetEnumerator() => (Database == null ? new List<ObjectId>()
-            : Database.AllObjects.OfType<Vertex>().Where(v => v.OwnerId == ObjectId && !v.IsErased).OrderBy(v => v.Handle.Value).Select(v => v.ObjectId).ToList()).GetEnumerator();
+        public IEnumerator GetEnumerator() => Vertices.Select(v => v.ObjectId).ToList().GetEnumerator();
 
         protected internal override void ReadData(JsonObject data) { base.ReadData(data); closed = (bool?)data["closed"] ?? false; }
         protected internal override void WriteData(JsonObject data) { base.WriteData(data); if (closed) data["closed"] = true; }

@@ -17,9 +17,10 @@ namespace AutoCAD.Extensions.DatabaseServices
                 var type = value.GetType();
                 if (part.EndsWith("()"))
                     value = (type.GetMethod(part[..^2], Type.EmptyTypes) ?? throw new MissingMethodException(type.FullName, part)).Invoke(value, null);
+                else if (type.GetProperty(part) is { } property)
+                    value = property.GetValue(value);
                 else
-                    value = type.GetProperty(part)?.GetValue(value) ?? type.GetField(part)?.GetValue(value)
-                        ?? (type.GetProperty(part) == null && type.GetField(part) == null ? throw new MissingMemberException(type.FullName, part) : null);
+                    value = (type.GetField(part) ?? throw new MissingMemberException(type.FullName, part)).GetValue(value);
                 if (value == null) return default;
             }
             if (value is T t) return t;
