@@ -1,7 +1,7 @@
 // Stand-in for the curve classes of Autodesk.AutoCAD.Geometry: straight segments and circular arcs in the
 // plane (hatch loop curves) and straight segments in space (polyline segments; the arcs in space are in
-// CircularArc3d.cs). An arc runs counter-clockwise (about its normal) from StartAngle to EndAngle,
-// measured from its reference vector; EvaluatePoint takes an angle.
+// CircularArc3d.cs). A plane arc runs counter-clockwise from StartAngle to EndAngle, measured from the
+// x axis; EvaluatePoint takes an angle.
 namespace Autodesk.AutoCAD.Geometry
 {
     public abstract partial class Curve2d
@@ -20,18 +20,16 @@ namespace Autodesk.AutoCAD.Geometry
     public partial class CircularArc2d : Curve2d
     {
         /// <summary>A full circle.</summary>
-        public CircularArc2d(Point2d center, double radius) : this(center, radius, 0, 2 * Math.PI, Vector2d.XAxis, false) { }
-        public CircularArc2d(Point2d center, double radius, double startAngle, double endAngle, Vector2d referenceVector, bool isClockWise)
+        public CircularArc2d(Point2d center, double radius) : this(center, radius, 0, 2 * Math.PI) { }
+        public CircularArc2d(Point2d center, double radius, double startAngle, double endAngle)
         {
-            Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle; ReferenceVector = referenceVector.GetNormal(); IsClockWise = isClockWise;
+            Center = center; Radius = radius; StartAngle = startAngle; EndAngle = endAngle;
         }
         public Point2d Center { get; }
         public double Radius { get; }
         public double StartAngle { get; }
         public double EndAngle { get; }
-        public Vector2d ReferenceVector { get; }
-        public bool IsClockWise { get; }
-        public Point2d EvaluatePoint(double angle) => Center + ReferenceVector.RotateBy(IsClockWise ? -angle : angle) * Radius;
+        public Point2d EvaluatePoint(double angle) => Center + Vector2d.XAxis.RotateBy(angle) * Radius;
         public override Point2d StartPoint => EvaluatePoint(StartAngle);
         public override Point2d EndPoint => EvaluatePoint(EndAngle);
     }

@@ -17,14 +17,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public partial class BulgeVertex
     {
         public BulgeVertex(Point2d vertex, double bulge) { Vertex = vertex; Bulge = bulge; }
-        public Point2d Vertex { get; set; }
-        public double Bulge { get; set; }
+        public Point2d Vertex { get; }
+        public double Bulge { get; }
     }
 
     public partial class BulgeVertexCollection : CollectionBase
     {
         public void Add(BulgeVertex vertex) => List.Add(vertex);
-        public BulgeVertex this[int index] => (BulgeVertex)List[index];
     }
 
     public partial class HatchLoop
@@ -85,7 +84,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                         loop.Curves.Add(new LineSegment2d(l.StartPoint.Convert2d(), l.EndPoint.Convert2d()));
                         break;
                     case Arc a:
-                        loop.Curves.Add(new CircularArc2d(a.Center.Convert2d(), a.Radius, a.StartAngle, a.StartAngle + a.TotalAngle, Vector2d.XAxis, false));
+                        loop.Curves.Add(new CircularArc2d(a.Center.Convert2d(), a.Radius, a.StartAngle, a.StartAngle + a.TotalAngle));
                         break;
                     case Circle c:
                         loop.Curves.Add(new CircularArc2d(c.Center.Convert2d(), c.Radius));
@@ -117,7 +116,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                     loop.Polyline.Add(new BulgeVertex(new Point2d((double)v[0], (double)v[1]), v.Count > 2 ? (double)v[2] : 0));
                 foreach (JsonObject c in l["curves"] as JsonArray ?? new JsonArray())
                     loop.Curves.Add(c["center"] != null
-                        ? new CircularArc2d(c["center"].ToPoint3d().Convert2d(), (double)c["radius"], (double?)c["startAngle"] ?? 0, (double?)c["endAngle"] ?? 2 * Math.PI, Vector2d.XAxis, false)
+                        ? new CircularArc2d(c["center"].ToPoint3d().Convert2d(), (double)c["radius"], (double?)c["startAngle"] ?? 0, (double?)c["endAngle"] ?? 2 * Math.PI)
                         : new LineSegment2d(c["start"].ToPoint3d().Convert2d(), c["end"].ToPoint3d().Convert2d()));
                 loops.Add(loop);
             }
