@@ -71,14 +71,14 @@ namespace Autodesk.Civil.DatabaseServices
         protected AttributeTypeInfo(string name) { Name = name; }
         public string Name { get; }
     }
-    public partial class AttributeTypeInfoString : AttributeTypeInfo { public AttributeTypeInfoString(string name) : base(name) { } public string DefaultValue { get; set; } = string.Empty; }
+    public partial class AttributeTypeInfoString : AttributeTypeInfo { public AttributeTypeInfoString(string name) : base(name) { } }
     public partial class AttributeTypeInfoDouble : AttributeTypeInfo { public AttributeTypeInfoDouble(string name) : base(name) { } }
 
     public abstract partial class UDP
     {
         public string Name { get; internal set; }
     }
-    public partial class UDPString : UDP { public string DefaultValue { get; internal set; } = string.Empty; }
+    public partial class UDPString : UDP { public string DefaultValue { get; } = string.Empty; }
     public partial class UDPDouble : UDP { }
 
     /// <summary>A named group of user-defined properties of points, kept in the drawing.</summary>
@@ -89,7 +89,7 @@ namespace Autodesk.Civil.DatabaseServices
         public IEnumerable<UDP> UDPs => properties.Select(p => (string)p["type"] == "Double"
             ? (UDP)new UDPDouble { Name = (string)p["name"] } : new UDPString { Name = (string)p["name"] }).ToList();
 
-        public UDPString CreateUDP(AttributeTypeInfoString info) { Add(info.Name, "String"); return new UDPString { Name = info.Name, DefaultValue = info.DefaultValue }; }
+        public UDPString CreateUDP(AttributeTypeInfoString info) { Add(info.Name, "String"); return new UDPString { Name = info.Name }; }
         public UDPDouble CreateUDP(AttributeTypeInfoDouble info) { Add(info.Name, "Double"); return new UDPDouble { Name = info.Name }; }
 
         private void Add(string name, string type)
