@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
@@ -24,6 +26,7 @@ namespace AcadHost
             ["SAVE"] = (doc, arg) => Save(doc, doc.Database.Filename.Length > 0 ? doc.Database.Filename : doc.Name),
             ["SAVEAS"] = (doc, arg) => Save(doc, arg ?? HostCommandLine.ReadLine()),
             ["LIST"] = (doc, arg) => List(doc),
+            ["MOVE"] = (doc, arg) => Move(doc),
             ["QUIT"] = (doc, arg) => quit = true,
             ["RIBBON"] = (doc, arg) => RibbonCommand.Run(doc, arg),
             ["EXTRAPOLATESURFACE"] = (doc, arg) => doc.Editor.WriteMessage("\nEXTRAPOLATESURFACE: the surface was extrapolated.\n"),
@@ -162,6 +165,21 @@ namespace AcadHost
         {
             doc.Database.SaveAs(fileName, DwgVersion.Current);
             doc.Editor.WriteMessage($"\nSaved {fileName}.\n");
+        }
+
+        /// <summary>Moves the selected objects from a base point to a second point, in one transaction.</summary>
+        private static void Move(Document doc)
+        {
+            var selection = doc.Editor.GetSelection();
+            if (selection.Status != PromptStatus.OK) return;
+            var from = doc.Editor.GetPoint("\nSpecify base point");
+            if (from.Status != PromptStatus.OK) return;
+            var to = doc.Editor.GetPoint(new PromptPointOptions("\nSpecify second point") { UseBasePoint = true, BasePoint = from.Value });
+            if (to.Status != PromptStatus.OK) return;
+            using var ta = doc.Database.TransactionManager.StartTransaction();
+            foreach (var id in selection.Value.GetObjectIds())
+                ((Entity)ta.GetObject(id, OpenMode.ForWrite)).TransformBy(Matrix3d.Displacement(to.Value - from.Value));
+            ta.Commit();
         }
 
         private static void List(Document doc)

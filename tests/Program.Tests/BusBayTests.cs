@@ -94,14 +94,11 @@ namespace Program.Tests
         [Fact]
         public void ChangingTheMainAlignmentRebuildsTheLinkedBaysWithDynamicLinkOnly()
         {
-            var doc = Open();
-            var db = doc.Database;
-            Point2d StartOf(long handle) => TransactionHelper.Wrap(ta => ((Civil.AlignmentCurve)Alignment(db, handle).Entities[0]).StartPoint);
-            var staticBefore = StartOf(0x217);
+            var before = Open().Database;
+            var staticBefore = TransactionHelper.Wrap(ta => ((Civil.AlignmentCurve)Alignment(before, 0x217).Entities[0]).StartPoint);
 
             // Both bays are linked to "Achse"; 204 (at station 20) has dynamic link Yes, 217 has No.
-            TransactionHelper.Wrap(ta => ((Civil.Alignment)ta.GetObject(Alignment(db, 0x200).ObjectId, OpenMode.ForWrite))
-                .TransformBy(Matrix3d.Rotation(0.5, Vector3d.ZAxis, new Point3d(1000, 2000, 0)) * Matrix3d.Displacement(new Vector3d(30, -20, 0))));
+            var db = HostRunner.Run(HostRunner.SamplePath("busbay.dwg"), "MOVE", "200", "0,0", "30,-20", "QUIT").Document.Database;
 
             using var ta = db.TransactionManager.StartTransaction();
             var main = Alignment(db, 0x200);
