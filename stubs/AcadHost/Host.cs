@@ -176,9 +176,10 @@ namespace AcadHost
             if (from.Status != PromptStatus.OK) return;
             var to = doc.Editor.GetPoint(new PromptPointOptions("\nSpecify second point") { UseBasePoint = true, BasePoint = from.Value });
             if (to.Status != PromptStatus.OK) return;
+            var displacement = Matrix3d.Displacement(to.Value - from.Value);
             using var ta = doc.Database.TransactionManager.StartTransaction();
             foreach (var id in selection.Value.GetObjectIds())
-                ((Entity)ta.GetObject(id, OpenMode.ForWrite)).TransformBy(Matrix3d.Displacement(to.Value - from.Value));
+                ((Entity)ta.GetObject(id, OpenMode.ForWrite)).TransformBy(displacement);
             ta.Commit();
         }
 
