@@ -13,22 +13,30 @@ namespace Grunderwerb.Reports.Utilities
     {
         public static IHtmlContent Head(string toRender)
         {
-            return new TagBuilder("head").InnerHtml.Append(toRender);
+            var ele = new TagBuilder("head");
+            ele.InnerHtml.Append(toRender);
+            return ele;
         }
 
         public static IHtmlContent Title(string title)
         {
-            return new TagBuilder("title").InnerHtml.Append(title);
+            var ele = new TagBuilder("title");
+            ele.InnerHtml.Append(title);
+            return ele;
         }
 
         public static IHtmlContent Body(string toRender)
         {
-            return new TagBuilder("body").InnerHtml.Append(toRender);
+            var ele = new TagBuilder("body");
+            ele.InnerHtml.Append(toRender);
+            return ele;
         }
 
         public static IHtmlContent Page(string head, string body)
         {
-            return new TagBuilder("html").InnerHtml.Append(head).Append(body);
+            var ele = new TagBuilder("html");
+            ele.InnerHtml.Append(head).Append(body);
+            return ele;
         }
 
         /// <summary>
