@@ -139,10 +139,10 @@ namespace OKSTRA.Model.CivilHelper
                     }
                     try
                     {
-                        // Anything other than a left spiral flips both radii, so a right-hand
-                        // spiral is written with negative radii. This is the opposite of the arc
-                        // rule above, where clockwise stays positive.
-                        if (!spiral.Direction.Equals(SpiralDirectionType.DirectionLeft))
+                        // A left spiral flips both radii, so a left-hand spiral is written with
+                        // negative radii. This matches the arc rule above, where clockwise stays
+                        // positive.
+                        if (spiral.Direction.Equals(SpiralDirectionType.DirectionLeft))
                         {
                             startR = -startR;
                             endR = -endR;
@@ -248,7 +248,7 @@ namespace OKSTRA.Model.CivilHelper
                         }
                         try
                         {
-                            if (!spiral.Direction.Equals(SpiralDirectionType.DirectionLeft))
+                            if (spiral.Direction.Equals(SpiralDirectionType.DirectionLeft))
                             {
                                 startR = -startR;
                                 endR = -endR;
@@ -783,10 +783,10 @@ namespace OKSTRA.Model.CivilHelper
                 {
                     Distance = intersecPoints.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
                 }
-                // The filter measures with Z forced to 0, while Distance keeps the Z of
-                // PointToCompare. With a non-zero Z no point may match, and FirstOrDefault then
-                // returns the default Point3d, which is the origin.
-                var PointHigher1 = intersecPoints.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, 0)) == Distance).FirstOrDefault();
+                // The filter measures to the same point as Distance, so the chosen point matches.
+                // If no point matches, FirstOrDefault returns the default Point3d, which is the
+                // origin.
+                var PointHigher1 = intersecPoints.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z)) == Distance).FirstOrDefault();
                 return PointHigher1;
             }
             catch
