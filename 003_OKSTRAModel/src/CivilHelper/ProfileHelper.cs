@@ -96,8 +96,8 @@ namespace OKSTRA.Model.CivilHelper
                 foreach (var Point in ProfileEntities)
                 {
                     // A negative station moves the alignment's reference station to that value.
-                    // With several negative points, the last one in set order wins.
-                    if (Point.Station < 0)
+                    // With several negative points, the smallest one wins.
+                    if (Point.Station < 0 && Point.Station < alignment.ReferencePointStation)
                     {
                         alignment.ReferencePointStation = Point.Station;
                     }
@@ -155,7 +155,7 @@ namespace OKSTRA.Model.CivilHelper
             {
                 foreach (var Point in ProfileEntities)
                 {
-                    if (Point.Station<0)
+                    if (Point.Station<0 && Point.Station < alignment.ReferencePointStation)
                     {
                         alignment.ReferencePointStation = Point.Station;
                     }
