@@ -149,6 +149,26 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnMTextIsExportedWithTheWidthAndHeightOfItsBox()
+        {
+            HostRunner.Run(HostRunner.SamplePath("okstra.dwg"), "QUIT");
+            var db = Application.DocumentManager.MdiActiveDocument.Database;
+            using (var ta = db.TransactionManager.StartTransaction())
+            {
+                var space = (BlockTableRecord)ta.GetObject(db.ModelSpaceId, OpenMode.ForWrite);
+                var mtext = new MText { Contents = @"Brücke\PBW 3", Width = 40, TextHeight = 3 };
+                space.AppendEntity(mtext);
+                ta.AddNewlyCreatedDBObject(mtext, true);
+                ta.Commit();
+            }
+
+            var box = Assert.Single(TextHelper.GetTextIds(State()), t => t.WidthTextBox > 0);
+
+            // Two lines of height 3 with the line spacing between them.
+            Assert.Equal((40.0, 8.0), (box.WidthTextBox, box.HeightTextBox));
+        }
+
+        [Fact]
         public void AnUncheckedNodeIsLeftOut()
         {
             var model = Model();

@@ -59,8 +59,8 @@ namespace OKSTRA.Model.CivilHelper
                     try
                     {
                         var newText = new ExportableText((ObjectId<Entity>)id.OId);
-                        // The MText is opened for write although only properties are read here.
-                        var text = (MText)ta.GetObject(id.OId, OpenMode.ForWrite);
+                        // The MText is opened for read, since only properties are read here.
+                        var text = (MText)ta.GetObject(id.OId, OpenMode.ForRead);
                         newText.Location = text.Location;
                         newText.LayerName = text.Layer;
                         newText.StyleName = text.TextStyleName;
@@ -202,7 +202,7 @@ namespace OKSTRA.Model.CivilHelper
         private static double GetWidth(MText text)
         {
             double Width = 0;
-            // Only the first point pair is measured for width and the third and fourth for height,
+            // Only the first point pair is measured for width and the first and third for height,
             // so four bounding points are assumed whenever any exist.
             var p = text.GetBoundingPoints();
             if (p.Count > 0)
@@ -219,8 +219,8 @@ namespace OKSTRA.Model.CivilHelper
             var p = text.GetBoundingPoints();
             if (p.Count > 0)
             {
-                var p3 = p[2];
-                var p4 = p[3];
+                var p3 = p[0];
+                var p4 = p[2];
                 Height = p3.DistanceTo(p4);
             }
             return Height;
