@@ -385,17 +385,17 @@ namespace OKSTRA.Model.Export
                 _dBdirectory = Path.GetDirectoryName(_SettingsDataBase.DbPath);
                 States = _SettingsDataBase.GetSortedStatesData().ToList();
                 // On first load, fall back to the state saved in settings, or to the first state
-                // when nothing is saved.
+                // when nothing is saved or the saved name is missing.
                 if (SelectedState == null)
                 {
-                    SelectedState = string.IsNullOrEmpty(Settings.Default.SelectedDb) ? States.FirstOrDefault() : States.FirstOrDefault(s => s.Name == Settings.Default.SelectedDb);
+                    SelectedState = (string.IsNullOrEmpty(Settings.Default.SelectedDb) ? States.FirstOrDefault() : States.FirstOrDefault(s => s.Name == Settings.Default.SelectedDb)) ?? States.FirstOrDefault();
                 }
                 else
                 {
                     // The state list is rebuilt, so the previous selection is looked up again by
-                    // name to pick the instance from the new list; it becomes null if that name is
-                    // gone.
-                    SelectedState = States.FirstOrDefault(s => s.Name == SelectedState.Name);
+                    // name to pick the instance from the new list; the first state is taken if that
+                    // name is gone.
+                    SelectedState = States.FirstOrDefault(s => s.Name == SelectedState.Name) ?? States.FirstOrDefault();
                 }
 
                 // The property keeps the value as passed in, not the folder derived from the
@@ -428,11 +428,15 @@ namespace OKSTRA.Model.Export
             {
                 return _selectedState;
             }
-            // Assigning null throws here, because the name is read to persist the selection.
+            // A null assignment is stored but neither persisted nor loaded, as there is no name.
             set
             {
                 _selectedState = value;
                 NotifyPropertyChanged("SelectedState");
+                if (_selectedState is null)
+                {
+                    return;
+                }
                 // The selection is saved on every assignment, so the next session opens with the
                 // same state.
                 Settings.Default.SelectedDb = _selectedState.Name;
