@@ -28,7 +28,7 @@ namespace OKSTRA.Model.Import
                     TableRecord.AppendEntity(hatch);
                     ta.AddNewlyCreatedDBObject(hatch, true);
                     // Any failure on one area object is swallowed, so the remaining objects still
-                    // import; a hatch that failed midway stays in the drawing as appended.
+                    // import; a hatch that failed midway is erased from the drawing again.
                     try
                     {
                         hatch.SetHatchPattern(HatchPatternType.PreDefined, item.Style);
@@ -56,11 +56,12 @@ namespace OKSTRA.Model.Import
                         }
                         // The elevation is taken from the start point of the first segment of the
                         // first loop. With no loops or an empty first list this throws and lands
-                        // in the empty catch.
+                        // in the catch, which erases the hatch.
                         hatch.Elevation = segmentLists.FirstOrDefault().FirstOrDefault().StartPoint.Z;
                     }
                     catch
                     {
+                        hatch.Erase();
                     }
                 }
             }
