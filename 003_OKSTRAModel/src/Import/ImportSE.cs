@@ -30,9 +30,9 @@ namespace OKSTRA.Model.Import
             foreach (var exAL in importModel.SEToImport) //exAL = exhisting Alignmens
                 if (exAL.IsChecked)
                 {
-                    // If the alignment was not added, newAlignmentName stays null and the
-                    // TryGetValue below throws ArgumentNullException on a dictionary.
-                    AddedAlignments.TryGetValue(exAL.OkstraType, out string newAlignmentName);
+                    // If the alignment was not added, the node is skipped.
+                    if (!AddedAlignments.TryGetValue(exAL.OkstraType, out string newAlignmentName))
+                        continue;
                     // A failed lookup leaves a null ObjectId, which GetObject then rejects.
                     alignmentsNames.TryGetValue(newAlignmentName, out var ALignmentID);
                     // Throws if no source alignment carries the node's name.
