@@ -31,7 +31,7 @@ namespace OKSTRA.Model.Mapper
 			get { return _dBdirectory; }
 			// Setting the directory reopens the settings database, reloads the states and
 			// reselects one: the previous state by name if one was selected, otherwise the last
-			// saved state name, otherwise the first state.
+			// saved state name, and the first state where that name is missing.
 			set
 			{
 				_SettingsDataBase = SettingsHelper.GetDataBase(value, false);
@@ -43,10 +43,10 @@ namespace OKSTRA.Model.Mapper
 					if (string.IsNullOrEmpty(Settings.Default.SelectedDb))
 						SelectedState = States.FirstOrDefault();
 					else
-						SelectedState = States.FirstOrDefault(s => s.Name == Settings.Default.SelectedDb);
+						SelectedState = States.FirstOrDefault(s => s.Name == Settings.Default.SelectedDb) ?? States.FirstOrDefault();
 				}
 				else
-					SelectedState = States.FirstOrDefault(s => s.Name == SelectedState.Name);
+					SelectedState = States.FirstOrDefault(s => s.Name == SelectedState.Name) ?? States.FirstOrDefault();
 
 				NotifyPropertyChanged();
 			}
