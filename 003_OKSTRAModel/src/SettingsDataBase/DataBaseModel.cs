@@ -37,18 +37,18 @@ namespace OKSTRA.Model.SettingsDataBase
                 _dBdirectory = Path.GetDirectoryName(_SettingsDataBase.DbPath);
                 States = _SettingsDataBase.GetSortedStatesData().ToList();
                 // On first load the state saved in the settings is used, or the first state if
-                // none was saved; a saved name that no longer exists gives null.
+                // none was saved or the saved name no longer exists.
                 if (SelectedState == null)
                 {
-                    SelectedState = string.IsNullOrEmpty(Settings.Default.SelectedDb) ?
+                    SelectedState = (string.IsNullOrEmpty(Settings.Default.SelectedDb) ?
                     States.FirstOrDefault() :
-                    States.FirstOrDefault(s => s.Name == Settings.Default.SelectedDb);
+                    States.FirstOrDefault(s => s.Name == Settings.Default.SelectedDb)) ?? States.FirstOrDefault();
                 }
                 else
                 {
                     // The new State list holds new objects, so the current selection is matched
-                    // again by name; null if that state is missing from this database.
-                    SelectedState = States.FirstOrDefault(s => s.Name == this.SelectedState.Name);
+                    // again by name; the first state if that state is missing from this database.
+                    SelectedState = States.FirstOrDefault(s => s.Name == this.SelectedState.Name) ?? States.FirstOrDefault();
                 }
                 this._dBdirectory = value;
                 NotifyPropertyChanged();
@@ -406,22 +406,22 @@ namespace OKSTRA.Model.SettingsDataBase
                 System.Windows.MessageBox.Show("Dabase Not Found");
                 return;
             }
-            // SelectedState is not checked for null, so this throws when no state is selected.
-            var oldselectedStateId = SelectedState.Name;
+            // With no state selected, the seeder works on every state.
+            var oldselectedStateId = SelectedState?.Name;
             var dbseeder = new DataBaseSeeder(_SettingsDataBase, type, SelectedState);
             States = _SettingsDataBase.GetSortedStatesData().ToList();
             SelectedState = States.FirstOrDefault(s => s.Name == oldselectedStateId);
         }
 
         /// <summary>
-        /// Enumerating a view goes over the filtered items only, so entries hidden by a filter are
-        /// not written back.
+        /// The source collections are enumerated rather than the views, so entries hidden by a
+        /// filter are written back too.
         /// </summary>
         public void SaveSettings()
         {
             if (MappingPoints != null)
             {
-                foreach (var mapingObj in MappingPoints)
+                foreach (var mapingObj in PointsMappingObjects)
                 {
                     ((DatabaseObject)mapingObj).SavePointSettings(PointStyles, PointLabelsStyles, AllLayers);
                 }
@@ -434,7 +434,7 @@ namespace OKSTRA.Model.SettingsDataBase
 
             if (MappingLines != null)
             {
-                foreach (DatabaseObject mapingObj in MappingLines)
+                foreach (DatabaseObject mapingObj in LinesMappingObjects)
                 {
                     mapingObj.SaveLineSettings(AllLayers);
                 }
@@ -445,7 +445,7 @@ namespace OKSTRA.Model.SettingsDataBase
 
             if (MappingHatches != null)
             {
-                foreach (DatabaseObject mapingObj in MappingHatches)
+                foreach (DatabaseObject mapingObj in HatchesMappingObjects)
                 {
                     mapingObj.SaveHatchSettings(AllLayers);
                 }
@@ -456,7 +456,7 @@ namespace OKSTRA.Model.SettingsDataBase
 
             if (MappingText != null)
             {
-                foreach (DatabaseObject mapingObj in MappingText)
+                foreach (DatabaseObject mapingObj in TextMappingObjects)
                 {
                     mapingObj.SaveTextSettings(AllLayers, TextStyles);
                 }
