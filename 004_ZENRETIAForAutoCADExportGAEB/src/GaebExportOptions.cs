@@ -31,9 +31,11 @@ namespace ZENRETIA.ForAutoCAD.Export.GAEB
                     NotifyPropertyChanged(nameof(Phase));
                     NotifyPropertyChanged(nameof(FileDialogFilter));
                     // The file extension follows the phase name, so switching to X82 turns
-                    // "plan.X81" into "plan.X82"; OutputFile must already be set here or this
-                    // throws.
-                    OutputFile = new FileInfo(Path.ChangeExtension(OutputFile.FullName, value.ToString()));
+                    // "plan.X81" into "plan.X82"; an unset OutputFile stays unset.
+                    if (OutputFile != null)
+                    {
+                        OutputFile = new FileInfo(Path.ChangeExtension(OutputFile.FullName, value.ToString()));
+                    }
                     NotifyPropertyChanged(nameof(OutputFile));
                 }
             }
