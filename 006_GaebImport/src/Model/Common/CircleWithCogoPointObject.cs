@@ -103,7 +103,7 @@ public class CircleWithCogoPointObject : ObjectInformation
         // End GeometryInformation
         List<SegmentInformation> endSegmentList = new List<SegmentInformation>();
         // A missing paired point is an error rather than an empty number; the exception reports
-        // the centre point, which itself must exist or this throws NullReferenceException.
+        // the centre point, or the circle centre when no centre point exists.
         CogoPoint endPoint = Doc.ContainsCogoPtWithLocWithTolerance(new Point3d(ent.Center.X + 0.5, ent.Center.Y, 0),
             0.3);
 
@@ -114,8 +114,9 @@ public class CircleWithCogoPointObject : ObjectInformation
         }
         else
         {
-            throw new CogoPointNotFoundException(StartPoint.PointNumber.ToString(),
-                StartPoint.Location.X.ToString() + ";" + StartPoint.Location.Y.ToString());
+            Point3d reportLocation = StartPoint?.Location ?? ent.Center;
+            throw new CogoPointNotFoundException(startPointNo,
+                reportLocation.X.ToString() + ";" + reportLocation.Y.ToString());
         }
 
         SegmentInformation segment3 = new SegmentInformation(new Point3d(ent.Center.X + 0.5, ent.Center.Y, 0), endPointNo,
