@@ -120,8 +120,8 @@ public class LineWithCogoPoints : ObjectInformation
                 }
                 else
                 {
-                    throw new CogoPointNotFoundException(StartPoint.PointNumber.ToString(),
-                        StartPoint.Location.X.ToString() + ";" + StartPoint.Location.Y.ToString());
+                    throw new CogoPointNotFoundException(startPointNumber,
+                        (StartPoint?.Location ?? ent.StartPoint).X.ToString() + ";" + (StartPoint?.Location ?? ent.StartPoint).Y.ToString());
                 }
 
                 // The length field is 0 rather than NaN, unlike the plain Line class.
@@ -159,10 +159,10 @@ public class LineWithCogoPoints : ObjectInformation
                 }
                 else
                 {
-                    // This dereferences startPoint, so if the first lookup also found nothing, a
-                    // NullReferenceException replaces the intended exception.
-                    throw new CogoPointNotFoundException(startPoint.PointNumber.ToString(),
-                        startPoint.Location.X.ToString() + ";" + startPoint.Location.Y.ToString());
+                    // If the first lookup also found nothing, the line's own end point coordinates
+                    // are reported instead.
+                    throw new CogoPointNotFoundException(startPointNumber,
+                        (startPoint?.Location ?? ent.EndPoint).X.ToString() + ";" + (startPoint?.Location ?? ent.EndPoint).Y.ToString());
                 }
 
                 SegmentInformation segment2 = new SegmentInformation(ent.StartPoint, endPointNumber, string.Empty, 0,
