@@ -18,20 +18,16 @@ namespace GaebImport.Model.Helpers
 
     public static void SetCustomProperty(string key, string value)
     {
-      try
-      {
-        var db = Application.DocumentManager.MdiActiveDocument.Database;
-        var summaryInfoBuilder = new DatabaseSummaryInfoBuilder(db.SummaryInfo);
-        var customProps = summaryInfoBuilder.CustomPropertyTable;
-        // Add would fail on an existing key, so an existing entry is overwritten instead.
-        if (customProps.Contains(key))
-          customProps[key] = value;
-        else
-          customProps.Add(key, value);
-        // Edits to the builder reach the drawing only when written back here.
-        db.SummaryInfo = summaryInfoBuilder.ToDatabaseSummaryInfo();
-      }
-      catch { }
+      var db = Application.DocumentManager.MdiActiveDocument.Database;
+      var summaryInfoBuilder = new DatabaseSummaryInfoBuilder(db.SummaryInfo);
+      var customProps = summaryInfoBuilder.CustomPropertyTable;
+      // Add would fail on an existing key, so an existing entry is overwritten instead.
+      if (customProps.Contains(key))
+        customProps[key] = value;
+      else
+        customProps.Add(key, value);
+      // Edits to the builder reach the drawing only when written back here.
+      db.SummaryInfo = summaryInfoBuilder.ToDatabaseSummaryInfo();
     }
 
     public static Dictionary<string, string> GetCustomProperties()
