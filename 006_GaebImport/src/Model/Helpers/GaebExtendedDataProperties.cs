@@ -180,7 +180,16 @@ namespace GaebImport.Model.Helpers
             {
                 // If an attached GAEB set already holds exactly these values, its name is reused,
                 // so importing the same item twice fills that set again instead of adding a copy.
-                Name = NameOfPropertySetWithSameProperties(ta, Anttirubut.Item2, Properties);
+                // Only sets of the same kind (corridor or not) are considered.
+                var sameKind = new ObjectIdCollection();
+                foreach (ObjectId psId in Anttirubut.Item2)
+                {
+                    var ps = ta.GetObject(psId, OpenMode.ForRead, false, false) as PropertySet;
+                    var psd = ta.GetObject(ps.PropertySetDefinition, OpenMode.ForRead) as PropertySetDefinition;
+                    if (psd.Name.Contains(SuffixCorridor) == PropertyNamePrefix.Contains(SuffixCorridor))
+                        sameKind.Add(psId);
+                }
+                Name = NameOfPropertySetWithSameProperties(ta, sameKind, Properties);
                 if (Name == "")
 
                     Name = GetName(ta, ID, PropertyNamePrefix);
@@ -847,7 +856,7 @@ namespace GaebImport.Model.Helpers
                     {
                         try
                         {
-                            var entity = ta.GetObject(item, OpenMode.ForWrite);
+                            var entity = ta.GetObject(item, OpenMode.ForRead);
 
                             var ObjIds = PropertyDataServices.GetPropertySets(entity);
 
