@@ -230,8 +230,8 @@ public static class GaebLabels
         var position = "";
         foreach (string item in AlreadyExistedPositions)
             position += item + @"\P";
-        // A substring check, so a new "1.1" counts as already present in "1.10".
-        if (position.Contains(NewPosition) == false)
+        // Only an exact match with a stored position counts as already present.
+        if (AlreadyExistedPositions.Contains(NewPosition) == false)
             position += NewPosition;
         if (NewPosition == "")
             position = position.Remove(position.Length - 2);
