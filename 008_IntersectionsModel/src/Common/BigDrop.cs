@@ -180,8 +180,8 @@ namespace Intersections.Model.Common
                         // The top fillet radius starts at 0.75 and grows by 0.1 until the fillet
                         // midpoint lies between 2 and 4 from MRoadOffset, or more than 5 away. A
                         // distance in [4, 5] or up to 2 keeps the loop going, and each rejected
-                        // fillet is erased before the next try. There is no upper bound, so a
-                        // geometry that never reaches either band keeps looping.
+                        // fillet is erased before the next try. Once the radius grows past the
+                        // larger of R1Big and R2Big the drop cannot be built and the loop stops.
                         while (isSuccess)
                         {
                             FilletArcTop = DropHelper.CreateFilletOfTwoArcs(ta, br, C4, A1, C1, A2, filletradious, MumTurnLocation);
@@ -198,6 +198,11 @@ namespace Intersections.Model.Common
                             {
                                 filletradious += 0.1;
                                 FilletArcTop.Erase();
+                                if (filletradious > Math.Max(_Settings.R1Big, _Settings.R2Big))
+                                {
+                                    FilletArcTop = null;
+                                    throw new InvalidOperationException();
+                                }
                             }
                         }
                         FilletArcButtom = DropHelper.CreateFilletOFTwoLinesExtended(ta, br, L1, L2, FilletRadius, MArrowPoint);
