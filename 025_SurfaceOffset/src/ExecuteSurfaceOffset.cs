@@ -27,6 +27,9 @@ namespace SurfaceOffset {
             }
             ObjectId surfaceId = CivilHelper.GetSurfaceBySelection();
             double offsetValue = CivilHelper.GetOffsetValueFromUser();
+            if (double.IsNaN(offsetValue)) {
+                return;
+            }
             // The wait cursor spans only the offset build, so the prompts above keep the normal
             // cursor.
             Mouse.OverrideCursor = Cursors.Wait;

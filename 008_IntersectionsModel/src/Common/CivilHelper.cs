@@ -138,9 +138,10 @@ namespace Intersections.Model.Common
                     Intersection inter = (Intersection)ta.GetObject(i, OpenMode.ForRead);
                     if (inter.Name == IntersectionName)
                     {
-                        // FirstOrDefault gives null when no region has that name, and the next
-                        // line reads from it.
+                        // FirstOrDefault gives null when no region has that name, and the angle
+                        // then stays 0.
                         var region = inter.IntersectionRegions.Where(r => r.Name == RegionName).FirstOrDefault();
+                        if (region == null) { break; }
                         Alpha = region.Angle;
 
                         Alpha = ConvertToGon(Alpha);
