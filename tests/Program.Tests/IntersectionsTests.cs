@@ -104,7 +104,7 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// The corner of each curb return: its point in the region (the curb return's middle), the main road's
+        /// The corner of each curb return: its point in the region (the intersection mirrored through the curb return's middle), the main road's
         /// edge on that side, where the edge crosses the secondary road, and the corner angle in gon.
         /// </summary>
         [Theory]
@@ -118,7 +118,8 @@ namespace Program.Tests
                 var intersection = Get<Intersection>(db, ta, 0x10A);
                 var inside = DropHelper.GetPointIntheRegion(ta, Id(db, curb), intersection);
                 var curbReturn = Get<Alignment>(db, ta, curb);
-                Assert.Equal(curbReturn.GetPointAtDist(curbReturn.Length / 2), inside);
+                var middle = curbReturn.GetPointAtDist(curbReturn.Length / 2);
+                Assert.Equal(middle + intersection.Location.GetVectorTo(middle), inside);
                 var chosen = DropHelper.GetMainOffsetAlignmet(Get<Alignment>(db, ta, 0x102), Get<Alignment>(db, ta, 0x103), inside);
                 Assert.Equal(edge, ((Alignment)ta.GetObject(chosen, OpenMode.ForRead)).Name);
                 var edgeAlignment = (Alignment)ta.GetObject(chosen, OpenMode.ForRead);

@@ -133,12 +133,11 @@ namespace Intersections.Model.Common
                     Distance = L.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
                 }
 
-                // The match compares against PointToCompare with Z forced to 0, while Distance was
-                // measured with the real Z. The two agree only when PointToCompare.Z is 0. The
-                // test is exact floating-point equality, so it relies on both DistanceTo calls
-                // giving the same double. When nothing matches, FirstOrDefault gives
+                // The match compares against PointToCompare with its real Z, the same point
+                // Distance was measured from. The test is exact floating-point equality, so it
+                // relies on both DistanceTo calls giving the same double. When nothing matches, FirstOrDefault gives
                 // default(Point3d), which is the origin.
-                return L.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, 0)) == Distance).FirstOrDefault();
+                return L.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z)) == Distance).FirstOrDefault();
             }
             catch (Exception)
             {
@@ -173,9 +172,8 @@ namespace Intersections.Model.Common
                     Distance = L.Select(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z))).Max();
                 }
 
-                // The same Z = 0 comparison and exact-equality rule as the bounded overload apply
-                // here.
-                return L.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, 0)) == Distance).FirstOrDefault();
+                // The same match and exact-equality rule as the bounded overload apply here.
+                return L.Where(i => i.DistanceTo(new Point3d(PointToCompare.X, PointToCompare.Y, PointToCompare.Z)) == Distance).FirstOrDefault();
             }
             catch (Exception)
             {
@@ -516,7 +514,7 @@ namespace Intersections.Model.Common
             var arc = (Alignment)ta.GetObject(CurbReturnAlignmentId, OpenMode.ForRead);
             var MidPoint = arc.GetPointAtDist((arc.Length / 2));
             var Vector = intersection.Location.GetVectorTo(MidPoint);
-            var p = intersection.Location.Add(Vector);
+            var p = MidPoint.Add(Vector);
             return p;
 
         }
