@@ -53,8 +53,8 @@ namespace Intersections.Model.Common
                 {
                     var intersection = (Intersection)ta.GetObject(_Settings.IntersectionID, OpenMode.ForRead);
                     var mainAlignment = (Alignment)ta.GetObject(_Settings.MainAlignment, OpenMode.ForRead);
-                    Alignment alignment_Left = (Alignment)ta.GetObject(_Settings.LeftOffsetAlignment, OpenMode.ForRead);
-                    Alignment alignment_Right = (Alignment)ta.GetObject(_Settings.RightOffsetAlignment, OpenMode.ForRead);
+                    Alignment alignment_Left = (Alignment)ta.GetObject(_Settings.LeftOffsetAlignment, OpenMode.ForWrite);
+                    Alignment alignment_Right = (Alignment)ta.GetObject(_Settings.RightOffsetAlignment, OpenMode.ForWrite);
                     Point3d insideRegion = DropHelper.GetPointIntheRegion(ta, _Settings.CurbAlignmentID, intersection);
 
                     // pointA is measured with GetPointAtDistance and pointB with
