@@ -448,10 +448,11 @@ namespace Intersections.Model.Settings
             var intersection = (Intersection)ta.GetObject(IntersectionID, OpenMode.ForRead);
 
             // FirstOrDefault yields null when no region of this junction uses CurbAlignmentID as
-            // its curb return, and reading region.Angle then throws.
+            // its curb return, and Alpha is then left as it is.
             var region = intersection.IntersectionRegions
             .Where(r => r.CurbReturnAlignmentId == CurbAlignmentID)
             .FirstOrDefault();
+            if (region == null) return;
 
             // The raw region angle is stored first and then replaced by its gon value, so
             // listeners see two change notifications for Alpha.
