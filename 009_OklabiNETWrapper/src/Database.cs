@@ -31,21 +31,18 @@ namespace Oklabi.NET.Wrapper
 
 		}
 
-		/// <summary>
-		/// Collects every class in this assembly that derives directly from OkstraObject. Reading
-		/// uses these to match store object kinds by class name.
-		/// </summary>
 		public Database(Datenbestand datenbestand)
 		{
 			Datenbestand = datenbestand;
 
-			Assembly asm = Assembly.GetAssembly(typeof(Database));
-			AllClasses = asm.GetTypes().Where(t => t.BaseType == typeof(OkstraObject)).ToList();
-
 		}
 
 		public Datenbestand Datenbestand { get; }
-		private List<Type> AllClasses { get; }
+		/// <summary>
+		/// Every class in this assembly that derives directly from OkstraObject. Reading uses these
+		/// to match store object kinds by class name, whichever constructor built the database.
+		/// </summary>
+		private List<Type> AllClasses { get; } = Assembly.GetAssembly(typeof(Database)).GetTypes().Where(t => t.BaseType == typeof(OkstraObject)).ToList();
 
 
 		/// <summary>
