@@ -18,7 +18,7 @@ namespace Oklabi.NET.Wrapper
         /// The first argument is the upper bound, so this property is read only up to version
         /// 2.017.
         /// </summary>
-        [OkstraVersion(null, "2.017")]
+        [OkstraVersion("2.017")]
         public double Bedarfsflaeche { get; set; }
         [OkstraVersion]
         [KeyTable("Erwerbsart")]
