@@ -30,7 +30,7 @@ namespace ZENRETIA.ForAutoCAD.AutoCADApi
                         return null;
 
                     var typeAndElementId = mapping.GetDinspecType(entity, ta);
-                    if (typeAndElementId is null)
+                    if (typeAndElementId is null || typeAndElementId.Value.Item2 is null)
                         return null;
 
                     var features = mapping.GetMappedFeaturesValues(entity, UnitHandling.Convert);
