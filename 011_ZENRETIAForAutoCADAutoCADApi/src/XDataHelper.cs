@@ -67,6 +67,6 @@ public static class XDataHelper
 	{
 		bimKeys = objectId.GetBIMKeys();
 		// Returns false for a null id, where GetBIMKeys gives null.
-		return bimKeys.Any();
+		return bimKeys != null && bimKeys.Any();
 	}
 }
