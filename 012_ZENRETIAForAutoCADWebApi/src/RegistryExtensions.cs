@@ -30,10 +30,9 @@ namespace ZENRETIA.ForAutoCAD.WebApi
         /// <param name="isClient"></param>
         public static string GetKey(string baseKey, string keyName, bool isClient)
         {
-            // A missing base key makes FindSubKey return null, and Any then throws
-            // ArgumentNullException.
+            // A missing base key makes FindSubKey return null, which is treated like no match.
             var subKeyNames = Registry.LocalMachine.OpenSubKey(baseKey).FindSubKey(keyName);
-            if (!subKeyNames.Any()) {
+            if (subKeyNames == null || !subKeyNames.Any()) {
                 return null;
             }
             // First throws when no key matches the client flag, so the ?. only guards against a
