@@ -91,16 +91,15 @@ public class BrowseViewModel : INotifyPropertyChanged
 
                     if (string.IsNullOrEmpty(bimKey))
                     {
-                        // The message interpolates the collection object itself, so its text is
-                        // whatever that object's ToString gives.
-                        DbdApiMessage = $"Gewähltes Objekt: {SelectedEntities} (keine BIM-Daten angehängt)";
+                        // The message shows the name of the last selected element.
+                        DbdApiMessage = $"Gewähltes Objekt: {lastSelected.Name} (keine BIM-Daten angehängt)";
                         // Started without awaiting; the setter returns at once and BimKeyUri is
                         // assigned later from a worker thread.
                         Task.Run(() => BrowseBimType(lastSelected));
                     }
                     else
                     {
-                        DbdApiMessage = $"Gewähltes Objekt: {SelectedEntities}";
+                        DbdApiMessage = $"Gewähltes Objekt: {lastSelected.Name}";
                         Task.Run(() => BrowseBimData(bimKey));
                     }
                     
