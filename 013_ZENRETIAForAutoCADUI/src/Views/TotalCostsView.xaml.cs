@@ -42,6 +42,10 @@ public partial class TotalCostsView : UserControl, INotifyPropertyChanged
             // rebuilding the totals of this view.
             control.UnregisterElements(e.OldValue as INotifyCollectionChanged);
             control.RegisterElements(e.NewValue as INotifyCollectionChanged);
+            if (e.NewValue is ObservableCollection<BIMElement> elements)
+            {
+                control.TotalCosts = new TotalCostViewModel(elements);
+            }
         }
     }
 
@@ -71,8 +75,7 @@ public partial class TotalCostsView : UserControl, INotifyPropertyChanged
     }
 
     /// <summary>
-    /// This is set only on collection changes; assigning a new Elements collection alone leaves the
-    /// previous totals in place.
+    /// This is set on collection changes and when a new Elements collection is assigned.
     /// </summary>
     public TotalCostViewModel TotalCosts
     {
