@@ -87,18 +87,9 @@ public class SuperElevation
                 
             }
         }
-        try
-        {
-            
-            // The import runs only after both writers are disposed, so the file is flushed and
-            // closed before it is read. Any import failure is swallowed, so the caller gets no
-            // signal.
-            SuperelevationCurveCollection.ImportSuperelevationDataFromFile(tempFileName, mainAlignment, true);
-        }
-        catch
-        {
-
-        }
+        // The import runs only after both writers are disposed, so the file is flushed and
+        // closed before it is read. Any import failure is passed on to the caller.
+        SuperelevationCurveCollection.ImportSuperelevationDataFromFile(tempFileName, mainAlignment, true);
     }
     /// <summary>
     /// Gets the number of region in a Road project checking if the station is between the station start and station end of the region
