@@ -92,6 +92,26 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void OutlineLiesAtThePickedStationOnAnAlignmentNotStartingAtZero()
+        {
+            var db = Open().Database;
+            var bay = new BayDefination("Test", 40, 20, 30, 50, A: 15, L: 25, B: 12, T: 3);
+            using var ta = db.TransactionManager.StartTransaction();
+            var main = (Civil.Alignment)ta.GetObject(Alignment(db, 0x200).ObjectId, OpenMode.ForWrite);
+            Point2d[] Outline(double station)
+            {
+                var outline = new Polyline();
+                new BusBayMain(bay, Side.Right, station, Direction.Inward, main.ObjectId, YesNO.Yes).CreatePolyline(station, bay, Side.Right, Direction.Inward, outline, main);
+                return Enumerable.Range(0, outline.NumberOfVertices).Select(i => outline.GetPoint2dAt(i)).Select(p => new Point2d(Math.Round(p.X, 6), Math.Round(p.Y, 6))).ToArray();
+            }
+            var fromZero = Outline(20);
+
+            main.ReferencePointStation = 1000;
+
+            Assert.Equal(fromZero, Outline(1020));
+        }
+
+        [Fact]
         public void ChangingTheMainAlignmentRebuildsTheLinkedBaysWithDynamicLinkOnly()
         {
             var before = Open().Database;

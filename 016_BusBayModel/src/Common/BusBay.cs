@@ -270,7 +270,7 @@ namespace BusBay.Model.Common
                 // midpoint at station 112 and an end at station 110 give we = 2.
                 double we = sta - staend;
 
-                Point3d SsoPoint = MainAlignment.GetPointAtDist(sta);
+                Point3d SsoPoint = MainAlignment.GetPointAtDist(sta - MainAlignment.StartingStation);
 
 
                 // The passed polyline is cleared and rebuilt in place, so the same transient
@@ -283,7 +283,7 @@ namespace BusBay.Model.Common
 
 
 
-                Point3d TransitionPoint1 = MainAlignment.GetPointAtDist(StartStation + we);
+                Point3d TransitionPoint1 = MainAlignment.GetPointAtDist(StartStation + we - MainAlignment.StartingStation);
                 double th = Double.NaN;
                 double hh = Double.NaN;
                 // th is the station of the transition point recomputed from its coordinates; later
@@ -410,18 +410,14 @@ namespace BusBay.Model.Common
             }
 
 
-            catch
+            finally
             {
-
-            }
-
-
-
-            // Second flip restores the bay passed in; it runs even when the try block failed, so
-            // the two flips always pair up.
-            if (direction == Direction.OppositeDirection || side == Side.Left)
-            {
-                bay.ChangeToOppositeDirection();
+                // Second flip restores the bay passed in; it runs even when the try block failed, so
+                // the two flips always pair up.
+                if (direction == Direction.OppositeDirection || side == Side.Left)
+                {
+                    bay.ChangeToOppositeDirection();
+                }
             }
 
         }
@@ -433,78 +429,71 @@ namespace BusBay.Model.Common
         /// </summary>
         public void UpdataBusBay(Transaction ta, ObjectId OldBusBayID)
         {
-            try
+
+
+
+            Polyline PolylineTemp = new Polyline();
+
+
+
+            CivilDocument cdoc = CivilDocument.GetCivilDocument(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
+
+
+            var mainAlign = ta.GetObject((ObjectId)AlignmentID, OpenMode.ForRead) as Alignment;
+
+            Alignment Oldalignment = ta.GetObject(OldBusBayID, OpenMode.ForWrite) as Alignment;
+
+
+            CreatePolyline(PickedStation, Bay, Side, Direction, PolylineTemp, mainAlign);
+
+            AddEntity(PolylineTemp, ta);
+
+
+            PolylineOptions pOp = new PolylineOptions();
+            pOp.PlineId = PolylineTemp.ObjectId;
+            pOp.EraseExistingEntities = false;
+
+
+            ObjectId AlignmentId = Alignment.Create(cdoc, pOp, Alignment.GetNextUniqueName("Dummy"),
+             ObjectId.Null, HostApplicationServices.WorkingDatabase.LayerZero, CivilHelper.GetAlignmentStyleId(ta, ""),
+              CivilHelper.GetAlignmentlabelSetId(ta, ""));
+
+
+            using (Alignment newalignment = ta.GetObject(AlignmentId, OpenMode.ForWrite) as Alignment)
             {
+                PolylineTemp.Erase();
 
-
-
-                Polyline PolylineTemp = new Polyline();
-
-
-
-                CivilDocument cdoc = CivilDocument.GetCivilDocument(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
-
-
-                var mainAlign = ta.GetObject((ObjectId)AlignmentID, OpenMode.ForRead) as Alignment;
-
-                Alignment Oldalignment = ta.GetObject(OldBusBayID, OpenMode.ForWrite) as Alignment;
-
-
-                CreatePolyline(PickedStation, Bay, Side, Direction, PolylineTemp, mainAlign);
-
-                AddEntity(PolylineTemp, ta);
-
-
-                PolylineOptions pOp = new PolylineOptions();
-                pOp.PlineId = PolylineTemp.ObjectId;
-                pOp.EraseExistingEntities = false;
-
-
-                ObjectId AlignmentId = Alignment.Create(cdoc, pOp, Alignment.GetNextUniqueName("Dummy"),
-                 ObjectId.Null, HostApplicationServices.WorkingDatabase.LayerZero, CivilHelper.GetAlignmentStyleId(ta, ""),
-                  CivilHelper.GetAlignmentlabelSetId(ta, ""));
-
-
-                using (Alignment newalignment = ta.GetObject(AlignmentId, OpenMode.ForWrite) as Alignment)
+                // Entities are cleared only after the new alignment has been created, so a
+                // failure earlier leaves the old geometry untouched.
+                Oldalignment.Entities.Clear();
+                // Only line and arc entities are copied; any other entity type in the
+                // temporary alignment is dropped.
+                foreach (AlignmentEntity entity in newalignment.Entities)
                 {
-                    PolylineTemp.Erase();
-
-                    // Entities are cleared only after the new alignment has been created, so a
-                    // failure earlier leaves the old geometry untouched.
-                    Oldalignment.Entities.Clear();
-                    // Only line and arc entities are copied; any other entity type in the
-                    // temporary alignment is dropped.
-                    foreach (AlignmentEntity entity in newalignment.Entities)
+                    if (entity.EntityType == AlignmentEntityType.Line)
                     {
-                        if (entity.EntityType == AlignmentEntityType.Line)
-                        {
-                            AlignmentLine lineEntity = entity as AlignmentLine;
+                        AlignmentLine lineEntity = entity as AlignmentLine;
 
 
-                            Oldalignment.Entities.AddFixedLine(new Point3d(lineEntity.StartPoint.X, lineEntity.StartPoint.Y, 0),
-                             new Point3d(lineEntity.EndPoint.X, lineEntity.EndPoint.Y, 0));
-                        }
-                        else if (entity.EntityType == AlignmentEntityType.Arc)
-                        {
+                        Oldalignment.Entities.AddFixedLine(new Point3d(lineEntity.StartPoint.X, lineEntity.StartPoint.Y, 0),
+                         new Point3d(lineEntity.EndPoint.X, lineEntity.EndPoint.Y, 0));
+                    }
+                    else if (entity.EntityType == AlignmentEntityType.Arc)
+                    {
 
-                            AlignmentArc arcEntity = entity as AlignmentArc;
+                        AlignmentArc arcEntity = entity as AlignmentArc;
 
-                            Point3d StartPoint = new Point3d(arcEntity.StartPoint.X, arcEntity.StartPoint.Y, 0);
+                        Point3d StartPoint = new Point3d(arcEntity.StartPoint.X, arcEntity.StartPoint.Y, 0);
 
-                            Point3d EndPoint = new Point3d(arcEntity.EndPoint.X, arcEntity.EndPoint.Y, 0);
+                        Point3d EndPoint = new Point3d(arcEntity.EndPoint.X, arcEntity.EndPoint.Y, 0);
 
-                            Oldalignment.Entities.AddFixedCurve(StartPoint, EndPoint,
-                            arcEntity.Radius, arcEntity.Clockwise);
-                        }
-
+                        Oldalignment.Entities.AddFixedCurve(StartPoint, EndPoint,
+                        arcEntity.Radius, arcEntity.Clockwise);
                     }
 
-                    newalignment.Erase();
                 }
-            }
-            catch
-            {
 
+                newalignment.Erase();
             }
         }
         /// <summary>
@@ -513,90 +502,83 @@ namespace BusBay.Model.Common
         /// </summary>
         public void EditBusBay(Transaction ta, ObjectId OldBusBayID, Settings setting)
         {
-            try
+
+
+
+            Polyline PolylineTemp = new Polyline();
+
+
+
+            CivilDocument cdoc = CivilDocument.GetCivilDocument(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
+
+
+            var mainAlign = ta.GetObject((ObjectId)AlignmentID, OpenMode.ForRead) as Alignment;
+
+            Alignment Oldalignment = ta.GetObject(OldBusBayID, OpenMode.ForWrite) as Alignment;
+
+
+            CreatePolyline(PickedStation, Bay, Side, Direction, PolylineTemp, mainAlign);
+
+            AddEntity(PolylineTemp, ta);
+
+
+            PolylineOptions pOp = new PolylineOptions();
+            pOp.PlineId = PolylineTemp.ObjectId;
+            pOp.EraseExistingEntities = false;
+
+
+            ObjectId AlignmentId = Alignment.Create(cdoc, pOp, Alignment.GetNextUniqueName("Dummy"),
+             ObjectId.Null, HostApplicationServices.WorkingDatabase.LayerZero, CivilHelper.GetAlignmentStyleId(ta, ""),
+              CivilHelper.GetAlignmentlabelSetId(ta, ""));
+
+
+            using (Alignment newalignment = ta.GetObject(AlignmentId, OpenMode.ForWrite) as Alignment)
             {
+                PolylineTemp.Erase();
 
-
-
-                Polyline PolylineTemp = new Polyline();
-
-
-
-                CivilDocument cdoc = CivilDocument.GetCivilDocument(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database);
-
-
-                var mainAlign = ta.GetObject((ObjectId)AlignmentID, OpenMode.ForRead) as Alignment;
-
-                Alignment Oldalignment = ta.GetObject(OldBusBayID, OpenMode.ForWrite) as Alignment;
-
-
-                CreatePolyline(PickedStation, Bay, Side, Direction, PolylineTemp, mainAlign);
-
-                AddEntity(PolylineTemp, ta);
-
-
-                PolylineOptions pOp = new PolylineOptions();
-                pOp.PlineId = PolylineTemp.ObjectId;
-                pOp.EraseExistingEntities = false;
-
-
-                ObjectId AlignmentId = Alignment.Create(cdoc, pOp, Alignment.GetNextUniqueName("Dummy"),
-                 ObjectId.Null, HostApplicationServices.WorkingDatabase.LayerZero, CivilHelper.GetAlignmentStyleId(ta, ""),
-                  CivilHelper.GetAlignmentlabelSetId(ta, ""));
-
-
-                using (Alignment newalignment = ta.GetObject(AlignmentId, OpenMode.ForWrite) as Alignment)
+                Oldalignment.Entities.Clear();
+                foreach (AlignmentEntity entity in newalignment.Entities)
                 {
-                    PolylineTemp.Erase();
-
-                    Oldalignment.Entities.Clear();
-                    foreach (AlignmentEntity entity in newalignment.Entities)
+                    if (entity.EntityType == AlignmentEntityType.Line)
                     {
-                        if (entity.EntityType == AlignmentEntityType.Line)
-                        {
-                            AlignmentLine lineEntity = entity as AlignmentLine;
+                        AlignmentLine lineEntity = entity as AlignmentLine;
 
 
-                            Oldalignment.Entities.AddFixedLine(new Point3d(lineEntity.StartPoint.X, lineEntity.StartPoint.Y, 0),
-                             new Point3d(lineEntity.EndPoint.X, lineEntity.EndPoint.Y, 0));
-                        }
-                        else if (entity.EntityType == AlignmentEntityType.Arc)
-                        {
-
-                            AlignmentArc arcEntity = entity as AlignmentArc;
-
-                            Point3d StartPoint = new Point3d(arcEntity.StartPoint.X, arcEntity.StartPoint.Y, 0);
-
-                            Point3d EndPoint = new Point3d(arcEntity.EndPoint.X, arcEntity.EndPoint.Y, 0);
-
-                            Oldalignment.Entities.AddFixedCurve(StartPoint, EndPoint,
-                            arcEntity.Radius, arcEntity.Clockwise);
-                        }
-
+                        Oldalignment.Entities.AddFixedLine(new Point3d(lineEntity.StartPoint.X, lineEntity.StartPoint.Y, 0),
+                         new Point3d(lineEntity.EndPoint.X, lineEntity.EndPoint.Y, 0));
                     }
-                    if (Oldalignment.Name != setting.AlignmentName)
+                    else if (entity.EntityType == AlignmentEntityType.Arc)
                     {
 
-                        // The name goes through GetNextUniqueName, so a name already in use gets a
-                        // unique variant rather than the exact setting.
-                        Oldalignment.Name = Alignment.GetNextUniqueName(setting.AlignmentName);
-                    }
-                    if (Oldalignment.LayerId != (ObjectId)setting.layerID)
-                    {
+                        AlignmentArc arcEntity = entity as AlignmentArc;
 
-                        Oldalignment.LayerId = (ObjectId)setting.layerID;
-                    }
-                    if (Oldalignment.StyleName != setting.AlignmentStyle)
-                    {
+                        Point3d StartPoint = new Point3d(arcEntity.StartPoint.X, arcEntity.StartPoint.Y, 0);
 
-                        Oldalignment.StyleName = setting.AlignmentStyle;
+                        Point3d EndPoint = new Point3d(arcEntity.EndPoint.X, arcEntity.EndPoint.Y, 0);
+
+                        Oldalignment.Entities.AddFixedCurve(StartPoint, EndPoint,
+                        arcEntity.Radius, arcEntity.Clockwise);
                     }
-                    newalignment.Erase();
+
                 }
-            }
-            catch
-            {
+                if (Oldalignment.Name != setting.AlignmentName)
+                {
 
+                    // The name goes through GetNextUniqueName, so a name already in use gets a
+                    // unique variant rather than the exact setting.
+                    Oldalignment.Name = Alignment.GetNextUniqueName(setting.AlignmentName);
+                }
+                if (Oldalignment.LayerId != (ObjectId)setting.layerID)
+                {
+
+                    Oldalignment.LayerId = (ObjectId)setting.layerID;
+                }
+                if (Oldalignment.StyleName != setting.AlignmentStyle)
+                {
+
+                    Oldalignment.StyleName = setting.AlignmentStyle;
+                }
+                newalignment.Erase();
             }
         }
         /// <summary>
@@ -644,7 +626,7 @@ namespace BusBay.Model.Common
 
 
                     ObjectId AlignmentId = Alignment.Create(cdoc, pOp, Alignment.GetNextUniqueName(setting.AlignmentName),
-                     ObjectId.Null, HostApplicationServices.WorkingDatabase.LayerZero, CivilHelper.GetAlignmentStyleId(ta, setting.AlignmentStyle),
+                     ObjectId.Null, (ObjectId)setting.layerID, CivilHelper.GetAlignmentStyleId(ta, setting.AlignmentStyle),
                       CivilHelper.GetAlignmentlabelSetId(ta, setting.AlignmentLabelStyle));
 
                     Output = AlignmentId;
