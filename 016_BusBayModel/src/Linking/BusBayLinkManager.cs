@@ -36,33 +36,26 @@ namespace BusBay.Model.Linking
             var editor = document.Editor;
             var database = document.Database;
 
-            // Any exception thrown inside the loop ends the loop, and the remaining bays in that
-            // batch are not updated.
+            // Any exception thrown inside the loop ends the loop and aborts the transaction, so no
+            // bay of that batch is changed; Wrap writes the exception to the command line.
             TransactionHelper.Wrap(ta =>
             {
-                try
-                {
 
-                    foreach (var to in tos)
+                foreach (var to in tos)
+                {
+                    DBObject objectToBeModified = ta.GetObject(to, OpenMode.ForRead) as Entity;
+
+                    if (objectToBeModified.GetType() == typeof(Autodesk.Civil.DatabaseServices.Alignment))
                     {
-                        DBObject objectToBeModified = ta.GetObject(to, OpenMode.ForRead) as Entity;
-
-                        if (objectToBeModified.GetType() == typeof(Autodesk.Civil.DatabaseServices.Alignment))
-                        {
-                            var alignment = objectToBeModified as Autodesk.Civil.DatabaseServices.Alignment;
-                        }
-                        // Only bays whose stored settings have DynamicLink set to Yes are rebuilt;
-                        // the rest keep their current geometry.
-                        var busBayMain = ExtensionDictionaryHelper.GetBusBayData(to);
-                        if (busBayMain.DynamicLink == YesNO.Yes)
-                        {
-                            busBayMain.UpdataBusBay(ta, to);
-                        }
-
+                        var alignment = objectToBeModified as Autodesk.Civil.DatabaseServices.Alignment;
                     }
-                }
-                catch
-                {
+                    // Only bays whose stored settings have DynamicLink set to Yes are rebuilt;
+                    // the rest keep their current geometry.
+                    var busBayMain = ExtensionDictionaryHelper.GetBusBayData(to);
+                    if (busBayMain.DynamicLink == YesNO.Yes)
+                    {
+                        busBayMain.UpdataBusBay(ta, to);
+                    }
 
                 }
             });
