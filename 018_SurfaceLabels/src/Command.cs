@@ -368,20 +368,20 @@ public partial class SurfaceLables
         {
             docMan.DocumentToBeDeactivated -= docMan_DocumentCreated;
             Document doc = AcApp.DocumentManager.MdiActiveDocument;
-            doc.LockDocument();
             Database db = doc.Database;
             // An open-close transaction is used because this runs from an event handler, outside
             // any command transaction.
+            using (doc.LockDocument())
             using (OpenCloseTransaction t = db.TransactionManager.StartOpenCloseTransaction())
             {
                 CivilDocument civDoc = CivilDocument.GetCivilDocument(db);
                 ObjectIdCollection surfIds = civDoc.GetSurfaceIds();
                 foreach (ObjectId surfId in surfIds)
                 {
-                    TinSurface surface = (TinSurface)t.GetObject(surfId, OpenMode.ForRead);
                     // A failure on one surface is ignored so the others are still cleaned up.
                     try
                     {
+                        TinSurface surface = (TinSurface)t.GetObject(surfId, OpenMode.ForRead);
                         RemoveOLDLables(t, surfId);
                         surface.Modified -= Update_labels;
                     }
@@ -437,7 +437,7 @@ public partial class SurfaceLables
         Point3d P6 = triangle.Edge3.Vertex2.Location;
 
         // Four cases, depending on which limits are on; both bounds are inclusive and each edge is
-        // tested on its own.
+        // tested on its own, by the size of its grade, since its vertex order is arbitrary.
         if (!_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeLessThan)
         {
             // With no limits, every edge gets a label; an edge shared by two triangles is labelled
@@ -448,17 +448,17 @@ public partial class SurfaceLables
         }
         else if (_Settings.IsSlopeGreaterThan && _Settings.IsSlopeLessThan)
         {
-            double slope = GetSlope(P1, P2);
+            double slope = Math.Abs(GetSlope(P1, P2));
             if (slope >= _Settings.SlopeGreaterThan && slope <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P1.X, P1.Y), new Point2d(P2.X, P2.Y), _Settings.SlopeStyleID);
             }
-            double slope2 = GetSlope(P3, P4);
+            double slope2 = Math.Abs(GetSlope(P3, P4));
             if (slope2 >= _Settings.SlopeGreaterThan && slope2 <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P3.X, P3.Y), new Point2d(P4.X, P4.Y), _Settings.SlopeStyleID);
             }
-            double slope3 = GetSlope(P5, P6);
+            double slope3 = Math.Abs(GetSlope(P5, P6));
             if (slope3 >= _Settings.SlopeGreaterThan && slope3 <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P5.X, P5.Y), new Point2d(P6.X, P6.Y), _Settings.SlopeStyleID);
@@ -466,30 +466,30 @@ public partial class SurfaceLables
         }
         else if (_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeLessThan)
         {
-            if (GetSlope(P1, P2) >= _Settings.SlopeGreaterThan)
+            if (Math.Abs(GetSlope(P1, P2)) >= _Settings.SlopeGreaterThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P1.X, P1.Y), new Point2d(P2.X, P2.Y), _Settings.SlopeStyleID);
             }
-            if (GetSlope(P3, P4) >= _Settings.SlopeGreaterThan)
+            if (Math.Abs(GetSlope(P3, P4)) >= _Settings.SlopeGreaterThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P3.X, P3.Y), new Point2d(P4.X, P4.Y), _Settings.SlopeStyleID);
             }
-            if (GetSlope(P5, P6) >= _Settings.SlopeGreaterThan)
+            if (Math.Abs(GetSlope(P5, P6)) >= _Settings.SlopeGreaterThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P5.X, P5.Y), new Point2d(P6.X, P6.Y), _Settings.SlopeStyleID);
             }
         }
         else if (!_Settings.IsSlopeGreaterThan && _Settings.IsSlopeLessThan)
         {
-            if (GetSlope(P1, P2) <= _Settings.SlopeLessThan)
+            if (Math.Abs(GetSlope(P1, P2)) <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P1.X, P1.Y), new Point2d(P2.X, P2.Y), _Settings.SlopeStyleID);
             }
-            if (GetSlope(P3, P4) <= _Settings.SlopeLessThan)
+            if (Math.Abs(GetSlope(P3, P4)) <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P3.X, P3.Y), new Point2d(P4.X, P4.Y), _Settings.SlopeStyleID);
             }
-            if (GetSlope(P5, P6) <= _Settings.SlopeLessThan)
+            if (Math.Abs(GetSlope(P5, P6)) <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P5.X, P5.Y), new Point2d(P6.X, P6.Y), _Settings.SlopeStyleID);
             }
