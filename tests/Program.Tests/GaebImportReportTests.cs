@@ -47,7 +47,8 @@ namespace Program.Tests
         [Fact]
         public void OnlyAnHtmlFileTakesTheReport()
         {
-            Assert.Throws<NotSupportedException>(() => ReporterFactory.CreateReporter(new FileInfo("report.HTML"), Array.Empty<GaebImport.ReportHelper.Model.GaebProject>()));
+            Assert.Throws<NotSupportedException>(() => ReporterFactory.CreateReporter(new FileInfo("report.txt"), Array.Empty<GaebImport.ReportHelper.Model.GaebProject>()));
+            Assert.IsType<HtmlReporter>(ReporterFactory.CreateReporter(new FileInfo("report.HTML"), Array.Empty<GaebImport.ReportHelper.Model.GaebProject>()));
         }
     }
 }
