@@ -545,8 +545,8 @@ namespace RuleCheck
         }
         /// <summary>
         /// Text is red, green or blue for those exact strings, and black when the color is blank.
-        /// Any other value leaves the color unset. SetDatabaseDefaults runs after the color is set,
-        /// so the text may take the database color instead. The returned id is null if appending
+        /// Any other value leaves the color unset. SetDatabaseDefaults runs before the color is set,
+        /// so the chosen color is kept. The returned id is null if appending
         /// fails.
         /// </summary>
         public static ObjectId AddTemporaryText(string text, Point3d Position, string color, double height)
@@ -561,6 +561,7 @@ namespace RuleCheck
                 {
                     acText.Position = Position;
                     acText.TextString = text;
+                    acText.SetDatabaseDefaults();
                     if (color == "red")
                     {
                         acText.Color = Color.FromRgb(255, 0, 0);
@@ -577,7 +578,6 @@ namespace RuleCheck
                     {
                         acText.Color = Color.FromRgb(0, 0, 0);
                     }
-                    acText.SetDatabaseDefaults();
                     btr.AppendEntity(acText);
                     ta.AddNewlyCreatedDBObject(acText, true);
                 }
@@ -621,6 +621,7 @@ namespace RuleCheck
             {
                 acText.Position = Position;
                 acText.TextString = text;
+                acText.SetDatabaseDefaults();
                 if (color == "red")
                 {
                     acText.Color = Color.FromRgb(255, 0, 0);
@@ -637,7 +638,6 @@ namespace RuleCheck
                 {
                     acText.Color = Color.FromRgb(0, 0, 0);
                 }
-                acText.SetDatabaseDefaults();
             }
             catch
             {
@@ -758,11 +758,12 @@ namespace RuleCheck
                 return null;
             }
             BlockReference br = null;
+            Autodesk.AutoCAD.ApplicationServices.DocumentLock docLock = null;
             TransactionHelper.Wrap((ta) =>
             {
                 try
                 {
-                    Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.LockDocument();
+                    docLock = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.LockDocument();
                     BlockTable bt = ta.GetObject(HostApplicationServices.WorkingDatabase.BlockTableId, OpenMode.ForRead) as BlockTable;
                     BlockTableRecord btrec = new BlockTableRecord();
                     string neu = "AlignmentCheck-Result";
@@ -792,6 +793,7 @@ namespace RuleCheck
                 {
                 }
             });
+            docLock?.Dispose();
             return br;
         }
         /// <summary>
@@ -806,9 +808,10 @@ namespace RuleCheck
                 {
                     foreach (ObjectId<BlockReference> br_ in HostApplicationServices.WorkingDatabase.GetAllObjectIdsOfType<BlockReference>())
                     {
-                        BlockReference br = (BlockReference)ta.GetObject(br_.OId, OpenMode.ForWrite);
+                        BlockReference br = (BlockReference)ta.GetObject(br_.OId, OpenMode.ForRead);
                         if (br.Name.StartsWith("AlignmentCheck-Result"))
                         {
+                            br.UpgradeOpen();
                             br.Erase();
                         }
                     }
