@@ -10,6 +10,7 @@ public static class TransactionExtensions
   public static Autodesk.AutoCAD.DatabaseServices.Extents3d GetExtents(this Transaction tr, ObjectIdCollection ids)
   {
     Autodesk.AutoCAD.DatabaseServices.Extents3d extents = new Extents3d();
+    bool hasExtents = false;
     foreach (ObjectId oid in ids)
     {
       try
@@ -17,7 +18,8 @@ public static class TransactionExtensions
         if (tr.GetObject(oid, OpenMode.ForRead) is Entity en)
         {
           var x1 = en.GeometricExtents;
-          extents.AddExtents(en.GeometricExtents);
+          if (hasExtents) extents.AddExtents(x1);
+          else { extents = x1; hasExtents = true; }
         }
       }
       catch { continue; }
