@@ -97,8 +97,8 @@ namespace Grunderwerb.Geospatial.Data
             {
 
                 // GetLaParts returns a lazy query, so the Any() call below runs the filter. A part
-                // with a null Erwerbsart throws there, and the empty catch then leaves the flag
-                // false. The ID of a kind is the part number (GE_Teilflaeche) of its first part.
+                // with a null Erwerbsart does not match there; if the filter throws, the empty
+                // catch then leaves the flag false. The ID of a kind is the part number (GE_Teilflaeche) of its first part.
                 TemporarilyCharged = GetLaParts(LandAcquisitionType.TemporarilyCharged, parts);
                 try
                 {
@@ -204,7 +204,7 @@ namespace Grunderwerb.Geospatial.Data
             }
             // This is a substring match, not equality. For example, "dauernd zu belasten" matches
             // PermanentlyCharged. A text holding two keywords lands in both lists.
-            return parts.Where(p => p.Erwerbsart.ToLower().Contains(PropertyToMatch.ToLower()) == true && p.FLURSTUECKSKENNZEICHEN == this.FLURSTUECKSKENNZEICHEN);
+            return parts.Where(p => p.Erwerbsart?.ToLower().Contains(PropertyToMatch.ToLower()) == true && p.FLURSTUECKSKENNZEICHEN == this.FLURSTUECKSKENNZEICHEN);
         }
         /// <summary>
         /// Sums the part areas, parsed with invariant culture so "12.5" reads as 12.5, and rounds
