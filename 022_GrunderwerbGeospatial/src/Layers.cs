@@ -312,6 +312,7 @@ namespace Grunderwerb.Geospatial
 
 					MyDefaultResult.Add(B);
 				}
+				MgFeatureReaders.Item1.Close();
 			}
 			catch
 			{
@@ -364,6 +365,7 @@ namespace Grunderwerb.Geospatial
 
 					MyDefaultResult.Add(B);
 				}
+				MgFeatureReaders.Item1.Close();
 			}
 			catch
 			{
@@ -398,6 +400,7 @@ namespace Grunderwerb.Geospatial
 
 					MyDefaultResult.Add(B);
 				}
+				MgFeatureReaders.Item1.Close();
 			}
 			catch
 			{
@@ -433,6 +436,7 @@ namespace Grunderwerb.Geospatial
 
 					MyDefaultResult.Add(B);
 				}
+				MgFeatureReaders.Item1.Close();
 			}
 			catch
 			{
@@ -460,6 +464,7 @@ namespace Grunderwerb.Geospatial
 
 						MyDefaultResult.Add(B);
 					}
+					MgFeatureReaders.Item1.Close();
 				}
 				else
 				{
@@ -474,6 +479,7 @@ namespace Grunderwerb.Geospatial
 
 						MyDefaultResult.Add(B);
 					}
+					MgFeatureReaders.Item1.Close();
 				}
 			}
 			catch
@@ -508,6 +514,7 @@ namespace Grunderwerb.Geospatial
 
 						MyDefaultResult.Add(G);
 					}
+					MgFeatureReaders.Item1.Close();
 				}
 				else
 				{
@@ -522,6 +529,7 @@ namespace Grunderwerb.Geospatial
 
 						MyDefaultResult.Add(G);
 					}
+					MgFeatureReaders.Item1.Close();
 				}
 
 			}
@@ -615,6 +623,7 @@ namespace Grunderwerb.Geospatial
 							}
 						}
 					}
+					SaGisfeatureReader.Close();
 				}
 			}
 			catch
@@ -644,12 +653,14 @@ namespace Grunderwerb.Geospatial
 						MyDefaultResult.Add(new Nutzungart(ReadProperty(MgFeatureReaders_SAGIS_Nutzung_Tbd.Item1, Layers.GetPropertyName(MgFeatureReaders_SAGIS_Nutzung_Tbd.Item2, "short_value")),
 																 ReadProperty(MgFeatureReaders_SAGIS_Nutzung_Tbd.Item1, Layers.GetPropertyName(MgFeatureReaders_SAGIS_Nutzung_Tbd.Item2, "value"))));
 					}
+					MgFeatureReaders_SAGIS_Nutzung_Tbd.Item1.Close();
 
 					while (MgFeatureReaders_SAGIS_Nutzungart_Tbd.Item1.ReadNext())
 					{
 						MyDefaultResult.Add(new Nutzungart(ReadProperty(MgFeatureReaders_SAGIS_Nutzungart_Tbd.Item1, Layers.GetPropertyName(MgFeatureReaders_SAGIS_Nutzungart_Tbd.Item2, "short_value")),
 																 ReadProperty(MgFeatureReaders_SAGIS_Nutzungart_Tbd.Item1, Layers.GetPropertyName(MgFeatureReaders_SAGIS_Nutzungart_Tbd.Item2, "value"))));
 					}
+					MgFeatureReaders_SAGIS_Nutzungart_Tbd.Item1.Close();
 				}
 			}
 			catch

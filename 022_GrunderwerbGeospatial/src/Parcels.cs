@@ -51,70 +51,23 @@ public static class Parcels
             MgResourceIdentifier resourceIdentifier = new MgResourceIdentifier(FlurstueckLayer.GetFeatureSourceId());
 
             var featureReader =  featureService.SelectFeatures(resourceIdentifier, className, query);
-
-            // Property names are read once and shared, so the name lookups in each reader step use
-            // the same list.
-            List<string> AllProperties = FlurstueckLayer.GetClassDefinition().GetProperties()
-             .Select(p => p.Name).ToList();
-            while (featureReader.ReadNext())
+            try
             {
-                var flurstueckEnvelop = featureReader.GetGeometry(FlurstueckLayer.GetFeatureGeometryName());
-                var geom = agfReaderWriter.Read(flurstueckEnvelop);
-                if (geom.GetGeometryType() == MgGeometryType.Polygon || geom.GeometryType == MgGeometryType.CurvePolygon)
+
+                // Property names are read once and shared, so the name lookups in each reader step use
+                // the same list.
+                List<string> AllProperties = FlurstueckLayer.GetClassDefinition().GetProperties()
+                 .Select(p => p.Name).ToList();
+                while (featureReader.ReadNext())
                 {
-
-                    var geometryinformation = new GeometryInformation(geom, ArcInterval);
-                    // The Parcel is built while the reader sits on the current row, so its values
-                    // belong to that feature.
-                    var parcel = new Parcel(IntersectedLayer,featureReader, true, AllProperties, Parts, IsSaGis);
-
-                    parcel.Area = geometryinformation.Area;
-                    parcel.Centroid = geometryinformation.Centriod;
-                    parcel.Geometry = geom;
-                    parcel.Boundary = geometryinformation.Vertices;
-
-                    parcel.SetParcelProperties(featureReader, IsSaGis, AllProperties);
-                    parcel.SetOwners(Buchungsstellen, Namensnummers, Owners, AddressInfos, PersonAddressRelations, IsSaGis);
-                    parcel.SetfSTNUTZUNGs(FSTNUTZUNGs);
-                    // Parcels get their stations with false, parts with true; this flag picks how
-                    // SetBauKm treats the object.
-                    parcel.SetBauKm(alignmentId,false);
-                    Parcels.Add(parcel);
-                }
-                else if (geom.GeometryType == MgGeometryType.MultiCurvePolygon)
-                {
-                    MgMultiCurvePolygon curvePolygons = (MgMultiCurvePolygon)geom;
-                    var geometryCount = curvePolygons.GetCount();
-
-                    for (int i = 0; i < geometryCount; i++)
+                    var flurstueckEnvelop = featureReader.GetGeometry(FlurstueckLayer.GetFeatureGeometryName());
+                    var geom = agfReaderWriter.Read(flurstueckEnvelop);
+                    if (geom.GetGeometryType() == MgGeometryType.Polygon || geom.GeometryType == MgGeometryType.CurvePolygon)
                     {
 
-                        var geometryinformation = new GeometryInformation(curvePolygons.GetCurvePolygon(i), ArcInterval);
-                        var parcel = new Parcel(IntersectedLayer,featureReader, true, AllProperties, Parts, IsSaGis);
-
-                        parcel.Area = geometryinformation.Area;
-                        parcel.Centroid = geometryinformation.Centriod;
-                        // Geometry keeps the whole multi-geometry while Boundary, Area and
-                        // Centroid cover only member i.
-                        parcel.Geometry = geom;
-                        parcel.Boundary = geometryinformation.Vertices;
-
-                        parcel.SetParcelProperties(featureReader, IsSaGis, AllProperties);
-                        parcel.SetOwners(Buchungsstellen, Namensnummers, Owners, AddressInfos, PersonAddressRelations, IsSaGis);
-                        parcel.SetfSTNUTZUNGs(FSTNUTZUNGs);
-                        parcel.SetBauKm(alignmentId,false);
-                        Parcels.Add(parcel);
-                    }
-                }
-                else if (geom.GeometryType == MgGeometryType.MultiPolygon)
-                {
-                    MgMultiPolygon curvePolygons = (MgMultiPolygon)geom;
-                    var geometryCount = curvePolygons.GetCount();
-
-                    for (int i = 0; i < geometryCount; i++)
-                    {
-
-                        var geometryinformation = new GeometryInformation(curvePolygons.GetPolygon(i), ArcInterval);
+                        var geometryinformation = new GeometryInformation(geom, ArcInterval);
+                        // The Parcel is built while the reader sits on the current row, so its values
+                        // belong to that feature.
                         var parcel = new Parcel(IntersectedLayer,featureReader, true, AllProperties, Parts, IsSaGis);
 
                         parcel.Area = geometryinformation.Area;
@@ -125,12 +78,66 @@ public static class Parcels
                         parcel.SetParcelProperties(featureReader, IsSaGis, AllProperties);
                         parcel.SetOwners(Buchungsstellen, Namensnummers, Owners, AddressInfos, PersonAddressRelations, IsSaGis);
                         parcel.SetfSTNUTZUNGs(FSTNUTZUNGs);
+                        // Parcels get their stations with false, parts with true; this flag picks how
+                        // SetBauKm treats the object.
                         parcel.SetBauKm(alignmentId,false);
                         Parcels.Add(parcel);
                     }
+                    else if (geom.GeometryType == MgGeometryType.MultiCurvePolygon)
+                    {
+                        MgMultiCurvePolygon curvePolygons = (MgMultiCurvePolygon)geom;
+                        var geometryCount = curvePolygons.GetCount();
+
+                        for (int i = 0; i < geometryCount; i++)
+                        {
+
+                            var geometryinformation = new GeometryInformation(curvePolygons.GetCurvePolygon(i), ArcInterval);
+                            var parcel = new Parcel(IntersectedLayer,featureReader, true, AllProperties, Parts, IsSaGis);
+
+                            parcel.Area = geometryinformation.Area;
+                            parcel.Centroid = geometryinformation.Centriod;
+                            // Geometry keeps the whole multi-geometry while Boundary, Area and
+                            // Centroid cover only member i.
+                            parcel.Geometry = geom;
+                            parcel.Boundary = geometryinformation.Vertices;
+
+                            parcel.SetParcelProperties(featureReader, IsSaGis, AllProperties);
+                            parcel.SetOwners(Buchungsstellen, Namensnummers, Owners, AddressInfos, PersonAddressRelations, IsSaGis);
+                            parcel.SetfSTNUTZUNGs(FSTNUTZUNGs);
+                            parcel.SetBauKm(alignmentId,false);
+                            Parcels.Add(parcel);
+                        }
+                    }
+                    else if (geom.GeometryType == MgGeometryType.MultiPolygon)
+                    {
+                        MgMultiPolygon curvePolygons = (MgMultiPolygon)geom;
+                        var geometryCount = curvePolygons.GetCount();
+
+                        for (int i = 0; i < geometryCount; i++)
+                        {
+
+                            var geometryinformation = new GeometryInformation(curvePolygons.GetPolygon(i), ArcInterval);
+                            var parcel = new Parcel(IntersectedLayer,featureReader, true, AllProperties, Parts, IsSaGis);
+
+                            parcel.Area = geometryinformation.Area;
+                            parcel.Centroid = geometryinformation.Centriod;
+                            parcel.Geometry = geom;
+                            parcel.Boundary = geometryinformation.Vertices;
+
+                            parcel.SetParcelProperties(featureReader, IsSaGis, AllProperties);
+                            parcel.SetOwners(Buchungsstellen, Namensnummers, Owners, AddressInfos, PersonAddressRelations, IsSaGis);
+                            parcel.SetfSTNUTZUNGs(FSTNUTZUNGs);
+                            parcel.SetBauKm(alignmentId,false);
+                            Parcels.Add(parcel);
+                        }
+                    }
+
+
                 }
-
-
+            }
+            finally
+            {
+                featureReader.Close();
             }
 
         }
@@ -152,17 +159,17 @@ public static class Parcels
 
         if (IntersectedLayerName == null) return Enumerable.Empty<LaPart>();
         List<LaPart> Parts = new List<LaPart>();
+        MgAgfReaderWriter agfReaderWriter = new MgAgfReaderWriter();
+        string className = IntersectedLayerName.GetFeatureClassName();
+        // Abfrage an den MapGuide-Server senden und erhalten
+        string filter = new AcMapSelection(AcMapMap.GetCurrentMap()).GenerateFilter(IntersectedLayerName, className);
+        MgFeatureQueryOptions query = new MgFeatureQueryOptions();
+        query.SetFilter(filter);
+        var featureService = (MgFeatureService)AcMapServiceFactory.GetService((int)MgServiceType.FeatureService);
+        MgResourceIdentifier resourceIdentifier = new MgResourceIdentifier(IntersectedLayerName.GetFeatureSourceId());
+        var featureReader = featureService.SelectFeatures(resourceIdentifier, className, query);
         try
         {
-            MgAgfReaderWriter agfReaderWriter = new MgAgfReaderWriter();
-            string className = IntersectedLayerName.GetFeatureClassName();
-            // Abfrage an den MapGuide-Server senden und erhalten
-            string filter = new AcMapSelection(AcMapMap.GetCurrentMap()).GenerateFilter(IntersectedLayerName, className);
-            MgFeatureQueryOptions query = new MgFeatureQueryOptions();
-            query.SetFilter(filter);
-            var featureService = (MgFeatureService)AcMapServiceFactory.GetService((int)MgServiceType.FeatureService);
-            MgResourceIdentifier resourceIdentifier = new MgResourceIdentifier(IntersectedLayerName.GetFeatureSourceId());
-            var featureReader = featureService.SelectFeatures(resourceIdentifier, className, query);
 
 
 
@@ -247,11 +254,10 @@ public static class Parcels
                     
                 }
             }
-
         }
-        catch (Exception ex)
+        finally
         {
-            
+            featureReader.Close();
         }
 
         return Parts;

@@ -24,7 +24,11 @@ namespace OSGeo.MapGuide
             this.rows = rows;
         }
 
-        public bool ReadNext() => ++index < rows.Count;
+        private bool closed;
+
+        public bool ReadNext() => closed ? throw new InvalidOperationException("The reader is closed.") : ++index < rows.Count;
+
+        public void Close() => closed = true;
 
         private JsonNode Value(string name)
         {
