@@ -64,7 +64,7 @@ namespace ZENRETIA.ForAutoCAD.Mappings.UI
     public static IEnumerable<PropertyInfo> GetPropertiesNotOverriden(this Type type)
     {
       if (type is null) return Enumerable.Empty<PropertyInfo>();
-      var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).OrderBy(p => p.Name).ToDictionary(p => p.Name);
+      var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly).OrderBy(p => p.Name).GroupBy(p => p.Name).ToDictionary(g => g.Key, g => g.First());
       // Recursion ends at System.Object, whose BaseType is null and hits the null check above.
       foreach (var prop in type.BaseType.GetPropertiesNotOverriden())
       {
