@@ -25,7 +25,7 @@ namespace ZENRETIA.ForAutoCAD.Mappings.UI.ViewModels
       MappedType = mappedType;
       // Includes inherited and overriding properties alike, unlike GetPropertiesNotOverriden, so a
       // name can appear more than once.
-      MappedTypesProperties = mappedType.GetProperties().Select(info => info.Name);
+      MappedTypesProperties = mappedType?.GetProperties().Select(info => info.Name) ?? Enumerable.Empty<string>();
     }
 
     /// <summary>
