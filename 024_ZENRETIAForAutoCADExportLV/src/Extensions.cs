@@ -102,7 +102,12 @@ namespace ZENRETIA.ForAutoCAD.Export.LV
             var options = new PromptStringOptions(message) { DefaultValue = defaultName };
             // A path the user types is taken as given; it gets no extension check, unlike the
             // dialog path.
-            var result = new FileInfo(editor.GetString(options).StringResult);
+            var strRes = editor.GetString(options);
+            if (strRes.Status != PromptStatus.OK)
+            {
+                return null;
+            }
+            var result = new FileInfo(strRes.StringResult);
             if (result.Exists)
             {
                 var keyOpt = new PromptKeywordOptions($"{result.FullName} exists! Ovewrite? ");
@@ -111,8 +116,8 @@ namespace ZENRETIA.ForAutoCAD.Export.LV
                 keyOpt.Keywords.Add("Cancel");
                 keyOpt.Keywords.Default = "Yes";
                 var keyRes = editor.GetKeywords(keyOpt);
-                // Cancel returns null, which callers must treat as an aborted export.
-                if (keyRes.StringResult == "Cancel")
+                // Cancel or Escape returns null, which callers must treat as an aborted export.
+                if (keyRes.Status != PromptStatus.OK || keyRes.StringResult == "Cancel")
                 {
                     return null;
                 }
