@@ -26,6 +26,9 @@ namespace SurfaceOffset {
                 return;
             }
             ObjectId surfaceId = CivilHelper.GetSurfaceBySelection();
+            if (surfaceId.IsNull) {
+                return;
+            }
             double offsetValue = CivilHelper.GetOffsetValueFromUser();
             if (double.IsNaN(offsetValue)) {
                 return;
