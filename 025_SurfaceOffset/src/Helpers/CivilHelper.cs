@@ -79,11 +79,13 @@ namespace SurfaceOffset.Helpers {
             // Pressing Enter is accepted and yields the default, which is the last saved distance.
             pdo.AllowNone = true;
 
-            // The prompt status is not checked, so a cancelled prompt still returns Value and
-            // saves it as the new default.
-            offset = doc.Editor.GetDouble(pdo).Value;
-            Settings.Default.OffsetValue = offset;
-            Settings.Default.Save();
+            // Only an accepted prompt updates the saved default; otherwise NaN is returned.
+            PromptDoubleResult pdr = doc.Editor.GetDouble(pdo);
+            if (pdr.Status == PromptStatus.OK) {
+                offset = pdr.Value;
+                Settings.Default.OffsetValue = offset;
+                Settings.Default.Save();
+            }
             return offset;
         }
 
@@ -92,9 +94,8 @@ namespace SurfaceOffset.Helpers {
             Document doc = acApp.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             string cmd = MethodName + ": " + Message;
-            // The text is sent to the command line as if typed, not printed, and is queued to run
-            // after the current command.
-            doc.SendStringToExecute(cmd, true, false, false);
+            // The text is printed to the command line.
+            doc.Editor.WriteMessage("\n" + cmd);
         }
 
 
