@@ -366,9 +366,9 @@ namespace SurfaceOffset.Helpers
                     TinSurface old = (TinSurface)ta.GetObject(OriginalSurface, OpenMode.ForRead);
                     ObjectId newSurfaceId = TinSurface.Create(db, old.Name + "-Offset-" + Offsetvalue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-                    // The surface is opened only for read here, yet it is modified by the next two
+                    // The surface is opened for write here, since it is modified by the next two
                     // calls.
-                    TinSurface newSurface = (TinSurface)ta.GetObject(newSurfaceId, OpenMode.ForRead);
+                    TinSurface newSurface = (TinSurface)ta.GetObject(newSurfaceId, OpenMode.ForWrite);
                     // Lines are added as breaklines or edges of the drawing-objects definition,
                     // using the original description. The lines are erased afterwards.
                     newSurface.DrawingObjectsDefinition.AddFromLines(GeometryObjects, true, old.Description);
