@@ -26,7 +26,13 @@ namespace SurfaceOffset {
                 return;
             }
             ObjectId surfaceId = CivilHelper.GetSurfaceBySelection();
+            if (surfaceId.IsNull) {
+                return;
+            }
             double offsetValue = CivilHelper.GetOffsetValueFromUser();
+            if (double.IsNaN(offsetValue)) {
+                return;
+            }
             // The wait cursor spans only the offset build, so the prompts above keep the normal
             // cursor.
             Mouse.OverrideCursor = Cursors.Wait;
