@@ -437,7 +437,7 @@ public partial class SurfaceLables
         Point3d P6 = triangle.Edge3.Vertex2.Location;
 
         // Four cases, depending on which limits are on; both bounds are inclusive and each edge is
-        // tested on its own, by the size of its grade, since its vertex order is arbitrary.
+        // tested on its own.
         if (!_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeLessThan)
         {
             // With no limits, every edge gets a label; an edge shared by two triangles is labelled
@@ -448,17 +448,17 @@ public partial class SurfaceLables
         }
         else if (_Settings.IsSlopeGreaterThan && _Settings.IsSlopeLessThan)
         {
-            double slope = Math.Abs(GetSlope(P1, P2));
+            double slope = GetSlope(P1, P2);
             if (slope >= _Settings.SlopeGreaterThan && slope <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P1.X, P1.Y), new Point2d(P2.X, P2.Y), _Settings.SlopeStyleID);
             }
-            double slope2 = Math.Abs(GetSlope(P3, P4));
+            double slope2 = GetSlope(P3, P4);
             if (slope2 >= _Settings.SlopeGreaterThan && slope2 <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P3.X, P3.Y), new Point2d(P4.X, P4.Y), _Settings.SlopeStyleID);
             }
-            double slope3 = Math.Abs(GetSlope(P5, P6));
+            double slope3 = GetSlope(P5, P6);
             if (slope3 >= _Settings.SlopeGreaterThan && slope3 <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P5.X, P5.Y), new Point2d(P6.X, P6.Y), _Settings.SlopeStyleID);
@@ -466,30 +466,30 @@ public partial class SurfaceLables
         }
         else if (_Settings.IsSlopeGreaterThan && !_Settings.IsSlopeLessThan)
         {
-            if (Math.Abs(GetSlope(P1, P2)) >= _Settings.SlopeGreaterThan)
+            if (GetSlope(P1, P2) >= _Settings.SlopeGreaterThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P1.X, P1.Y), new Point2d(P2.X, P2.Y), _Settings.SlopeStyleID);
             }
-            if (Math.Abs(GetSlope(P3, P4)) >= _Settings.SlopeGreaterThan)
+            if (GetSlope(P3, P4) >= _Settings.SlopeGreaterThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P3.X, P3.Y), new Point2d(P4.X, P4.Y), _Settings.SlopeStyleID);
             }
-            if (Math.Abs(GetSlope(P5, P6)) >= _Settings.SlopeGreaterThan)
+            if (GetSlope(P5, P6) >= _Settings.SlopeGreaterThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P5.X, P5.Y), new Point2d(P6.X, P6.Y), _Settings.SlopeStyleID);
             }
         }
         else if (!_Settings.IsSlopeGreaterThan && _Settings.IsSlopeLessThan)
         {
-            if (Math.Abs(GetSlope(P1, P2)) <= _Settings.SlopeLessThan)
+            if (GetSlope(P1, P2) <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P1.X, P1.Y), new Point2d(P2.X, P2.Y), _Settings.SlopeStyleID);
             }
-            if (Math.Abs(GetSlope(P3, P4)) <= _Settings.SlopeLessThan)
+            if (GetSlope(P3, P4) <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P3.X, P3.Y), new Point2d(P4.X, P4.Y), _Settings.SlopeStyleID);
             }
-            if (Math.Abs(GetSlope(P5, P6)) <= _Settings.SlopeLessThan)
+            if (GetSlope(P5, P6) <= _Settings.SlopeLessThan)
             {
                 SurfaceSlopeLabel.Create(SurfaceID, new Point2d(P5.X, P5.Y), new Point2d(P6.X, P6.Y), _Settings.SlopeStyleID);
             }
@@ -535,8 +535,8 @@ public partial class SurfaceLables
         }
     }
     /// <summary>
-    /// Percent grade from P1 to P2, rounded to two decimals; negative when P2 is lower. Example: dx
-    /// 3, dy 4, dz 1.5 gives 1.5 / 5 * 100 = 30.
+    /// Percent grade between P1 and P2, rounded to two decimals, as a size: the order of the points
+    /// does not change it. Example: dx 3, dy 4, dz 1.5 (or -1.5) gives 1.5 / 5 * 100 = 30.
     /// </summary>
     double GetSlope(Point3d P1, Point3d P2)
     {
@@ -546,7 +546,7 @@ public partial class SurfaceLables
         double horizontalDistance = Math.Sqrt(Math.Pow(deltaX, 2) + Math.Pow(deltaY, 2));
         // Zero horizontal distance gives infinity or NaN rather than an exception; NaN fails every
         // limit comparison.
-        return Math.Round((deltaZ / horizontalDistance) * 100, 2);
+        return Math.Round(Math.Abs(deltaZ / horizontalDistance) * 100, 2);
     }
     public void ExecuteDeleteLabels(string Message)
     {
