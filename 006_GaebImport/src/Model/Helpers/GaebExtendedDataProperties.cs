@@ -180,16 +180,7 @@ namespace GaebImport.Model.Helpers
             {
                 // If an attached GAEB set already holds exactly these values, its name is reused,
                 // so importing the same item twice fills that set again instead of adding a copy.
-                // Only sets of the same kind (corridor or not) are considered.
-                var sameKind = new ObjectIdCollection();
-                foreach (ObjectId psId in Anttirubut.Item2)
-                {
-                    var ps = ta.GetObject(psId, OpenMode.ForRead, false, false) as PropertySet;
-                    var psd = ta.GetObject(ps.PropertySetDefinition, OpenMode.ForRead) as PropertySetDefinition;
-                    if (psd.Name.Contains(SuffixCorridor) == PropertyNamePrefix.Contains(SuffixCorridor))
-                        sameKind.Add(psId);
-                }
-                Name = NameOfPropertySetWithSameProperties(ta, sameKind, Properties);
+                Name = NameOfPropertySetWithSameProperties(ta, Anttirubut.Item2, Properties, PropertyNamePrefix);
                 if (Name == "")
 
                     Name = GetName(ta, ID, PropertyNamePrefix);
@@ -261,7 +252,7 @@ namespace GaebImport.Model.Helpers
             }
 
         }
-        static string NameOfPropertySetWithSameProperties(Transaction ta, ObjectIdCollection psIds, GaebProperties Properties)
+        static string NameOfPropertySetWithSameProperties(Transaction ta, ObjectIdCollection psIds, GaebProperties Properties, string PropertyNamePrefix)
         {
             string Name = "";
             foreach (ObjectId psId in psIds)
@@ -273,6 +264,9 @@ namespace GaebImport.Model.Helpers
                     PropertySetDefinition psdc =
                                ta.GetObject(ps.PropertySetDefinition, OpenMode.ForWrite)
                                  as PropertySetDefinition;
+                    // Only sets of the same kind (corridor or not) as PropertyNamePrefix are considered.
+                    if (psdc.Name.Contains(SuffixCorridor) != PropertyNamePrefix.Contains(SuffixCorridor))
+                        continue;
 
                     bool IsTheSame = true;
                     foreach (PropertyDefinition pd in psdc.Definitions)
