@@ -270,7 +270,10 @@ namespace BusBay.Model.Common
                 // midpoint at station 112 and an end at station 110 give we = 2.
                 double we = sta - staend;
 
-                Point3d SsoPoint = MainAlignment.GetPointAtDist(sta - MainAlignment.StartingStation);
+                double XS = Double.NaN;
+                double YS = Double.NaN;
+                MainAlignment.PointLocation(sta, 0, ref XS, ref YS);
+                Point3d SsoPoint = new Point3d(XS, YS, 0);
 
 
                 // The passed polyline is cleared and rebuilt in place, so the same transient
@@ -283,7 +286,10 @@ namespace BusBay.Model.Common
 
 
 
-                Point3d TransitionPoint1 = MainAlignment.GetPointAtDist(StartStation + we - MainAlignment.StartingStation);
+                double XT = Double.NaN;
+                double YT = Double.NaN;
+                MainAlignment.PointLocation(StartStation + we, 0, ref XT, ref YT);
+                Point3d TransitionPoint1 = new Point3d(XT, YT, 0);
                 double th = Double.NaN;
                 double hh = Double.NaN;
                 // th is the station of the transition point recomputed from its coordinates; later
