@@ -120,8 +120,9 @@ public class LineWithCogoPoints : ObjectInformation
                 }
                 else
                 {
+                    Point3d reportLocation = StartPoint?.Location ?? ent.StartPoint;
                     throw new CogoPointNotFoundException(startPointNumber,
-                        (StartPoint?.Location ?? ent.StartPoint).X.ToString() + ";" + (StartPoint?.Location ?? ent.StartPoint).Y.ToString());
+                        reportLocation.X.ToString() + ";" + reportLocation.Y.ToString());
                 }
 
                 // The length field is 0 rather than NaN, unlike the plain Line class.
@@ -161,8 +162,9 @@ public class LineWithCogoPoints : ObjectInformation
                 {
                     // If the first lookup also found nothing, the line's own end point coordinates
                     // are reported instead.
+                    Point3d reportLocation = startPoint?.Location ?? ent.EndPoint;
                     throw new CogoPointNotFoundException(startPointNumber,
-                        (startPoint?.Location ?? ent.EndPoint).X.ToString() + ";" + (startPoint?.Location ?? ent.EndPoint).Y.ToString());
+                        reportLocation.X.ToString() + ";" + reportLocation.Y.ToString());
                 }
 
                 SegmentInformation segment2 = new SegmentInformation(ent.StartPoint, endPointNumber, string.Empty, 0,
