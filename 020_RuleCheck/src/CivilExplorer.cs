@@ -524,8 +524,8 @@ namespace RuleCheck
         /// <summary>
         /// Builds a path next to the drawing file by appending the input to its file name. For
         /// example, "C:\p\road.dwg" with "_check" becomes "C:\p\road_check.dwg". When FindFile
-        /// throws, the path falls back to the user's Documents folder. Replace changes every
-        /// occurrence of the name inside the path, folder names included.
+        /// throws, the path falls back to the user's Documents folder. Only the file name changes,
+        /// so a folder named like the drawing keeps its name.
         /// </summary>
         public static string GetFilePath(string input)
         {
@@ -541,7 +541,7 @@ namespace RuleCheck
                 FilePath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + @"\" + doc.Name;
             }
             string Name = IO.Path.GetFileNameWithoutExtension(FilePath);
-            return FilePath.Replace(Name, Name + input);
+            return IO.Path.Combine(IO.Path.GetDirectoryName(FilePath), Name + input + IO.Path.GetExtension(FilePath));
         }
         /// <summary>
         /// Text is red, green or blue for those exact strings, and black when the color is blank.

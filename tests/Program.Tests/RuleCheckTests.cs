@@ -32,10 +32,14 @@ namespace Program.Tests
         [Fact]
         public void RuleCheckReportsTheRadiusDeviationAndHighlightsIt()
         {
-            var drawing = HostRunner.SamplePath("rulecheck.dwg");
+            // The drawing lies in a folder named like it: only the file name takes the suffix.
+            var sample = HostRunner.SamplePath("rulecheck.dwg");
+            var drawing = Path.Combine(Path.GetDirectoryName(sample), "rulecheck", "rulecheck.dwg");
+            Directory.CreateDirectory(Path.GetDirectoryName(drawing));
+            File.Move(sample, drawing);
             var (output, doc) = HostRunner.Run(drawing, "RULECHECK", "RAL_2012", "EKL_3", "", "", "", "ID 2.1", "", "QUIT");
 
-            var report = File.ReadAllText(Path.ChangeExtension(drawing.Replace("rulecheck", "rulecheck_report"), ".html"));
+            var report = File.ReadAllText(Path.Combine(Path.GetDirectoryName(drawing), "rulecheck_report.html"));
             Assert.Contains("Mindestradius des Kreisbogens", report);
             Assert.Contains("ID 2.1", report);
             Assert.Contains("R= 250m", report);
@@ -104,6 +108,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AlignmentCheckerTakesTheTurnBetweenTwoStraightsInGon()
+        {
+            var (alignment, _, _) = OpenSample();
+            var checker = new AlignmentChecker(alignment);
+
+            // The arc of 120 m on a radius of 500 m turns 0.24 rad, that is 15.28 gon (13.75°).
+            var result = Assert.Single(checker.CheckFlachbogenDirectionalAngle(NewRule("FlachbogenDirectionalAngle", "14")).Results);
+            Assert.Equal("γ= 15.28 gon", result.Value);
+            Assert.Empty(checker.CheckFlachbogenDirectionalAngle(NewRule("FlachbogenDirectionalAngle", "15.3")).Results);
+        }
+
+        [Fact]
         public void ProfileCheckerFindsTheCrestBelowTheMinimumRadius()
         {
             var (alignment, profile, _) = OpenSample();
@@ -133,6 +149,20 @@ namespace Program.Tests
             var passed = checker.CheckMaximumInclination(NewRule("MaximumInclination", "9", "Querschnitt"));
             Assert.Equal("Green", passed.Heading2Colour);
             Assert.Single(passed.Results);
+        }
+
+        [Fact]
+        public void CrossSectionCheckerTakesTheRampOfAFallingCrossfallAsItsSize()
+        {
+            var (alignment, profile, corridor) = OpenSample();
+            var checker = new CrossSectionChecker(alignment, corridor, profile);
+
+            // The left crossfall rises by 10 % from 170 to 230 and falls back from 370 to 430: each
+            // 20 m interval ramps by 10/3 × 3.5 / 20 = 0.58, whichever way it turns.
+            bool LeftRamp(Result r) => r.ID.StartsWith("ID") && r.Value2.Contains("Left") && new[] { 180.0, 200, 380, 400 }.Contains(r.StationValue);
+            var steep = checker.CheckMaximumRampSlope(NewRule("MaximumRampSlope", "0.5", "Querschnitt")).Results.Where(LeftRamp);
+            Assert.Equal(new[] { ("Δs= 0.58", 180.0), ("Δs= 0.58", 200), ("Δs= 0.58", 380), ("Δs= 0.58", 400) }, steep.Select(r => (r.Value, r.StationValue)));
+            Assert.Empty(checker.CheckMinimumRampSlope(NewRule("MinimumRampSlope", "0.1*a", "Querschnitt")).Results.Where(LeftRamp));
         }
     }
 }

@@ -1625,9 +1625,9 @@ namespace RuleCheck.Model.Checker
                     Vector2d vector2 = lineAfter.StartPoint.GetVectorTo(lineAfter.EndPoint);
 
                     // GetAngleTo returns the unsigned angle between the two directions in 0..π
-                    // radians, scaled here by 180/π. Lines along (1,0) and (0,1) give π/2, that is
-                    // 90. Left and right turns are not distinguished.
-                    double angle = (180.0 / Math.PI) * (vector1.GetAngleTo(vector2));
+                    // radians, scaled here to gon by 200/π, the unit of the rule. Lines along (1,0)
+                    // and (0,1) give π/2, that is 100 gon. Left and right turns are not distinguished.
+                    double angle = (200.0 / Math.PI) * (vector1.GetAngleTo(vector2));
 
                     if (angle > compareValue)
                     {
@@ -1773,8 +1773,8 @@ namespace RuleCheck.Model.Checker
                     Vector2d vector2 = lineAfter.StartPoint.GetVectorTo(lineAfter.EndPoint);
 
                     // Unsigned angle between the straights before and after the group, scaled from
-                    // radians by 180/π.
-                    double angle = (180.0 / Math.PI) * (vector1.GetAngleTo(vector2));
+                    // radians to gon by 200/π.
+                    double angle = (200.0 / Math.PI) * (vector1.GetAngleTo(vector2));
 
                     if (angle > compareValue)
                     {
@@ -2127,9 +2127,9 @@ namespace RuleCheck.Model.Checker
                     Vector2d vector1 = lineBefore.StartPoint.GetVectorTo(lineBefore.EndPoint);
                     Vector2d vector2 = lineAfter.StartPoint.GetVectorTo(lineAfter.EndPoint);
 
-                    // Same unsigned angle in 0..π radians scaled by 180/π as in the flat-curve
+                    // Same unsigned angle in 0..π radians scaled to gon by 200/π as in the flat-curve
                     // check.
-                    double angle = (180.0 / Math.PI) * (vector1.GetAngleTo(vector2));
+                    double angle = (200.0 / Math.PI) * (vector1.GetAngleTo(vector2));
 
                     // Reported only when both spirals share one Direction and the angle stays
                     // below the limit; the rule here is a minimum.

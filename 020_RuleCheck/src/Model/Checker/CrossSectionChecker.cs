@@ -583,11 +583,11 @@ namespace RuleCheck.Model.Checker
                                     // give a length of 0, which leads to an infinite or NaN Δs,
                                     // and a NaN fails every comparison, so it is not reported.
                                     double length = station2 - station1;
-                                    // Δs = (qe - qa) * a / Lv, using the distance at the first
+                                    // Δs = |qe - qa| * a / Lv, using the distance at the first
                                     // station. With qa = 2.5, qe = -2.5, a = 3.5 and Lv = 50, Δs =
-                                    // -0.35. The result is signed.
-                                    double longitudinalSlopeLeft = ((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
-                                    double longitudinalSlopeRight = ((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
+                                    // 0.35, the same as for a crossfall rising from -2.5 to 2.5.
+                                    double longitudinalSlopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
+                                    double longitudinalSlopeRight = Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
                                     // The distance at the first station of the interval scales the
                                     // limit. The same distance is shown as "a" in the row.
                                     var valueLeft = value * slope1.DistanceToLeft;
@@ -667,8 +667,8 @@ namespace RuleCheck.Model.Checker
                                     var slope1 = CivilExplorer.GetSlopeAtStation(item, station1);
                                     var slope2 = CivilExplorer.GetSlopeAtStation(item, station2);
                                     double length = station2 - station1;
-                                    double longitudinalSlopeLeft = ((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
-                                    double longitudinalSlopeRight = ((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
+                                    double longitudinalSlopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
+                                    double longitudinalSlopeRight = Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
                                     // Both sides share the unscaled limit, but Δs itself is still
                                     // multiplied by each side's distance.
                                     var valueLeft = value;
@@ -795,8 +795,8 @@ namespace RuleCheck.Model.Checker
                                     var slope1 = CivilExplorer.GetSlopeAtStation(item, station1);
                                     var slope2 = CivilExplorer.GetSlopeAtStation(item, station2);
                                     double length = station2 - station1;
-                                    double longitudinalSlopeLeft = ((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
-                                    double longitudinalSlopeRight = ((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
+                                    double longitudinalSlopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
+                                    double longitudinalSlopeRight = Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
                                     // The limit grows with the distance at the first station. For
                                     // example, factor 0.2 and a = 4 allow Δs up to 0.8.
                                     var valueLeft = value * slope1.DistanceToLeft;
@@ -868,8 +868,8 @@ namespace RuleCheck.Model.Checker
                                     var slope1 = CivilExplorer.GetSlopeAtStation(item, station1);
                                     var slope2 = CivilExplorer.GetSlopeAtStation(item, station2);
                                     double length = station2 - station1;
-                                    double longitudinalSlopeLeft = ((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
-                                    double longitudinalSlopeRight = ((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
+                                    double longitudinalSlopeLeft = Math.Abs((slope2.SlopeLeft - slope1.SlopeLeft) * slope1.DistanceToLeft) / length;
+                                    double longitudinalSlopeRight = Math.Abs((slope2.SlopeRight - slope1.SlopeRight) * slope1.DistanceToRight) / length;
                                     var valueLeft = value;
                                     var valueRight = value;
                                     if (longitudinalSlopeLeft > valueLeft)
