@@ -4,6 +4,7 @@ using Grunderwerb.Geospatial.Data;
 using OkstraExport.Helper;
 using Oklabi_NET;
 using Oklabi.NET.Wrapper;
+using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
 namespace OkstraExport
 {
@@ -68,9 +69,9 @@ namespace OkstraExport
 
 			foreach (var flurstueck in Parcels)
 			{
-				// Any failure while building one parcel skips only the rest of that parcel;
-				// objects already added to the database for it, such as the parcel itself, stay in
-				// the export.
+				// Any failure while building one parcel skips only the rest of that parcel and is
+				// written to the command line; objects already added to the database for it, such
+				// as the parcel itself, stay in the export.
 				try
 				{
 					var FlurstueckartObject = new Flurstueck
@@ -159,8 +160,9 @@ namespace OkstraExport
 						AddNutzungART(DB, FlurstueckartObject, fst);
 					}
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					AcApp.DocumentManager.MdiActiveDocument.Editor.WriteMessage($"\nParcel {flurstueck.ZAEHLER}/{flurstueck.NENNER} is incomplete: {ex.Message}\n");
 				}
 			}
 		}

@@ -11,7 +11,7 @@ using OSGeo.MapGuide;
 namespace Grunderwerb.Geospatial;
 /// <summary>
 /// Loads parcels from the parcel layer and attaches parts, owners, land uses and stations; any
-/// failure returns the parcels read so far.
+/// failure is written to the command line and returns the parcels read so far.
 /// </summary>
 public static class Parcels
 {
@@ -141,9 +141,9 @@ public static class Parcels
             }
 
         }
-        catch 
+        catch (Exception ex)
         {
-            
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nThe parcels could not all be read: " + ex.Message + "\n");
         }
 
         return Parcels;

@@ -39,5 +39,15 @@ namespace Program.Tests
                 read.OfType<Nutzungsartteilflaeche>().Select(n => (n.von_Flurstueck.Flurstueck_Zaehler, n.hat_Nutzungsart.Bezeichnung, n.Teilflaeche)).OrderBy(n => n));
             Assert.Equal(new[] { 420010000, 430011010, 430011020 }, read.OfType<Nutzungsart>().Select(n => n.Nutzungsartschluessel_ALK).OrderBy(k => k));
         }
+
+        [Fact]
+        public void AParcelWhosePartNumberCannotBeReadIsNamedOnTheCommandLine()
+        {
+            var drawing = HostRunner.SamplePath("grunderwerb.dwg");
+            File.WriteAllText(drawing, File.ReadAllText(drawing).Replace("\"10.1 1\"", "\"101\""));
+            var (output, _) = HostRunner.Run(drawing, "GRUNDERWERBOKSTRA", "ax_flurstueck", "Teilflaechen", "ALL", "Achse 1", "1", "Niedersachsen", "QUIT");
+            Assert.Contains("Parcel 12/ is incomplete", output);
+            Assert.Contains("3 parcels exported", output);
+        }
     }
 }
