@@ -488,14 +488,13 @@ namespace OKSTRA.Model.CivilHelper
                             {
                                 tempEntity = alignment.Entities.AddFixedLine(tempEntity.EntityId, StartPoint, Endpoint);
                             }
-                            
+                            // The line counts as added only when an add call succeeded.
+                            entityHelper.IsAdded = true;
                         }
                         catch
                         {
                             
                         }
-                        // The line counts as added even if both add calls failed.
-                        entityHelper.IsAdded = true;
                     }
                     else if (entityHelper.OkEntity.Elementtyp == "2")
                     {
@@ -596,13 +595,12 @@ namespace OKSTRA.Model.CivilHelper
                             {
                                 tempEntity = alignment.Entities.AddFixedLine(tempEntity.EntityId, StartPoint, Endpoint);
                             }
-
+                            entityHelper.IsAdded = true;
                         }
                         catch
                         {
 
                         }
-                        entityHelper.IsAdded = true;
                     }
                     else if (entityHelper.OkEntity.Elementtyp == "2")
                     {
@@ -688,8 +686,8 @@ namespace OKSTRA.Model.CivilHelper
             // the start of the alignment.
             foreach (var spiral in entityHelpers.Reverse())
             {
-                // Only spirals can be unplaced here. Lines and arcs always get IsAdded set in the
-                // main loops, even when adding them failed.
+                // Only spirals are placed here. A line or arc whose add failed in the main loops
+                // stays unadded and is not placed again.
                 if (spiral.IsAdded || spiral.OkEntity.Elementtyp != "12")
                 { 
                     continue;

@@ -28,7 +28,7 @@ namespace OKSTRA.Model.Commands
         {
             var ed = Application.DocumentManager.MdiActiveDocument.Editor;
             var model = new ExportModel(CivilApplication.ActiveDocument);
-            if (model.States == null || model.States.Count == 0 || model.PointsToExport == null)
+            if (model.States == null || model.States.Count == 0 || model.EmbankmentToExport == null)
             {
                 ed.WriteMessage("\nThe OKSTRA settings or the drawing could not be read.\n");
                 return;

@@ -472,9 +472,9 @@ namespace OKSTRA.Model.Export
         #region Constructor
 
         /// <summary>
-        /// Loads the settings, key tables and drawing data for the export dialog. Any failure ends
-        /// the constructor early and leaves later properties null, so callers must tolerate null
-        /// lists.
+        /// Loads the settings, key tables and drawing data for the export dialog. Any failure is
+        /// shown and ends the constructor early, leaving later properties null, so callers must
+        /// tolerate null lists.
         /// </summary>
         public ExportModel(CivilDocument civilDoc)
         {
@@ -569,10 +569,10 @@ namespace OKSTRA.Model.Export
                 _progressMeter.Stop();
                 _progressMeter.Dispose();
             }
-            catch
+            catch (System.Exception ex)
             {
-                // The exception is swallowed and nothing is reported, so the model stays partly
-                // initialised.
+                // The model stays partly initialised.
+                OklabiHelper.BundeslandHelper.ShowMessageBox(ex.Message);
                 return;
             }
             finally

@@ -23,8 +23,8 @@ namespace OKSTRA.Model.Exporter
             foreach (ExportableDGM dgm in Model.DGMToExport)
             {
                 Model._progressMeter.MeterProgress();
-                // A failure in one terrain model is swallowed, and the loop goes on with the next
-                // one; objects already added for it stay in the database.
+                // A failure in one terrain model is shown with the model's name, and the loop goes
+                // on with the next one; objects already added for it stay in the database.
                 try
                 {
                     // Points are matched by exact Point3d equality, so triangles and breaklines
@@ -133,9 +133,9 @@ namespace OKSTRA.Model.Exporter
                     }
 
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    OklabiHelper.BundeslandHelper.ShowMessageBox(ex.Message + "\n" + dgm.Name);
                 }
             }
         }
