@@ -6,8 +6,8 @@ namespace Grunderwerb.Reports.Utilities
 {
     /// <summary>
     /// Helpers that take strings insert them as raw HTML through AppendHtml, so callers must encode
-    /// any untrusted text themselves. Head, Title, Body and Page use Append instead, which encodes
-    /// the text.
+    /// any untrusted text themselves. Head, Title and Body use Append instead, which encodes the
+    /// text.
     /// </summary>
     public static class Html
     {
@@ -35,7 +35,7 @@ namespace Grunderwerb.Reports.Utilities
         public static IHtmlContent Page(string head, string body)
         {
             var ele = new TagBuilder("html");
-            ele.InnerHtml.Append(head).Append(body);
+            ele.InnerHtml.AppendHtml(head).AppendHtml(body);
             return ele;
         }
 

@@ -52,9 +52,9 @@ namespace GaebImport.Report.Utilities
     /// <param name="body">Bodybereich</param>
     public static IHtmlContent Page(string head, string body)
     {
-      // Both parts are encoded. Page only nests real elements when they are passed as plain text.
+      // Both parts are written as given, so they must already be the head and body markup.
       var content = new TagBuilder("html");
-      content.InnerHtml.Append(head).Append(body);
+      content.InnerHtml.AppendHtml(head).AppendHtml(body);
       return content;
     }
 

@@ -38,12 +38,12 @@ namespace ZENRETIA.ForAutoCAD.Mappings.UI.Controls
         {
             InitializeComponent();
 
-            // The control is its own DataContext so the XAML can bind to SelectedType and the
-            // commands.
-            DataContext = this;
-
             MapByPropertyCommand = new RelayCommand(MapByProperty_Click, () => SelectedType != null);
             MapByTypeCommand = new RelayCommand(MapByType_Click, () => SelectedType != null);
+
+            // The control is its own DataContext so the XAML can bind to SelectedType and the
+            // commands; it is set once the commands exist, as they raise no change notice.
+            DataContext = this;
         }
 
         private void MapByProperty_Click()

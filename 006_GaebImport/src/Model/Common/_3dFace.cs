@@ -75,8 +75,8 @@ public class _3dFace : ObjectInformation
 
         // Get All Points
         List<SegmentInformation> Segments = new List<SegmentInformation>();
-        // Unlike the other classes, none of these five lookups is null-checked, so a vertex
-        // without a survey point at its location throws below.
+        // A vertex without a survey point at its location gets no point number and the caller's
+        // elevation, as in the polyline classes.
         CogoPoint StartPoint = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(0));
         CogoPoint point2 = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(1));
         CogoPoint point3 = Doc.ContainsCogoPtWithLoc(ent.GetPoint3dAt(2));
@@ -85,11 +85,11 @@ public class _3dFace : ObjectInformation
 
         // The first vertex takes the caller's elevation, while the others take the matching survey
         // point's Z; all of them are negated.
-        Segments.Add(new(ent.GetPoint3dAt(0), StartPoint.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, elevation * -1));
-        Segments.Add(new(ent.GetPoint3dAt(1), point2.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point2.Location.Z * -1));
-        Segments.Add(new(ent.GetPoint3dAt(2), point3.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point3.Location.Z * -1));
-        Segments.Add(new(ent.GetPoint3dAt(3), point4.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, point4.Location.Z * -1));
-        Segments.Add(new(ent.EndPoint, EndPoint.PointNumber.ToString(), double.NaN.ToString(), double.NaN, string.Empty, EndPoint.Location.Z * -1));
+        Segments.Add(new(ent.GetPoint3dAt(0), StartPoint?.PointNumber.ToString() ?? "", double.NaN.ToString(), double.NaN, string.Empty, elevation * -1));
+        Segments.Add(new(ent.GetPoint3dAt(1), point2?.PointNumber.ToString() ?? "", double.NaN.ToString(), double.NaN, string.Empty, (point2?.Location.Z ?? elevation) * -1));
+        Segments.Add(new(ent.GetPoint3dAt(2), point3?.PointNumber.ToString() ?? "", double.NaN.ToString(), double.NaN, string.Empty, (point3?.Location.Z ?? elevation) * -1));
+        Segments.Add(new(ent.GetPoint3dAt(3), point4?.PointNumber.ToString() ?? "", double.NaN.ToString(), double.NaN, string.Empty, (point4?.Location.Z ?? elevation) * -1));
+        Segments.Add(new(ent.EndPoint, EndPoint?.PointNumber.ToString() ?? "", double.NaN.ToString(), double.NaN, string.Empty, (EndPoint?.Location.Z ?? elevation) * -1));
         // The area is appended as a trailing segment after the five point segments.
         Segments.Add(new(string.Empty, string.Empty, ent.Area));
         GeometryInformation GeoInfo = new GeometryInformation(Segments);
